@@ -1,0 +1,9 @@
+namespace BelneRa.DataAccessLayer
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    public class Class1
+    {
+    }
+}
