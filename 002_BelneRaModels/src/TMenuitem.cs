@@ -1,0 +1,9 @@
+namespace BelneRa.Models
+{
+    /// <summary>
+    /// A MENUITEM row: a product or product group.
+    /// </summary>
+    public class TMenuitem : BaseModel
+    {
+    }
+}
