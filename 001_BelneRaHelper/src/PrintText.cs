@@ -50,8 +50,7 @@ namespace BelneRa.Helper
             {
                 if (header.multiline)
                 {
-                    // A header no longer than paperwidth comes back as its raw text with no
-                    // alignment applied, so only wrapped lines get centred or right-aligned.
+                    // A header no longer than paperwidth comes back as one aligned line.
                     List<string> blocks = splitToMultiLine(header, this.paperwidth, header.alignment);
                     foreach (string block in blocks)
                     {
@@ -146,7 +145,9 @@ namespace BelneRa.Helper
             }
             // This is the column where the centred text starts. Left text is cut there so it never
             // runs into the centre text. Example: paperwidth 32 and centre "TOTAL" give 13 leading
-            // spaces, so a 16-character left text keeps its first 13 characters.
+            // spaces, so a 16-character left text keeps its first 13 characters. A line without a
+            // centre part takes the line so far as its centre, so the cut and append keep it as is.
+            if (middle == "") middle = printString;
             int widthMiddle =  middle.IndexOf(middle.Trim());
             if (printString.Length > widthMiddle)
             {
@@ -156,7 +157,8 @@ namespace BelneRa.Helper
 
             // The same cut against the right text. With paperwidth 32 and right text "99.00", the
             // right text starts at column 27, and anything already placed is cut back to 27
-            // characters.
+            // characters. A line without a right part is kept as is in the same way.
+            if (right == "") right = printString;
             int widthRight = right.IndexOf(right.Trim());
             if (printString.Length > widthRight)
             {
@@ -182,7 +184,8 @@ namespace BelneRa.Helper
                 {
                     // The block has just grown past width, so the word added last is taken off
                     // again. The line before it is emitted, and that word starts the next line.
-                    if (block.Length > width)
+                    // A first word that alone overflows has no line before it, so none is emitted.
+                    if (block.Length > width && block.Length > words[i - 1].Length + 1)
                     {
                         block = block.Substring(0, block.Length - words[i - 1].Length - 1);
                         printText = setAlignment(block, width, alignment);
@@ -196,8 +199,8 @@ namespace BelneRa.Helper
                 if (block != "")
                 {
                     // The final append can overflow too. In that case the last word is split onto
-                    // its own line.
-                    if (block.Length > width)
+                    // its own line, unless it is the only word.
+                    if (block.Length > width && block.Length > words[words.Length - 1].Length + 1)
                     {
                         block = block.Substring(0, block.Length - words[words.Length - 1].Length - 1);
                         printText = setAlignment(block, width, alignment);
@@ -210,8 +213,8 @@ namespace BelneRa.Helper
             }
             else
             {
-                // Text that already fits is returned untouched, with no alignment or padding.
-                blocks.Add(header.text);
+                // Text that already fits is returned as one aligned line.
+                blocks.Add(setAlignment(header.text, width, alignment));
             }
             return blocks;
         }
@@ -300,9 +303,10 @@ namespace BelneRa.Helper
                     rowIndex++;
                 }
                 // An underlined cell gets a row of dashes, its own length wide, beneath its text.
+                // The row is added only if no earlier cell has added it already.
                 if (header.underline == 1)
                 {
-                    cols.Add(new RowText() { cols = newArr.ToList() });
+                    if (cols.Count <= rowIndex) cols.Add(new RowText() { cols = newArr.ToList() });
                     string col = new string('-', header.length);
                     cols[rowIndex].cols[colIndex] = col;
                 }

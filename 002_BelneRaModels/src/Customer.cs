@@ -3,10 +3,10 @@ using System;
 namespace BelneRa.Models
 {
     /// <summary>
-    /// Loyalty member with IDataErrorInfo-style Error and indexer members for validation in bound
+    /// Loyalty member with IDataErrorInfo Error and indexer members for validation in bound
     /// forms.
     /// </summary>
-    public class Customer : BaseModel, ICustomer
+    public class Customer : BaseModel, ICustomer, System.ComponentModel.IDataErrorInfo
     {
         string _FName;
         string _MName;

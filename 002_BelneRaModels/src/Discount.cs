@@ -56,7 +56,11 @@ namespace BelneRa.Models
             NoDiscountIfSchemeDiscount,
             DiscountBeforeSchemeDiscount,
             DiscountAfterSchemeDiscount,
-            DiscountForAllproductAfterScheme
+            DiscountForAllproductAfterScheme,
+            All,
+            Amount,
+            Offer,
+            Voucher
         }
     }
 }

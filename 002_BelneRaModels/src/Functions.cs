@@ -54,6 +54,20 @@ namespace BelneRa.Models
         public string message { get; set; }
         public string savedvchrno { get; set; }
         public object result3 { get; set; }
+        // Error report of a bill update (UpdateBills): what ran, what it changed and how it failed.
+        public string FunctionName { get; set; }
+        public bool AddDet { get; set; }
+        public bool DeleteDet { get; set; }
+        public bool UpdateDet { get; set; }
+        public string StackTrace { get; set; }
+        public string ExMessage { get; set; }
+        public string ErrorDesc { get; set; }
+        public bool HasError { get; set; }
+        public string RedirectLink { get; set; }
+        public char Flag { get; set; }
+        public char ErrorOnColumn { get; set; }
+        public System.Collections.IDictionary Data { get; set; }
+        public string HelpLink { get; set; }
     }
 
     public class result

@@ -198,8 +198,8 @@ namespace BelneRa.Models
         }
 
         /// <summary>
-        /// Marks CurItem itself as matched and expanded, not its parent. Nothing happens for a node
-        /// without a Parent, such as the root.
+        /// Marks every ancestor of CurItem as matched and expanded, as ApplyCriteria does. Nothing
+        /// happens for a node without a Parent, such as the root.
         /// </summary>
         public void ExpandParent(ITreeNode CurItem)
         {
@@ -207,15 +207,15 @@ namespace BelneRa.Models
             if (CurItem.Parent != null)
             {
 
-                if (CurItem.IsMatch == false)
+                if (CurItem.Parent.IsMatch == false)
                 {
-                    CurItem.IsMatch = true;
+                    CurItem.Parent.IsMatch = true;
 
 
                 }
-                if (CurItem.IsExpanded == false)
-                    CurItem.IsExpanded = true;
-
+                if (CurItem.Parent.IsExpanded == false)
+                    CurItem.Parent.IsExpanded = true;
+                ExpandParent(CurItem.Parent);
 
             }
         }

@@ -47,7 +47,7 @@ namespace BelneRa.Models
         public string ID { get; set; }
 
         public string CODE { get { return _CODE; } set { _CODE = value; OnPropertyChanged("CODE"); } }
-        public string DESCRIPTION { get { return _DESCRIPTION; } set { _DESCRIPTION = value; OnPropertyChanged("DESCRIPTION"); OnPropertyChanged("error"); } }
+        public string DESCRIPTION { get { return _DESCRIPTION; } set { _DESCRIPTION = value; OnPropertyChanged("DESCRIPTION"); OnPropertyChanged("Error"); } }
         /// <summary>
         /// Duplicate flag, set from outside. When it is true, both Error and the IsinRow column
         /// report a message.

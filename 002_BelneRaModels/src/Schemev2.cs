@@ -111,17 +111,13 @@ namespace BelneRa.Models
         private bool _VAT;
         private decimal _Rate_A;
 
-        /// <summary>
-        /// The setter raises "ComboId", not "comboid", so bindings on comboid do not receive this
-        /// change.
-        /// </summary>
         public string comboid
         {
             get => _ComboId;
             set
             {
                 _ComboId = value;
-                OnPropertyChanged("ComboId");
+                OnPropertyChanged("comboid");
             }
         }
 

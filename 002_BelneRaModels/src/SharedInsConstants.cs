@@ -189,7 +189,11 @@ namespace BelneRa.Models
         NoShiftExistsforthisComputer, 
         CanContinueShift,
         ComputerAndShiftUserDoesnotMatch,
-        TerminalAndShiftTerminalDoesNotMatch
+        TerminalAndShiftTerminalDoesNotMatch,
+        // The session names 004 GlobalClass.CheckSession returns. OtherSessionExist covers both mismatch kinds above.
+        ValidSession = CanContinueShift,
+        NoSession = NoShiftExistsforthisComputer,
+        OtherSessionExist = 4
     }
 
     /// <summary>

@@ -24,16 +24,15 @@ namespace BelneRa.Models
             this.IsValidating = true;
             try
             {
-                // Raising the change event makes bound views query the indexer for ACNAME, and
-                // that query is what fills Errors.
+                // Raising the change event makes bound views query the indexer for ACNAME; the
+                // indexer is also queried here, so Errors is filled with or without a view.
                 this.OnPropertyChanged("ACNAME");
+                _ = this["ACNAME"];
             }
             finally
             {
                 this.IsValidating = false;
             }
-            // Errors is filled only by bound views, so with no binding attached it stays empty and
-            // an empty name still passes.
             return Errors.Count() == 0;
         }
         private string _ACID;

@@ -680,6 +680,11 @@ namespace BelneRa.Models
 
         public int IsCalnevioDMS { get; set; }
         public int IsNordeTorDMS { get; set; }
+        public int IsWelleroBreweryDMS { get; set; }
+        /// <summary>
+        /// How additional tax is tracked: "BATCHWISE" or "BILLWISE".
+        /// </summary>
+        public string BILLTAXTRACKMODE { get; set; }
         public string CompanyNameForPCL { get; set; }
         /// <summary>
         /// Not nullable, so an unset value reads as DateTime.MinValue and every real date compares

@@ -35,14 +35,14 @@ namespace BelneRa.Models
     }
 
     /// <summary>
-    /// Keeps method and message in its own properties; the base Exception message is not set from
-    /// them.
+    /// Keeps method and message in its own properties; the message is also the base Exception
+    /// message.
     /// </summary>
     public class VellenoExcecption : Exception
     {
         public string VellenoMethod { get; set; }
         public string VellenoMessage { get; set; }
-        public VellenoExcecption(string method, string message)
+        public VellenoExcecption(string method, string message) : base(message)
         {
             VellenoMethod = method;
             VellenoMessage = message;
@@ -77,7 +77,7 @@ namespace BelneRa.Models
         }
         public enum MessageType
         {
-            Message, Error
+            Message, Error, Question
         }
     }
 }

@@ -14,5 +14,11 @@ namespace BelneRa.Models;
 		Byte = 1,
 		Boolean = 2,
 		DateTime = 3,
-		Number = 4
+		Number = 4,
+		// The names 004 GlobalClass.GetDataType uses.
+		sqlString = String,
+		sqlByte = Byte,
+		sqlBool = Boolean,
+		sqlDateTime = DateTime,
+		sqlNumeric = Number
 	}

@@ -22,7 +22,8 @@ namespace BelneRa.BusinessModels
         public string ProgressCaption { get => _ProgressCaption; set { _ProgressCaption = value; OnPropertyChanged("ProgressCaption"); } }
         public double Progress { get => _Progress; set { _Progress = value; OnPropertyChanged("Progress"); } }
 
-        public DayEndDataAccess() { }
+        // Without a date the day end works on today, and it still reports progress.
+        public DayEndDataAccess() : this(DateTime.Today) { }
         public DayEndDataAccess(DateTime trnDate)
         {
             TrnDate = trnDate;
@@ -36,7 +37,7 @@ namespace BelneRa.BusinessModels
                 if (!string.IsNullOrEmpty(value.Caption)) ProgressCaption = value.Caption;
                 Progress += value.ProgressIncrement;
             });
-            // P is set only by this constructor. Saving reports progress through it.
+            // P is set by this constructor, which the parameterless one calls. Saving reports progress through it.
             P = p;
         }
         public async Task<IEnumerable<TrnMainBaseModel>> getDayEndAbbSalesList(TDayEnd dayEnd)
@@ -150,8 +151,7 @@ namespace BelneRa.BusinessModels
             }
             catch (Exception ex)
             {
-                // The error is reported under the name CheckActiveSession.
-                VELLENOErrorHandler.OnErrorCaught(new VellenoExceptionArgs("CheckActiveSession", ex.GetBaseException().Message));
+                VELLENOErrorHandler.OnErrorCaught(new VellenoExceptionArgs("CheckDayEndStatus", ex.GetBaseException().Message));
                 return null;
             }
         }
@@ -178,7 +178,7 @@ namespace BelneRa.BusinessModels
                 return false;
             }
         }
-        public async Task<bool> SaveDayEndAccountingTransaction(IEnumerable<TrnMainBaseModel> dayEndTranList)
+        public async Task<bool> SaveDayEndAccountingTransaction(IEnumerable<TrnMainBaseModel> dayEndTranList, ConnectingUser conUser)
         {
             try
             {
@@ -210,7 +210,10 @@ namespace BelneRa.BusinessModels
                                         // they are saved. The ledger lines are restamped with the
                                         // new VCHRNO, DIVISION and PhiscalID so they stay keyed to
                                         // their header.
-                                        GeneralBusinessMethods.GetBillSequences(tran.VoucherAbbName, tran.VoucherName, tran.VoucherPrefix, ref vnum, ref chnum, ref figyrvnum, tran.DIVISION);
+                                        // The number is read on the transaction's command, so the
+                                        // parameters it leaves there serve UpdateBillSequences below.
+                                        cmd.Parameters.Clear();
+                                        GeneralBusinessMethods.GetBillSequences(cmd, tran.VoucherAbbName, tran.VoucherName, tran.VoucherPrefix, ref vnum, ref chnum, ref figyrvnum, tran.DIVISION, tran.PhiscalID);
                                         tran.VCHRNO = vnum;
                                         tran.CHALANNO = chnum;
                                         tran.VNUM = figyrvnum;
@@ -229,17 +232,18 @@ namespace BelneRa.BusinessModels
                                     // already saved in this run, so the day is posted as a whole
                                     // or not at all.
                                     if (!daTran.SaveTrnmainToDatabase(conn, transaction, 
-                                        tran.VoucherType == VoucherTypeEnum.Abbreviated ? "SUMMAIN" : "ACCMAIN"))
+                                        tran.VoucherType == VoucherTypeEnum.Abbreviated ? "SUMMAIN" : "ACCMAIN", conUser))
                                         return false;
                                     if(daTran.SaveTrantranToDatabase(conn, transaction, 
-                                        tran.VoucherType == VoucherTypeEnum.Abbreviated ? "SUMTRAN" : "ACCTRAN") == 0)
+                                        tran.VoucherType == VoucherTypeEnum.Abbreviated ? "SUMTRAN" : "ACCTRAN", conUser) == 0)
                                     {
                                         VELLENOErrorHandler.OnErrorCaught(new VellenoExceptionArgs("SaveTrnTran", $"{tran.VCHRNO} Accounting Entry could not be saved"));
                                         return false;
                                     }
                                     // The bill sequence advances only after the header and lines
-                                    // are saved. It runs on the transaction's command, so a
-                                    // rollback also undoes the advance.
+                                    // are saved. It runs on the transaction's command, with the
+                                    // parameters the read above left on it, so a rollback also
+                                    // undoes the advance.
                                     if (tran.VoucherType == VoucherTypeEnum.Abbreviated)
                                         GeneralBusinessMethods.UpdateBillSequences(cmd, tran.VoucherAbbName, tran.VoucherName, tran.VoucherPrefix, tran.DIVISION, tran.PhiscalID);
                                     P.Report(new ProgressModel { ProgressIncrement = progressIncrement });
@@ -338,9 +342,10 @@ namespace BelneRa.BusinessModels
                          GROUP BY A.SHIFT,B.TRNMODE ", new { dayEnd.DAYSTARTID, dayEnd.DIVISION, dayEnd.PhiscalID }).ToList();
 
                     // This is the cash tender total of the first cash row found across all shifts
-                    // of the day. It is null when no cash was tendered.
-                    var openingcash = accResult.Find(x => x.AccountName.ToUpper() == "CASH")?.Value;
-                    var otherModeCollection = accResult.Where(x => x.AccountName.ToUpper() != "CASH").Sum(y => y.Value);
+                    // of the day. It is null when no cash was tendered. Bills with no tender row
+                    // come back with a null AccountName.
+                    var openingcash = accResult.Find(x => x.AccountName?.ToUpper() == "CASH")?.Value;
+                    var otherModeCollection = accResult.Where(x => x.AccountName?.ToUpper() != "CASH").Sum(y => y.Value);
 
                     // Anonymous types compare by value, so each terminal appears once even though
                     // it has several sessions.
@@ -438,12 +443,12 @@ namespace BelneRa.BusinessModels
                                 AccountName = "Total Collection",
                                 Value = totalCollectionAmount
                             });
-                            // Excess-Shortage compares this session's counted cash with the
-                            // day-wide cash figure taken above.
+                            // Excess-Shortage compares this session's counted cash with this
+                            // session's cash tenders (0 when it took no cash).
                             accountValue.Add(new AccountValue()
                             {
                                 AccountName = "Excess-Shortage",
-                                Value = (decimal)(row.COUNTERAMOUNT - openingcash)
+                                Value = (decimal)row.COUNTERAMOUNT - (accountResult.Find(x => x.AccountName?.ToUpper() == "CASH")?.Value ?? 0m)
                             });
 
 

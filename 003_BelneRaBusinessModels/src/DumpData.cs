@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using BelneRa.BusinessModels.DataAccess;
 using BelneRa.Helper;
 using BelneRa.Models;
 
@@ -35,7 +34,7 @@ public static class DumpData
         catch (Exception ex)
         {
             // Errors are reported, not thrown, so a failed save does not stop the sale.
-            VELLENOErrorHandler.OnErrorCaught(new VellenoExceptionArgs("LoadProdFromDump", ex.Message));
+            VELLENOErrorHandler.OnErrorCaught(new VellenoExceptionArgs("SaveDumpData", ex.Message));
         }
     }
 

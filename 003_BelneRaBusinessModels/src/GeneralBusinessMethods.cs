@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using Dapper;
-using Dapper.Contrib.Extensions;
 using System.Data.SqlClient;
 using BelneRa.Models;
 using BelneRa.DataAccessLayer;

@@ -44,7 +44,7 @@ namespace BelneRa.BusinessModels
 
 
             List<ProductMargin> Margins = MockData.GetMargins(mcode, batchcode, refParty, rateType);
-            List<PriceRate> calcRates = MockData.GetPriceFormula(rateType, companytype, partyType, RefParty: "retailer");
+            List<PriceRate> calcRates = MockData.GetPriceFormula(rateType, companytype, partyType, PriceFormulaType: "retailer");
 
             return CalculateRate(MRP, GST, rateType, Margins, calcRates);            
         }
@@ -177,7 +177,7 @@ namespace BelneRa.BusinessModels
             List<ProductMargin> productMargin = new List<ProductMargin>();
             List<ProductMargin> batchMargin = new List<ProductMargin>();
 
-            List<PriceRate> calcRates = MockData.GetPriceFormula(rateType, companytype, partyType, RefParty: "retailer");
+            List<PriceRate> calcRates = MockData.GetPriceFormula(rateType, companytype, partyType, PriceFormulaType: "retailer");
             List<Rates> listRates = new List<Rates>();
             foreach (var mcode in groupResult)
             {
@@ -187,10 +187,9 @@ namespace BelneRa.BusinessModels
                     currentScheme = scheme.Where((ProductMargin x) => x.Mcode == mcode).ToList();
                     productMargin.AddRange(currentScheme);
                 }
-                // The same calcRates list is passed for every product, so constants filled for the
-                // first product stay in place. Placeholder rows already filled are not refilled
-                // for later products.
-                List<PriceRate> priceRates = CalculateRate(MRP, GST, rateType, productMargin, calcRates);
+                // Each product gets its own copy of the formula template, because CalculateRate
+                // fills the list in place and filled placeholder rows are not refilled.
+                List<PriceRate> priceRates = CalculateRate(MRP, GST, rateType, productMargin, JsonConvert.DeserializeObject<List<PriceRate>>(JsonConvert.SerializeObject(calcRates)));
                 Rates rate = new Rates();
                 rate.mcode = mcode;
                 // Each output field is 0 when its formula row is absent.
@@ -243,7 +242,7 @@ namespace BelneRa.BusinessModels
             {
                 Margins.AddRange(scheme);
             }
-            List<PriceRate> calcRates = MockData.GetPriceFormula(rateType, companytype, partyType, RefParty: "retailer");
+            List<PriceRate> calcRates = MockData.GetPriceFormula(rateType, companytype, partyType, PriceFormulaType: "retailer");
             return CalculateRate(MRP, GST, rateType, Margins, calcRates);
         }
 

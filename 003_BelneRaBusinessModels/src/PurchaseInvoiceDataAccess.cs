@@ -99,11 +99,11 @@ namespace BelneRa.BusinessModels
                                 base_qty -= newProd.RealQty;
                                 svList.Add(newProd);
                             }
-                            // Invoice quantity beyond all matching receipts is added to the last
-                            // non-zero split. Last throws if every split has zero quantity.
+                            // Invoice quantity beyond all matching receipts is added to this
+                            // item's last non-zero split. Last throws if every split has zero quantity.
                             if (base_qty > 0)
                             {
-                                var newProd = svList.Last(x => x.RealQty > 0);
+                                var newProd = svList.Last(x => x.MCODE == v.MCODE && x.RealQty > 0);
                                 newProd.RealQty += base_qty;
                                 newProd.Quantity += base_qty;
                                 newProd.AltQty += base_qty / v.unitQty.ConversionFactor;

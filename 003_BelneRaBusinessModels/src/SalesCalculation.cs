@@ -90,7 +90,7 @@ namespace BelneRa.BusinessModels
             // non-empty.
             if (VmBill.Member != null && !string.IsNullOrEmpty(VmBill.Member.MemberName) && !string.IsNullOrEmpty(VmBill.Member.MemberNo))
             {
-                BillCalculator.CalculateMemberDiscount(VmBill,null);
+                BillCalculator.CalculateMemberDiscount(VmBill, conUser);
             }
 
             BillCalculator.CalculateAllServiceTax(VmBill.ProdList.ToList(), VmBill.IsTable, VmBill.IsComplimentary);
@@ -237,8 +237,9 @@ namespace BelneRa.BusinessModels
                         tModel.NCRATE = tModel.RATE * (decimal)tModel.EXRATE;
                     }
 
-                    // Line net is the taxable or non-taxable base plus service charge plus VAT.
-                    tModel.NETAMOUNT = tModel.TAXABLE + tModel.NONTAXABLE + tModel.SERVICETAX + tModel.VAT;
+                    // Line net is the taxable or non-taxable base (which already holds the
+                    // service charge) plus VAT.
+                    tModel.NETAMOUNT = tModel.TAXABLE + tModel.NONTAXABLE + tModel.VAT;
                 }
 
                 TM.TOTAMNT = TM.ProdList.Sum(x => x.AMOUNT);

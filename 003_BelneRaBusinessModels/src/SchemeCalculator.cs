@@ -1,4 +1,3 @@
-using BelneRa.BusinessModels.DataAccess;
 using BelneRa.Models;
 
 namespace BelneRa.BusinessModels;
@@ -290,7 +289,8 @@ public class SchemeCalculator
                     DiscountAmount = discountedAmnt,
                     SchemeDisRate = itmFromSchem.DisRate,
                     SchemeDisAmount = itmFromSchem.DisAmount,
-                    SchemeName = scheme.SchemeName
+                    SchemeName = scheme.SchemeName,
+                    ItemDesc = remitm.ItemDesc
                 });
                 // Used units leave the pool so lower-priority schemes cannot discount them again.
                 // The individual discount is then re-spread over what is left.
@@ -426,7 +426,8 @@ public class SchemeCalculator
                         qty = FilledQty,
                         SchemeDisAmount =
                             scheme.SchemeDisAmount,
-                        SchemeName = scheme.SchemeName
+                        SchemeName = scheme.SchemeName,
+                        ItemDesc = itm.ItemDesc
                     });
                     itm.qty -= FilledQty;
                     itm.indDiscount = indDiscount1 * itm.qty;
@@ -451,7 +452,8 @@ public class SchemeCalculator
                             qty = itm1.qty,
                             SchemeDisAmount = scheme.SchemeDisAmount,
                             SchemeDisRate = scheme.SchemeDisRate,
-                            SchemeName = scheme.SchemeName
+                            SchemeName = scheme.SchemeName,
+                            ItemDesc = itm1.ItemDesc
                         });
                         itm1.qty = 0;
                     }
@@ -493,7 +495,8 @@ public class SchemeCalculator
                         qty = itmQty,
                         SchemeDisRate = scheme.SchemeDisRate,
                         SchemeDisAmount = scheme.SchemeDisAmount,
-                        SchemeName = scheme.schemeType
+                        SchemeName = scheme.schemeType,
+                        ItemDesc = itm.ItemDesc
                     });
                     itm.qty -= itmQty;
                     itm.indDiscount = indDiscount * itm.qty;

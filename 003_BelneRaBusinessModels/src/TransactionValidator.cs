@@ -559,7 +559,9 @@ namespace BelneRa.BusinessModels
                   TrnMainObj.VoucherType != VoucherTypeEnum.PurchaseReturnInvoice)
                 {
 
-                    if (connectingUser.userProfile.userRights.Where(x => x.right == "ALLOWZERORATEINPI" && x.value == "1").Count() > 0)
+                    // As for purchase bills above, a zero rate is refused unless the user holds
+                    // the ALLOWZERORATEINPI right with value "1".
+                    if (connectingUser.userProfile.userRights.Where(x => x.right == "ALLOWZERORATEINPI" && x.value == "1").Count() == 0)
                     {
                         if (prod.FREEQTY > 0)
                         {
@@ -817,9 +819,9 @@ namespace BelneRa.BusinessModels
             // pair or summed RealQty has no exact twin among the detail groups.
             var except = grpByQty.Except(groupByDetailQty).ToList();
 
-            // This fails only when two or more groups differ. The message always names the first
-            // summary group.
-            if (except.Count() > 1)
+            // Any group that differs fails the check. The message always names the first summary
+            // group.
+            if (except.Count() > 0)
             {
                 Message = "Item with code: " + grpByQty[0].MENUCODE + " summary quantity is not match with actual";
                 return false;
@@ -1351,6 +1353,7 @@ namespace BelneRa.BusinessModels
                         newProd.RealQty = 0;
                         newProd.ALTQTY_IN = prod.AltQty;
                         newProd.AltQty = 0;
+                        productList.Add(newProd);
                     }
                 }
 
@@ -1359,6 +1362,7 @@ namespace BelneRa.BusinessModels
                     VoucherTypeObj == VoucherTypeEnum.WarehouseIn ||
                     VoucherTypeObj == VoucherTypeEnum.ProformaInvoice ||
                     VoucherTypeObj == VoucherTypeEnum.DispatchOrder ||
+                    VoucherTypeObj == VoucherTypeEnum.DispatchReturn ||
                     VoucherTypeObj == VoucherTypeEnum.DWarehouseReturn ||
                     VoucherTypeObj == VoucherTypeEnum.WarehouseReceive ||
                     VoucherTypeObj == VoucherTypeEnum.DeliveryChalanReturn ||
@@ -1414,16 +1418,18 @@ namespace BelneRa.BusinessModels
                         if (item != null)
                         {
 
+                            // The sub-ledger rows of a debit row must carry its debit and credit
+                            // totals.
                             if (item.SubledgerTranList != null && item.SubledgerTranList.Count > 0 && item.DRAMNT != 0)
                             {
-                                if (item.SubledgerTranList.Sum(sub => sub.CRAMNT) != item.DRAMNT)
+                                if (item.SubledgerTranList.Sum(sub => sub.CRAMNT) != item.CRAMNT)
                                 {
-                                    Message = "Sub ledger total donot match with Debit amount";
+                                    Message = "Sub ledger total donot match with Credit amount";
                                     return false;
                                 }
                                 if (item.SubledgerTranList.Sum(sub => sub.DRAMNT) != item.DRAMNT)
                                 {
-                                    Message = "Sub ledger total donot match with Credit amount";
+                                    Message = "Sub ledger total donot match with Debit amount";
                                     return false;
                                 }
                             }
@@ -1438,7 +1444,7 @@ namespace BelneRa.BusinessModels
                     }
 
                     var count = TrnTranList.Where(x => x.DRAMNT > 0).ToList();
-                    if (count == null && count.Count < 1)
+                    if (count == null || count.Count < 1)
                     {
                         Message = "Tran List cannot be empty.";
                         return false;
@@ -1452,7 +1458,7 @@ namespace BelneRa.BusinessModels
                     }
 
                     var count1 = TrnTranList.Where(x => x.CRAMNT > 0).ToList();
-                    if (count1 == null && count1.Count < 1)
+                    if (count1 == null || count1.Count < 1)
                     {
                         Message = "Tran List cannot be empty.";
                         return false;

@@ -719,7 +719,9 @@ namespace BelneRa.BusinessModels
                 case VoucherTypeEnum.BillOfMaterial:
                 case VoucherTypeEnum.SalesProformaInvoice:
                     TrntranList = new ObservableCollection<TrnTran>();
-                    if (this.VoucherType == VoucherTypeEnum.SalesInvoice && settings.GblEnableMixedTenderMode == 1)
+                    // The tender split applies only when there are tenders; without them the
+                    // invoice takes the ordinary sales postings.
+                    if (this.VoucherType == VoucherTypeEnum.SalesInvoice && settings.GblEnableMixedTenderMode == 1 && this.TenderList?.Count > 0)
                     {
                         SalesTranListForAbbTender();
                     }
@@ -870,10 +872,11 @@ namespace BelneRa.BusinessModels
             {
                 if (item.BatchWiseEditList != null)
                 {
-                    int previousBatchListLength = item.BatchWiseEditList.Count;
-
                     decimal totalInvoiceQuantity = item.BatchWiseEditList.Sum(x => x.INVOICEQTY);
                     decimal diffQty = item.Quantity - totalInvoiceQuantity;
+                    // The line's individual discount is shared by the batch lines and the
+                    // unbatched remainder line, when there is one.
+                    int previousBatchListLength = item.BatchWiseEditList.Count + (diffQty > 0 ? 1 : 0);
 
                     if (diffQty > 0)
                     {

@@ -12,15 +12,8 @@ using Newtonsoft.Json;
 
 namespace BelneRa.BusinessModels
 {
-    public class TrnmainSaveAndLoad : BaseDataAccess
+    public partial class TrnmainSaveAndLoad : BaseDataAccess
     {
-        /// <summary>
-        /// Voucher header and item list that the caller sets before calling one of the save
-        /// methods. Every method here reads it, and saveApprovalTransaction also writes user,
-        /// company, stamp and PCL values into it.
-        /// </summary>
-        internal TrnMainBaseModel Main;
-        public ConnectingUser conUser { get; set; }
         /// <summary>
         /// Approves a pending stock issue. In one transaction it writes a new voucher header,
         /// copies the referenced voucher's rows with reversed or routed quantities, records a
@@ -64,7 +57,7 @@ namespace BelneRa.BusinessModels
                                                                                 new { REFORDBILL = Main.REFORDBILL, DIVISION = Main.DIVISION, PhiscalID = Main.PhiscalID }).ToList();
                     if (actualProdList.Count() == 0 || actualProdList == null)
                     {
-                        return new FunctionResponse() { status = "eror", result = "Actual product List is null" };
+                        return new FunctionResponse() { status = "error", result = "Actual product List is null" };
                     }
                     // The caller's items are stamped with the new voucher's keys because they are
                     // written to invprod_summary under the new voucher.

@@ -19,7 +19,7 @@ namespace BelneRa.BusinessModels
         /// </summary>
         public TrnMainBaseModel ReverseData(TrnMainBaseModel Main, ConnectingUser connectingUser, SqlTransaction SaveTran)
         {
-            TrnmainSaveAndLoad SaveAndLoad = new TrnmainSaveAndLoad(Main);
+            TrnmainSaveAndLoad SaveAndLoad = new TrnmainSaveAndLoad(Main, connectingUser);
 
             TrnMainBaseModel ReverseBillData = SaveAndLoad.LoadVoucher("", "", "", "RMD_TRNMAIN", "RMD_TRNPROD", "TRNPROD_SUMMARY", "RMD_TRNTRAN", "", "", "");
             // The original TRNUSER is kept in EditUser before the current user is recorded as the
@@ -96,9 +96,9 @@ namespace BelneRa.BusinessModels
                                 update set jsonAdditionalCost = source.JsonAdditionalCost
                                 when not matched by target then
                                 insert(vchrno, division, PhiscalId, PIVchrno, VoucherType, JsonAdditionalCost,stamp) values(source.vchrno, source.division, source.PhiscalId, source.PIVchrno, source.VoucherType, source.JsonAdditionalCost,@Stamp); ";
-            // The PIVchrno column takes VoucherAbbName and the VoucherType column takes REFBILL,
-            // as bound here.
-            int row = SaveCon.Execute(Save_Vou_Cmd, new { Vchrno = Main.VCHRNO, Division = Main.DIVISION, PhiscalId = Main.PhiscalID, PiVchrno = Main.VoucherAbbName, VoucherType = Main.REFBILL, JsonAdditionalCost = Main.AdditionalCostJson, Stamp = Main.STAMP }, SaveTran);
+            // The PIVchrno column takes the referenced bill and the VoucherType column the
+            // voucher's abbreviation.
+            int row = SaveCon.Execute(Save_Vou_Cmd, new { Vchrno = Main.VCHRNO, Division = Main.DIVISION, PhiscalId = Main.PhiscalID, PiVchrno = Main.REFBILL, VoucherType = Main.VoucherAbbName, JsonAdditionalCost = Main.AdditionalCostJson, Stamp = Main.STAMP }, SaveTran);
 
             // When SaveUnitCost is set, each JSON entry that has an Mcode overwrites that item's
             // crate with its UnitCost. The JSON must then be an array, or Parse throws.

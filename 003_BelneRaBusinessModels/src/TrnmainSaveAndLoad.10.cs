@@ -1,33 +1,19 @@
 using Dapper;
 using BelneRa.DataAccessLayer;
-using BelneRa.DataAccessLayer.PromotionDatabaseOps;
 using BelneRa.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using BelneRa.Core;
-using HelperInventory;
-using HelperModelData;
-using static BelneRa.DataAccessLayer.PromotionDatabaseOps.TrdDatabaseData;
 
 namespace BelneRa.BusinessModels
 {
     /// <summary>
     /// Main POS Transaction Load and Save Methods with Data Retrieval
     /// </summary>
-    public class TrnmainSaveAndLoad : BaseDataAccess
+    public partial class TrnmainSaveAndLoad : BaseDataAccess
     {
-        // <summary>
-        // Internal Property of TrnMainBaseModel which can Set or Get values by instances
-        // </sammary>
-        internal TrnMainBaseModel Main;
-
-        /// <summary>
-        /// VELLENO BARCODE MODEL which is a collection of Barcode list 
-        /// </summary>
-        public IList<TBarcode> BcodeList { get; set; }
-
         /// <summary>
         /// SaveTrnmainToDatabase() Query to save trn main to database method
         /// </summary>
@@ -37,8 +23,9 @@ namespace BelneRa.BusinessModels
             {
                 string sSqlstr = string.Empty, sSql1 = "", sSql2 = "", sSql3 = "", sSql4 = "";
 				// The PCL value always comes from the connecting user's profile, overwriting
-				// whatever the caller set on Main; cnUser must not be null even though the
-				// parameter defaults to null.
+				// whatever the caller set on Main; without a cnUser argument the class's conUser
+				// is used.
+				cnUser = cnUser ?? conUser;
 				Main.PCL = cnUser.userProfile.PCL;
 				#region PREVENTION from duplicate Transaction 
                 // The duplicate check runs inside the same transaction as the insert, so a second
@@ -215,8 +202,9 @@ namespace BelneRa.BusinessModels
                             values (@VCHRNO,@TRANSPORTER,@DRIVERNAME,@PERSON,@VEHICLENAME,@DRIVERNO,@TOTALBOX,@MODE, 
                             @LRNO,@LRDATE,GETDATE(),@DISTANCE, @EWAYNO,@TOTALWEIGHT,@COMPANYID,@VEHICLENO,@TRANSPORTERID)";
 
-                            // Executing the Insert queries 
-                            var Result = Savecon.Query(sSqlstrTrn, new { Main.TransporterEway, Main.VCHRNO }, transaction: Savetran).FirstOrDefault();
+                            // The transporter row binds its own columns, keyed to this voucher.
+                            Main.TransporterEway.VCHRNO = Main.VCHRNO;
+                            var Result = Savecon.Query(sSqlstrTrn, Main.TransporterEway, transaction: Savetran).FirstOrDefault();
                         }
 
                     #endregion

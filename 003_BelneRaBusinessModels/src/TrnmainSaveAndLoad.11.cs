@@ -47,6 +47,8 @@ namespace BelneRa.BusinessModels
 
         public virtual int SaveTrantranToDatabase(System.Data.IDbConnection SaveCon, System.Data.IDbTransaction SaveTran, string TableTran = "RMD_TRNTRAN", ConnectingUser conUser = null)
         {
+            // Without a user argument the class's conUser is used (the parameter hides it).
+            conUser = conUser ?? this.conUser;
 
             if (conUser.systemsettings.MultiSales > 0)
             {
@@ -291,13 +293,15 @@ namespace BelneRa.BusinessModels
         }
 
         /// <summary>
-        /// Finds the main, product and ledger tables for the voucher type and user, then loads the
-        /// voucher from them.
+        /// Finds the main, product, summary and ledger tables for the voucher type and user, then
+        /// loads the voucher from them. A given user becomes the class's conUser, which the loader
+        /// reads.
         /// </summary>
         public TrnMainBaseModel LoadVoucher(VoucherTypeEnum vt, string Vno = "", string Div = "", string fiscalid = "", ConnectingUser conUser = null)
         {
+            this.conUser = conUser ?? this.conUser;
             return LoadVoucher(Vno, Div, fiscalid, TransactionTableResolver.GetPrimaryMain(vt,conUser),
-                TransactionTableResolver.GetPrimaryProd(vt,conUser), TransactionTableResolver.GetPrimaryTran(vt,conUser), "RMD_TRNTRAN", "",
+                TransactionTableResolver.GetPrimaryProd(vt,conUser), TransactionTableResolver.GetPrimaryProdSummary(vt), TransactionTableResolver.GetPrimaryTran(vt,conUser), "",
                 "", "");
         }
 

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Net.Http;
 
 using System.Data.Common;
-using Dapper.Contrib.Extensions;
 
 using System.Collections.ObjectModel;
 using BelneRa.Helper;
@@ -216,7 +215,7 @@ namespace BelneRa.BusinessModels
                 }
 
 
-                var acs = con.Query<TAcList>("SELECT RMD_ACLIST.ACNAME,RMD_ACLIST.ACID,RMD_ACLIST.PRICELEVEL,state_master.STATENAME FROM [dbo].[RMD_ACLIST] left join state_master on RMD_ACLIST.state = state_master.StateCode", null, null, true);
+                var acs = con.Query<TAcList>("SELECT RMD_ACLIST.ACNAME,RMD_ACLIST.ACID,RMD_ACLIST.PRICELEVEL,state_master.STATENAME FROM [dbo].[RMD_ACLIST] left join state_master on RMD_ACLIST.state = state_master.StateCode", param: null, transaction: null, buffered: true);
                 if (Mn != null)
                 {
                     int ind = 0;

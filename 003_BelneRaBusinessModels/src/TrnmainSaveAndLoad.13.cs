@@ -1,5 +1,4 @@
 using Dapper;
-using Dapper.Contrib.Extensions;
 using BelneRa.DataAccessLayer;
 using BelneRa.Helper;
 using BelneRa.Models;

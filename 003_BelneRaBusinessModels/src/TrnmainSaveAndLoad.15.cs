@@ -195,7 +195,7 @@ namespace BelneRa.BusinessModels
                         string stockQuantityChecking = $@"select stock  from {stockSumaryView} where MCODE=@MCODE and BATCH =@BATCH and WAREHOUSE=@WAREHOUSE  and DIVISION=@DIVISION and PhiscalID=@PhiscalID ";
                         // ExecuteScalar<decimal> yields 0 when no row matches, so a batch missing
                         // from the view fails as exceeding stock.
-                        var availableStock = SaveCon.ExecuteScalar<decimal>(stockQuantityChecking, new { item.MCODE,item.BATCH, warehouse , cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran);
+                        var availableStock = SaveCon.ExecuteScalar<decimal>(stockQuantityChecking, new { item.MCODE,item.BATCH, warehouse , DIVISION = cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran);
                         if (item.Quantity > availableStock)
                         {
                             throw new Exception("Item " + item.ITEMDESC + " Quantity exceed the available stock");
@@ -223,7 +223,7 @@ namespace BelneRa.BusinessModels
                                                         WAREHOUSE=@WAREHOUSE  and DIVISION=@DIVISION and PhiscalID=@PhiscalID
                                                         and s.INQTY > 0 and s.stock >0 order by s.STAMP asc";
                         //stock Query and xpdate is  not fetch form stocksumary
-                        var splitBatchLookUp = SaveCon.Query<BatchWiseStockForSplit>(stockCheckingQuery, new { item.MCODE, item.BC, item.RATE, item.SELLRATEBEFORETAX, warehouse, cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran).ToList();
+                        var splitBatchLookUp = SaveCon.Query<BatchWiseStockForSplit>(stockCheckingQuery, new { item.MCODE, item.BC, item.RATE, item.SELLRATEBEFORETAX, warehouse, DIVISION = cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran).ToList();
                         // The first row is the oldest batch, because the query orders by STAMP
                         // ascending.
                         var completeProductInBatch = splitBatchLookUp.Where(x => x.MCODE == item.MCODE).FirstOrDefault();
@@ -431,7 +431,7 @@ namespace BelneRa.BusinessModels
             foreach (var item in prodList)
             {
                 where.Append("'");
-                where.Append(item.MCODE?.Replace("'", "''"));
+                where.Append((whereKey == "BATCH" ? item.BATCH : item.MCODE)?.Replace("'", "''"));
                 where.Append("',");
             }
             where.Remove(where.Length - 1, 1);
@@ -445,7 +445,7 @@ namespace BelneRa.BusinessModels
             // MCODE and BATCH are matched independently, so the rows returned can pair any listed
             // code with any listed batch. The C# loop below matches the exact pair.
             string stockQuantityChecking = $@"select STOCK,MCODE,BATCH  from {stocksumaryViewName} where  {prepareWhereCondition(batchWiseProdList, "MCODE")} and {prepareWhereCondition(batchWiseProdList, "BATCH")} and WAREHOUSE=@WAREHOUSE  and DIVISION=@DIVISION and PhiscalID=@PhiscalID ";
-            var availableStock = SaveCon.Query<BatchSelect>(stockQuantityChecking, new { warehouse , cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran).ToList();
+            var availableStock = SaveCon.Query<BatchSelect>(stockQuantityChecking, new { warehouse , DIVISION = cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran).ToList();
             // If no stock rows come back at all, no quantity is checked.
             if (availableStock.Count() > 0)
             {
@@ -472,7 +472,7 @@ namespace BelneRa.BusinessModels
                                                         WAREHOUSE=@WAREHOUSE  and DIVISION=@DIVISION and PhiscalID=@PhiscalID
                                                         and s.INQTY > 0 and s.stock >0 order by s.STAMP asc";
             //stock Query and xpdate is  not fetch form stocksumary
-            return SaveCon.Query<BatchWiseStockForSplit>(stockCheckingQuery, new { warehouse , cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran).ToList();
+            return SaveCon.Query<BatchWiseStockForSplit>(stockCheckingQuery, new { warehouse , DIVISION = cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran).ToList();
         }
 
         public List<BatchWiseStockForSplit> getParticularItemWiseStock(List<BatchWiseStockForSplit> batchWiseStockList, TrnProd prodObj, string warehouse, ConnectingUser cnUser)

@@ -1,5 +1,4 @@
 using Dapper;
-using Dapper.Contrib.Extensions;
 using BelneRa.DataAccessLayer;
 using BelneRa.Helper;
 using BelneRa.Models;
@@ -13,10 +12,6 @@ namespace BelneRa.BusinessModels
 {
     public partial class TrnmainSaveAndLoad : BaseDataAccess
     {
-        internal TrnMainBaseModel Main;
-
-        public ConnectingUser conUser { get; set; }
-
         public ObservableCollection<TrnProd> AssignBatchINReturnMode(ObservableCollection<TrnProd> rawProductList, IDbConnection SaveCon, IDbTransaction tran, ConnectingUser cnUser)
         {
             try
@@ -59,6 +54,8 @@ namespace BelneRa.BusinessModels
                     {
                         macthwithReferenceBATCH = @"and p.BATCH = @BATCH";
                     }
+                    // Brewery mode: the batch rows of every item, returned in place of the lines.
+                    var splitProductList = new ObservableCollection<TrnProd>();
                     foreach (var item in Main.ProdList)
                     {
                         // Rows of the reference bill for this item, oldest stamp first, so the
@@ -187,9 +184,9 @@ SELECT SUM(P.REALQTY_IN) REALQTY_IN_R, P.MCODE MCODE_R, P.BATCH BATCH_R, P.EXPDA
                                 newProd.NETAMOUNT = newProd.TAXABLE + newProd.NONTAXABLE + newProd.VAT + newProd.SERVICETAX;
                                 newMultiBatchProducts.Add(newProd);
                             }
-                            // Replaces the list with this item's batch rows on every pass, so with
-                            // several items in ProdList only the last item's rows are returned.
-                            rawProductList = new ObservableCollection<TrnProd>(newMultiBatchProducts);
+                            // Adds this item's batch rows to those of the items before it.
+                            newMultiBatchProducts.ForEach(splitProductList.Add);
+                            rawProductList = splitProductList;
                         }
                         else
                         {

@@ -1,4 +1,4 @@
-using System; using System.Collections.Generic; using System.Data; using System.Linq; using System.Text; using System.Threading.Tasks; using Dapper; using BelneRa.DataAccessLayer; using BelneRa.Helper; using BelneRa.Models; using static BelneRa.DataAccessLayer.PosDBQuery;
+using System; using System.Collections.Generic; using System.Data; using System.Linq; using System.Text; using System.Threading.Tasks; using Dapper; using BelneRa.DataAccessLayer; using BelneRa.Helper; using BelneRa.Models;
 namespace BelneRa.BusinessModels
 {
     public partial class TrnmainSaveAndLoad : BaseDataAccess

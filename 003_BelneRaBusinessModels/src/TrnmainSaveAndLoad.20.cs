@@ -134,8 +134,8 @@ namespace BelneRa.BusinessModels
                             TrnMain.TrntranList.Add(trantrnmanual);
 
                             // This is the mirror entry for the adjustment. It credits the party by
-                            // the same total so the two rows balance.
-                            TrnMain.TrntranList.Add(new TrnTran { A_ACID = TrnMain.PARAC, DRAMNT = 0, CRAMNT = TrnMain.ProdList.Sum(x => x.DIFFERENCEAMOUNT), B_ACID = conString.systemsettings.SalesAc });
+                            // the same total against the account booked above, so the two rows balance.
+                            TrnMain.TrntranList.Add(new TrnTran { A_ACID = TrnMain.PARAC, DRAMNT = 0, CRAMNT = TrnMain.ProdList.Sum(x => x.DIFFERENCEAMOUNT), B_ACID = trantrnmanual.A_ACID });
 
                             // A "DN" prefix posts GST to the receivable accounts. Every other
                             // prefix posts it to the payable accounts.
@@ -232,7 +232,7 @@ namespace BelneRa.BusinessModels
                                     //log for trntran
                                     string trntrnLoginQry =
                                         $@"Insert into LOG_ITEM_RATE_ADJUSTMENT_TRNTRAN([USER],STAMP,VCHRNO,CHALANNO,DIVISION,A_ACID,DRAMNT,CRAMNT,B_ACID,NARATION,TOACID,NARATION1,VoucherType,ChequeNo,ChequeDate,FCurrency,FCurAmount,CostCenter,MultiJournalSno,PhiscalID,SNO)
-                                                    values('{user}',getdate(),@VCHRNO,@CHALANNO,@DIVISION,@A_ACID,@DRAMNT,@CRAMNT,@B_ACID,@NARATION,@TOACID,@NARATION1,'{DnVoucher.VoucherPrefix}',@ChequeNo,@ChequeDate,@FCurrency,@FCurAmount,@CostCenter,@MultiJournalSno,@PhiscalID,@SNO) ";
+                                                    values('{user}',getdate(),@VCHRNO,@CHALANNO,@DIVISION,@A_ACID,@DRAMNT,@CRAMNT,@B_ACID,@NARATION,@TOACID,@NARATION1,'{TrnMain.VoucherPrefix}',@ChequeNo,@ChequeDate,@FCurrency,@FCurAmount,@CostCenter,@MultiJournalSno,@PhiscalID,@SNO) ";
 
                                     SaveConn.Execute(trntrnLoginQry, DnVoucher.TrntranList, SaveTran);
 

@@ -56,7 +56,7 @@ namespace BelneRa.BusinessModels
                     && !string.IsNullOrEmpty(Main.REFORDBILL))
                     || (conUser.systemsettings.IMPORTPOBILLMODE == 1 && Main.VoucherType == VoucherTypeEnum.Purchase
                     && Main.CNDN_MODE == (int)CNDN_MODE.GRN_TO_IMPORT_PURCHASE || (conUser.systemsettings.ENABLE_SOINTI == 1
-                    && Main.VoucherType == VoucherTypeEnum.Return) || (conUser.systemsettings.ENABLE_QUOTATTION_INSO !=
+                    && Main.VoucherType == VoucherTypeEnum.Return) || ((QuotationSOModeEnum)conUser.systemsettings.ENABLE_QUOTATTION_INSO !=
                     QuotationSOModeEnum.Disabled && Main.VoucherType == VoucherTypeEnum.QUOTATIONINSO)))
                 {
                     // Marks the referenced order as done (STATUS 10), but only when the condition
@@ -117,6 +117,8 @@ namespace BelneRa.BusinessModels
             if (string.IsNullOrEmpty(Vno)) { Vno = Main.VCHRNO; }
             if (string.IsNullOrEmpty(Div)) { Div = Main.DIVISION; }
             if (string.IsNullOrEmpty(fiscalid)) { fiscalid = Main.PhiscalID; }
+            // Without a conUser argument the class's own conUser is used.
+            conUser ??= this.conUser;
 
             using (var SqlCon = new SqlConnection(ConnStr))
             {
@@ -181,9 +183,8 @@ namespace BelneRa.BusinessModels
                     if (Mn.VoucherType == VoucherTypeEnum.DebitNote)
                     {
                         var Sqlquery = "SELECT JSONADDITIONALCOST,PIVCHRNO  FROM ADDITIONALCOST_JSON WHERE VCHRNO=@VCHRNO ";
-                        // The lookup uses Main.VCHRNO, not Vno, so the JSON comes from whichever
-                        // voucher is current on Main.
-                        var AdditionalCostJson = SqlCon.Query(Sqlquery, new { Main.VCHRNO }).FirstOrDefault();
+                        // The lookup is for the voucher being loaded (Mn), not the one on Main.
+                        var AdditionalCostJson = SqlCon.Query(Sqlquery, new { Mn.VCHRNO }).FirstOrDefault();
                         if (AdditionalCostJson != null)
                         {
                             Mn.AdditionalCostJson = AdditionalCostJson.JSONADDITIONALCOST;
@@ -196,8 +197,8 @@ namespace BelneRa.BusinessModels
                         item.Product = new Product() { MCODE = item.MCODE };
                         using (var sqlConn = new SqlConnection(ConnStr))
                         {
-                            // conUser defaults to null, yet it is dereferenced for every line.
-                            // Callers that have any lines must pass it.
+                            // conUser (the argument, or else the property) is dereferenced for
+                            // every line, so one of them must be set.
                             var rateGroupId = conUser.userProfile.RateGroupId;
                             if (rateGroupId > 0)
                             {
@@ -279,7 +280,7 @@ namespace BelneRa.BusinessModels
                             var EXRATE = SqlCon.Query<int>(sql, new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid }, null, true, null, null).FirstOrDefault();
                             Mn.EXRATE = EXRATE;
                         }
-                        Mn.IMPORTDETAILS = SqlCon.QueryFirstOrDefault<IMPORTDETAILS>(@"SELECT VCHRNO,DIVISION,PPNO as DOCUMENTNO,LCNO LCNUM,SUPPLIER,TAXABLEVALUE TAXABLE,NTAXABLEVALUE NOTAXABLE,VATVALUE VAT,NETVALUE NETAMOUNT,PHISCALID,STAMP,COMPANYID FROM PURMAIN_IMPORTDETAIL WHERE VCHRNO =@VCHRNO AND DIVISION=@DIVISION AND PHISCALID=@PHISCALID", new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid });
+                        Mn.IMPORTDETAILS = SqlCon.QueryFirstOrDefault<IMPORTDETAILS>(@"SELECT VCHRNO,DIVISION,PPNO as DOCUMENTNO,LCNO LCNUM,SUPPLIER,TAXABLEVALUE TAXABLE,NTAXABLEVALUE NONTAXABLE,VATVALUE VAT,NETVALUE NETAMOUNT,PHISCALID,STAMP,COMPANYID FROM PURMAIN_IMPORTDETAIL WHERE VCHRNO =@VCHRNO AND DIVISION=@DIVISION AND PHISCALID=@PHISCALID", new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid });
                     }
 
                     // Transport data is matched on VCHRNO and COMPANYID only. When no row exists,

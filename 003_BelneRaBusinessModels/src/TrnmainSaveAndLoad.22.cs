@@ -10,14 +10,8 @@ using System.Linq;
 
 namespace BelneRa.BusinessModels
 {
-    public class TrnmainSaveAndLoad: BaseDataAccess
+    public partial class TrnmainSaveAndLoad: BaseDataAccess
     {
-        #pragma warning disable CS0108 // Member hides inherited member; missing new keyword
-        internal TrnMainBaseModel Main;
-        #pragma warning restore CS0108 // Member hides inherited member; missing new keyword
-
-        public ConnectingUser conUser { get; set; }
-
         public TrnMainBaseModel LoadVoucherReferenceWise(string Vno = "", string Div = "", string fiscalid = "", string TableMain = "RMD_TRNMAIN", string TableProd = "RMD_TRNPROD", string TableProdSummary = "TRNPROD_SUMMARY", string TableTran = "RMD_TRNTRAN", string BARCODE = "", string REFBILL = "", ConnectingUser conUser = null)
         {
 
@@ -31,6 +25,8 @@ namespace BelneRa.BusinessModels
 
             if (string.IsNullOrEmpty(fiscalid))
                 fiscalid = Main.PhiscalID;
+            // Without a conUser argument the class's own conUser is used.
+            conUser ??= this.conUser;
             using (IDbConnection db = new SqlConnection(ConnStr))
             {
                 try
@@ -119,9 +115,8 @@ namespace BelneRa.BusinessModels
 
                         using (SqlConnection conn = new SqlConnection(ConnStr))
                         {
-                            // Needs conUser and its userProfile to be set; note that the conUser
-                            // parameter hides the property of the same name, and only the property
-                            // is read here.
+                            // Needs conUser (the argument, or else the property) and its
+                            // userProfile to be set.
                             var prategrpid = conUser.userProfile.RateGroupId;
                             // A rate group of zero or less keeps the MRP that was saved on the
                             // line.
@@ -203,7 +198,7 @@ namespace BelneRa.BusinessModels
                             Mn.EXRATE = exrate;
                         }
 
-                        Mn.IMPORTDETAILS = db.QueryFirstOrDefault<IMPORTDETAILS>("SELECT VCHRNO,DIVISION,PPNO as DOCUMENTNO,LCNO LCNUM,SUPPLIER,TAXABLEVALUE TAXABLE,NTAXABLEVALUE NOTAXABLE,VATVALUE VAT,NETVALUE NETAMOUNT,PHISCALID,STAMP,COMPANYID FROM PURMAIN_IMPORTDETAIL WHERE VCHRNO =@VCHRNO AND DIVISION=@DIVISION AND PHISCALID=@PHISCALID", new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid });
+                        Mn.IMPORTDETAILS = db.QueryFirstOrDefault<IMPORTDETAILS>("SELECT VCHRNO,DIVISION,PPNO as DOCUMENTNO,LCNO LCNUM,SUPPLIER,TAXABLEVALUE TAXABLE,NTAXABLEVALUE NONTAXABLE,VATVALUE VAT,NETVALUE NETAMOUNT,PHISCALID,STAMP,COMPANYID FROM PURMAIN_IMPORTDETAIL WHERE VCHRNO =@VCHRNO AND DIVISION=@DIVISION AND PHISCALID=@PHISCALID", new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid });
                     }
 
 

@@ -1,6 +1,5 @@
 using Dapper;
 using BelneRa.DataAccessLayer;
-using BelneRa.HelperModels;
 using BelneRa.Models;
 using System;
 using System.Collections.Generic;

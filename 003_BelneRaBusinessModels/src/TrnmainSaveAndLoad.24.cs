@@ -3,7 +3,6 @@ using BelneRa.DataAccessLayer;
 using BelneRa.Helper;
 using BelneRa.Helper.Interface;
 using BelneRa.Models;
-using BelneRa.Models.Masters;
 using BelneRa.Models.Masters.Billing;
 using Newtonsoft.Json;
 using System;
@@ -19,8 +18,6 @@ namespace BelneRa.BusinessModels
 {
 	public partial class TrnmainSaveAndLoad : BaseDataAccess
 	{
-		internal TrnMainBaseModel Main;
-		public ConnectingUser conUser { get; set; }
 
 		public void savePrimaryDiscount(IDbTransaction savetran, List<TrnProd> prodlist, ConnectingUser conUser)
 		{
@@ -33,6 +30,11 @@ namespace BelneRa.BusinessModels
 				decimal freeQty_Ratio = 0.0m;
 				foreach (var prod in prodlist)
 				{
+					// This line's own figures: its quantity (for the free-quantity ratio) and its
+					// primary discount.
+					primaryDiscount = prod?.Quantity ?? 0;
+					primaryPercentage = prod?.PrimaryDiscount ?? 0;
+					primaryDiscountRate = prod?.PrimaryDiscountRate ?? 0;
 					using (IDbConnection bdConnection = new System.Data.SqlClient.SqlConnection(ConnStr))
 					{
 						// A batch with no row in tblFreeStock gets a new row under the fixed "Free
@@ -97,9 +99,6 @@ namespace BelneRa.BusinessModels
 									   });
 							}
 						}
-						primaryDiscount = prod?.Quantity ?? 0;
-						primaryPercentage = prod?.PrimaryDiscount ?? 0;
-						primaryDiscountRate = prod?.PrimaryDiscountRate ?? 0;
 					}
 				}
 
@@ -148,7 +147,7 @@ namespace BelneRa.BusinessModels
 										item.MCODE,
 										WH = item.WAREHOUSE,
 										item.PhiscalID,
-										item.BatchID
+										BatchID = item.BATCHID
 
 									},
 									transaction);
@@ -178,7 +177,7 @@ namespace BelneRa.BusinessModels
 			string[] responseResult = await billingHelper.SaveInventoryAsync(Main);
 			return new FunctionResponse
 			{
-				status = "error",
+				status = responseResult[0],
 				result = "\n" + ((responseResult[1] == null) ? "" : (responseResult[1] + "\n"))
 			};
 		}
@@ -460,8 +459,8 @@ namespace BelneRa.BusinessModels
 			int IsCalnevioDMS = conn.ExecuteScalar<int>($"Select ISNULL(IsCalnevioDMS,0) From Setting", null, tran);
 			int IsNordeTorDMS = conn.ExecuteScalar<int>($"Select ISNULL(IsNordeTorDMS,0) From Setting", null, tran);
 			string additionalWhereClause = string.Empty;
-			// The MRP filter is dropped only when both settings equal 1.
-			if (IsCalnevioDMS != 1 || IsNordeTorDMS != 1)
+			// The MRP filter is dropped when either DMS setting equals 1.
+			if (IsCalnevioDMS != 1 && IsNordeTorDMS != 1)
 			{
 				additionalWhereClause = " AND B.MRP > 0";
 			}
@@ -486,8 +485,10 @@ namespace BelneRa.BusinessModels
 
 		}
 
-		private void HandleOutOfStockItem(IDbConnection conn, IDbTransaction tran, TrnProd item, ref StringBuilder message, ref bool showMessage, ref int sn)
+		private void HandleOutOfStockItem(IDbConnection conn, IDbTransaction tran, TrnProd item, ref StringBuilder message, ref bool showMessage, ref int sn, decimal? remainingQty = null)
 		{
+			// The uncovered quantity: the whole line unless the batches covered part of it.
+			decimal shortQty = remainingQty ?? item.ALTERNATEQUANTIY;
 			// Delete existing remaining stock details for the item
 			conn.Execute($"DELETE FROM RMD_ORDERPROD_REMSTOCKDETAILS WHERE VCHRNO = @VCHRNO AND MCODE = @MCODE",
 				new { VCHRNO = item.VCHRNO, MCODE = item.MCODE }, tran);
@@ -505,14 +506,14 @@ namespace BelneRa.BusinessModels
 					COMPANYID = item.COMPANYID,
 					MCODE = item.MCODE,
 					BATCH = item.BATCH,
-					REMAINING_ORDER_STOCK = item.ALTERNATEQUANTIY
+					REMAINING_ORDER_STOCK = shortQty
 				}, tran);
 
 			// Append message for out-of-stock item
 			showMessage = true;
 			// sn numbers the entries in the combined message and is passed by ref so numbering
 			// continues across items.
-			message.Append($"{sn}) {item.ALTERNATEQUANTIY} stock currently unavailable for {item.ITEMDESC}, ");
+			message.Append($"{sn}) {shortQty} stock currently unavailable for {item.ITEMDESC}, ");
 			sn++;
 		}
 

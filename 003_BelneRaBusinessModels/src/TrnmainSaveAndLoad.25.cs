@@ -32,8 +32,8 @@ namespace BelneRa.BusinessModels
 
             decimal qty = item.ALTERNATEQUANTIY;
 
-            // Rows with BATCH "N/A" never get a line of their own.
-            var consums = stockSummary.Where(x => x.BATCH != "N/A");
+            // Only this item's batches are used; rows with BATCH "N/A" never get a line of their own.
+            var consums = stockSummary.Where(x => x.BATCH != "N/A" && x.MCODE == item.MCODE);
             foreach (var cosm in consums)
             {
                 // Takes no more than the batch holds, e.g. 10 wanted from batches of 4 and 8 gives
@@ -77,7 +77,7 @@ namespace BelneRa.BusinessModels
             // whole quantity when no batch row remains.
             if(qty > 0)
             {
-                HandleOutOfStockItem(conn, tran, item, ref message, ref showMessage, ref sn);
+                HandleOutOfStockItem(conn, tran, item, ref message, ref showMessage, ref sn, qty);
             }
         } // End of HandleInStockItem
         #endregion

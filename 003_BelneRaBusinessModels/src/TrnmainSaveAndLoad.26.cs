@@ -12,10 +12,8 @@ using BelneRa.Models.Models;
 
 namespace BelneRa.BusinessModels
 {
-    public class TrnmainSaveAndLoad : BaseDataAccess
+    public partial class TrnmainSaveAndLoad : BaseDataAccess
     {
-        internal TrnMainBaseModel Main;
-        public ConnectingUser conUser { get; set; }
 
         public bool SaveBatchToBatchPriceMaster_Pdilite(IDbTransaction savetran, IEnumerable<TrnProd> prodlist, ConnectingUser conUser, string parac)
         {
@@ -371,9 +369,8 @@ VALUES(@MCODE,@BATCHCODE,@MRP,@LSP,@SELLRATEBEFORETAX,@STATUS,@STAMP,@CreateBy,@
                                     if (!string.IsNullOrEmpty(itemadditionalbatchwisetaxqry))
                                     {
                                         // The query's @cgst, @sgst, @igst and @price_id values are
-                                        // taken from the result row item, not from the parameters
-                                        // built above.
-                                        await _sqlCon.ExecuteAsync(itemadditionalbatchwisetaxqry, item);
+                                        // the ones added to the parameters above for this row.
+                                        await _sqlCon.ExecuteAsync(itemadditionalbatchwisetaxqry, parameters);
                                     }
 
                                 }
@@ -392,7 +389,7 @@ VALUES(@MCODE,@BATCHCODE,@MRP,@LSP,@SELLRATEBEFORETAX,@STATUS,@STAMP,@CreateBy,@
                                     }   
                                     if (!string.IsNullOrEmpty(itemadditionalbatchwisetaxqry))
                                     {
-                                        await _sqlCon.ExecuteAsync(itemadditionalbatchwisetaxqry, item);
+                                        await _sqlCon.ExecuteAsync(itemadditionalbatchwisetaxqry, parameters);
                                     }
                                 }
                                

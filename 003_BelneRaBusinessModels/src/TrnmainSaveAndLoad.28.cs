@@ -1,17 +1,14 @@
 using Dapper;
-using Dapper.Contrib.Extensions;
 using BelneRa.Core;
 using BelneRa.DataAccessLayer;
 using BelneRa.Helper;
 using BelneRa.Models;
-using BelneRa.Models.Tax;
 using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
-using static BelneRa.Helper.ListCounter;
 
 namespace BelneRa.BusinessModels
 {
@@ -115,10 +112,8 @@ namespace BelneRa.BusinessModels
             try
             {
                 string userconnection = conUser.userConnectionString;
-                // TRNUSER is set on Main, while the update below binds values from the main
-                // argument, so this assignment reaches the row only when both refer to the same
-                // object.
-                Main.TRNUSER = conUser.user;
+                // TRNUSER is set on the main argument, whose values the update below binds.
+                main.TRNUSER = conUser.user;
                 using (IDbConnection con = new SqlConnection(userconnection))
                 {
                     con.Open();

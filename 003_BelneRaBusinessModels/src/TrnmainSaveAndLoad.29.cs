@@ -342,7 +342,7 @@ namespace BelneRa.BusinessModels
             set { _RECEIPES = value; OnPropertyChanged("RECEIPES"); }
         }
 
-        public object SELECTEDITEM { get; set; }
+        public dynamic SELECTEDITEM { get; set; }
 
         public List<PriceRate> PClist { get; set; }
         public Rates ProductRates { get; set; }
@@ -403,7 +403,6 @@ namespace BelneRa.BusinessModels
             get { return _W_MRP; }
             set { _W_MRP = value; }
         }
-        public decimal FREEQTY { get; set; }
     }
     /// <summary>
     /// Row-level quantity detail per batch, barcode and warehouse. REALQTY holds the outward

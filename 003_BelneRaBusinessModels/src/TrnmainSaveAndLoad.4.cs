@@ -1,6 +1,5 @@
 using BelneRa.DataAccessLayer;
 using BelneRa.Models;
-using BelneRa.Models.BusinessModels;
 using BelneRa.Models.Models;
 using System;
 using System.Collections.ObjectModel;
@@ -166,9 +165,8 @@ namespace BelneRa.BusinessModels
             }
             catch (Exception ex)
             {
-                // Failures are reported through result as a message string instead of a
-                // TrnMainBaseModel, so callers must check the type of result.
-                return new FunctionResponse() { status = "ok", result = ex.Message };
+                // Failures come back as status "error" with the message as result.
+                return new FunctionResponse() { status = "error", result = ex.Message };
             }
 
 

@@ -25,7 +25,7 @@ namespace BelneRa.BusinessModels
             {
                 // Runs before any insert so that every line carries the header STAMP and a JSON
                 // snapshot of its ProductRates in DEFAULTPRICES.
-                Main.ProdList.ToList().ForEach(z =>
+                Main.ProdList?.ToList().ForEach(z =>
                 {
                     z.STAMP = Main.STAMP;
                     z.DEFAULTPRICES = JsonConvert.SerializeObject(z.ProductRates);

@@ -76,7 +76,9 @@ public partial class TrnmainSaveAndLoad : BaseDataAccess
                         foreach (var p in z.ProductDetails) p.MCODE = z.MCODE;
                         var qstringProdDetails =
                             "INSERT INTO Prod_detail(MCODE,ColorGroup,VoulumeGroup,SizeGroup) VALUES(@Mcode, @ColorGroup, @VolumeGrouop, @SizeGrouop)";
-                        SaveCon.Execute(qstringProdDetails, z.ProductDetails, SaveTran);
+                        // The SQL's group names take the detail's colour and volume; size is the
+                        // volume, as the barcode detail stores it (SIZE = Volume).
+                        SaveCon.Execute(qstringProdDetails, z.ProductDetails.Select(p => new { p.MCODE, ColorGroup = p.color, VolumeGrouop = p.Volume, SizeGrouop = p.Volume }), SaveTran);
                     }
 
                 foreach (var p in Main.ProdList)

@@ -11,12 +11,8 @@ using System.Threading.Tasks;
 
 namespace BelneRa.BusinessModels
 {
-    public class TrnmainSaveAndLoad : BaseDataAccess
+    public partial class TrnmainSaveAndLoad : BaseDataAccess
     {
-        internal TrnMainBaseModel Main;
-
-        public ConnectingUser conUser { get; set; }
-
         /// <summary>
         /// Creates or updates one BATCHPRICE_MASTER row for each line, inside the caller's
         /// transaction. Lines are handled in order, so an exception on one line leaves the earlier
@@ -261,7 +257,7 @@ VALUES(@MCODE,@BATCHCODE,@MRP,@LSP,@SELLRATEBEFORETAX,@STATUS,@STAMP,@CreateBy,@
             {
                 // Every detail line is stamped with the voucher's STAMP so the whole voucher
                 // shares one timestamp.
-                Main.DetailProdList.ToList().ForEach(z => z.STAMP = Main.STAMP);
+                Main.DetailProdList?.ToList().ForEach(z => z.STAMP = Main.STAMP);
                 if (Main.DetailProdList == null || Main.DetailProdList.Count == 0)
                 {
                     throw new Exception("There is no product list found");
@@ -308,7 +304,7 @@ VALUES(@MCODE,@BATCHCODE,@MRP,@LSP,@SELLRATEBEFORETAX,@STATUS,@STAMP,@CreateBy,@
         {
             try
             {
-                Main.ProdListWithDetailInfo.ToList().ForEach(z => z.STAMP = Main.STAMP);
+                Main.ProdListWithDetailInfo?.ToList().ForEach(z => z.STAMP = Main.STAMP);
                 if (Main.ProdListWithDetailInfo == null || Main.ProdListWithDetailInfo.Count == 0)
                 {
                     throw new Exception("There is no product list found");

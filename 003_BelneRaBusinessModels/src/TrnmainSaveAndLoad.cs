@@ -170,9 +170,14 @@ namespace BelneRa.BusinessModels
 
         public ConnectingUser conUser { get; set; }
 
-        public TrnmainSaveAndLoad(TrnMainBaseModel ModelObject) : base()
+        /// <summary>
+        /// The connecting user is handed on as the other public methods take it; LoadVoucher and
+        /// the table resolver read it from conUser.
+        /// </summary>
+        public TrnmainSaveAndLoad(TrnMainBaseModel ModelObject, ConnectingUser conUser = null) : base()
         {
             Main = ModelObject;
+            this.conUser = conUser;
         }
         /// <summary>
         /// With this constructor Main stays null until TrnMain is assigned.
@@ -180,6 +185,10 @@ namespace BelneRa.BusinessModels
         public TrnmainSaveAndLoad() : base()
         {
 
+        }
+        public TrnmainSaveAndLoad(ConnectingUser conUser) : this()
+        {
+            this.conUser = conUser;
         }
         #region Get VoucherNo
         /// <summary>
@@ -215,7 +224,9 @@ namespace BelneRa.BusinessModels
                     Main.VCHRNO = vchrno;
                     Main.CHALANNO = cno;
                     Main.VNUM = vnum;
-
+                    // The lookup only reads the counter, but it creates the series' first row;
+                    // committing keeps that row for the save to advance.
+                    transaction.Commit();
                 }
                 return new FunctionResponse()
                 {
@@ -293,6 +304,91 @@ namespace BelneRa.BusinessModels
             return await Task.Run(() => SaveData(extraCondition, conUser));
         }
 
+        /// <summary>
+        /// The voucher save. GetTablesForSave picks the tables for Main's voucher type and sets
+        /// the DoSave flags; then, in one transaction on ConnStr, the header is written and each
+        /// saver whose flag is on runs, the bill sequence of a new voucher advances, and the
+        /// transaction commits. Any failure rolls the whole voucher back and is returned as
+        /// status "error". Without a conUser argument the class's conUser is used.
+        /// </summary>
+        public FunctionResponse SaveData(string extraCondition = "", ConnectingUser conUser = null)
+        {
+            try
+            {
+                conUser = conUser ?? this.conUser;
+                TransactionTableResolver.GetTablesForSave(this, out string MainTable, out string ProdTable, out string TranTable, extraCondition);
+                using (SqlConnection saveCon = new SqlConnection(ConnStr))
+                {
+                    saveCon.Open();
+                    using (SqlTransaction saveTran = saveCon.BeginTransaction())
+                    {
+                        try
+                        {
+                            // The header goes first: it sets Main.STAMP, which every later row
+                            // carries.
+                            if (!SaveTrnmainToDatabase(saveCon, saveTran, MainTable, conUser))
+                            {
+                                saveTran.Rollback();
+                                return new FunctionResponse { status = "error", result = "Voucher is not saved" };
+                            }
+                            if (DoSaveProd)
+                            {
+                                // The batch writer sets the BATCHID that the line insert binds.
+                                if (Main.Mode?.ToUpper() == "EDIT")
+                                    SaveBatchToBatchPriceMasterINEDITMODE(saveTran, Main.ProdList, conUser, Main.PARAC);
+                                else
+                                    SaveBatchToBatchPriceMaster(saveTran, Main.ProdList, conUser, Main.PARAC);
+                                var prodResponse = SaveTrnprodToDatabase(saveCon, saveTran, ProdTable, conUser);
+                                if (prodResponse.status != "ok")
+                                {
+                                    saveTran.Rollback();
+                                    return prodResponse;
+                                }
+                            }
+                            if (DoSaveProdSummary)
+                                SaveProdSummaryToDatabase(saveCon, saveTran, TransactionTableResolver.GetPrimaryProdSummary(Main.VoucherType), conUser);
+                            if (DoSaveTran)
+                                SaveTrantranToDatabase(saveCon, saveTran, TranTable, conUser);
+                            if (DoSaveRmdJournal)
+                                SaveRMDJournalToDatabase(saveCon, saveTran, TranTable);
+                            if (_DoSaveBarcode)
+                                SaveBarcodeToDatabase(saveCon, saveTran, BcodeList);
+                            // The division rates copy the item rates, so they follow the item
+                            // update.
+                            if (DoSaveUpdateinMenuitem)
+                                SavePurchaseInfoinMenuitem(saveCon, saveTran, ProdTable);
+                            if (DoSaveDivisionWiseRate)
+                                UpdateDivisioWiseRate(saveCon, saveTran, ProdTable);
+                            if (DoSaveNonInventoryCost)
+                                UpdateNONINVENTORYCOST(saveCon, saveTran, ProdTable);
+                            if (DoSavePaymenMode)
+                            {
+                                SaveTenderInformaitonToDataBase(saveCon, saveTran);
+                                SaveBillPendingInformaitonToDataBase(saveCon, saveTran);
+                            }
+                            if (DoUpdateVoucherStatus)
+                                UpdateVoucherStatusToDatabase(ConnStr, Main.VoucherStatus);
+                            // An edited voucher keeps its number; a new one uses up the number
+                            // that getVoucherNo read.
+                            if (Main.Mode?.ToUpper() != "EDIT")
+                                new GeneralBusinessMethods().updateBillSequencesNew(saveTran, Main.VoucherPrefix, Main.DIVISION, Main.PhiscalID);
+                            saveTran.Commit();
+                            return new FunctionResponse { status = "ok", result = new { Main.VCHRNO, Main.DIVISION, Main.PhiscalID }, RefNo = Main.VCHRNO };
+                        }
+                        catch (Exception)
+                        {
+                            saveTran.Rollback();
+                            throw;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                return new FunctionResponse { status = "error", result = GlobalClass.GetRootException(ex).Message, Ex = ex };
+            }
+        }
+
         //Delete Transaction
         public FunctionResponse DeleteSaveTransaction(FunctionRequest<BillInfo> receivedObj, ConnectingUser connectingUser)
         {
@@ -306,11 +402,9 @@ namespace BelneRa.BusinessModels
                 // here and comes back through the catch as an "error" response.
                 var vtype = GlobalClass.GetVoucherType(obj.VCHRNO.Substring(0, 2));
 
-                // The table names come from this.conUser, not from the connectingUser argument.
-                // conUser should be set before calling.
-                var trnMain = TransactionTableResolver.GetPrimaryMain(vtype, this.conUser);
-                var trnProd = TransactionTableResolver.GetPrimaryProd(vtype, this.conUser);
-                var trnTran = TransactionTableResolver.GetPrimaryTran(vtype, this.conUser);
+                var trnMain = TransactionTableResolver.GetPrimaryMain(vtype, connectingUser);
+                var trnProd = TransactionTableResolver.GetPrimaryProd(vtype, connectingUser);
+                var trnTran = TransactionTableResolver.GetPrimaryTran(vtype, connectingUser);
 
                 using (var conn = new SqlConnection(ConnStr))
                 {
@@ -456,11 +550,11 @@ EDITSTAMP) SELECT  VCHRNO, DIVISION, CHALANNO, TRNDATE, BSDATE, TRNTIME, TOTAMNT
                         // null for any other type, and reading VCHRNO then throws into the catch,
                         // which rolls back.
                         dymParam.Add("@VCHRNO", (data as BillInfo).VCHRNO);
-                        dymParam.Add("@PHISCALID", conUser.phiscalyear);
+                        dymParam.Add("@PHISCALID", conUser.userProfile.PhiscalYearInfo.PhiscalID);
                         // A null division or company code is sent as an empty string, so the
                         // parameter is never DBNull.
-                        dymParam.Add("@DIVISION", conUser.division == null ? "" : conUser.division);
-                        dymParam.Add("@Company", conUser.cocode == null ? "" : conUser.cocode);
+                        dymParam.Add("@DIVISION", conUser.userProfile.userDivision == null ? "" : conUser.userProfile.userDivision);
+                        dymParam.Add("@Company", conUser.userProfile.CompanyInfo.COMPANYID == null ? "" : conUser.userProfile.CompanyInfo.COMPANYID);
 
 
 
@@ -475,9 +569,9 @@ EDITSTAMP) SELECT  VCHRNO, DIVISION, CHALANNO, TRNDATE, BSDATE, TRNTIME, TOTAMNT
                                 result = result.Info
                             };
 
-                        var trntri = TransactionTableResolver.GetPrimaryTran(vType, this.conUser);
-                        var trnProd = TransactionTableResolver.GetPrimaryProd(vType, this.conUser);
-                        var trnMain = TransactionTableResolver.GetPrimaryMain(vType, this.conUser);
+                        var trntri = TransactionTableResolver.GetPrimaryTran(vType, conUser);
+                        var trnProd = TransactionTableResolver.GetPrimaryProd(vType, conUser);
+                        var trnMain = TransactionTableResolver.GetPrimaryMain(vType, conUser);
 
                         transaction.Commit();
 
@@ -513,7 +607,7 @@ EDITSTAMP) SELECT  VCHRNO, DIVISION, CHALANNO, TRNDATE, BSDATE, TRNTIME, TOTAMNT
             {
                 // Check Sales Right
                 case VoucherTypeEnum.Sales:
-                    result = CHeckMenuRight(connectingUser, Right);
+                    result = new SalesCalculation(Main).getMenuRight("Sales", Right, connectingUser);
                     break;
                 case VoucherTypeEnum.DeliveryNote:
                     break;

@@ -1,6 +1,5 @@
 using Dapper;
 using Newtonsoft.Json;
-using Dapper.Contrib.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;

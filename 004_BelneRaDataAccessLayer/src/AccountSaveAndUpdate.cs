@@ -624,7 +624,7 @@ namespace BelneRa.DataAccessLayer
             }
             catch (Exception ex)
             {
-                VELLENOErrorHandler.OnErrorCaught(new VellenoExceptionArgs("CheckAccountInTransaction", ex.Message, ex), null);
+                VELLENOErrorHandler.OnErrorCaught(new VellenoExceptionArgs("HasChildren", ex.Message, ex), null);
 
                 return false;
             }

@@ -17,6 +17,8 @@ namespace BelneRa.DataAccessLayer
 
         protected string ConnStr;
         public string ConnString { set => ConnStr = value; }
+        // SQL text that derived data-access classes set and then run (PurchaseInvoiceDataAccess, PurchaseOrderDataAccess).
+        protected string Sql;
 
         public BaseDataAccess(IInitialDal initialDal)
         {
@@ -24,7 +26,7 @@ namespace BelneRa.DataAccessLayer
         }
         public BaseDataAccess()
         {
-
+            ConnStr = ConnectionDbInfo.ConnectionString;
         }
         public TDivision GetDivision(string Initial)
         {
@@ -648,7 +650,7 @@ namespace BelneRa.DataAccessLayer
 
                     var kvType = item.Value;
 
-                    if (kvType.GetType() == typeof(int) || kvType.GetType() == typeof(int) || kvType.GetType() == typeof(float) || kvType.GetType() == typeof(double))
+                    if (kvType.GetType() == typeof(int) || kvType.GetType() == typeof(long) || kvType.GetType() == typeof(float) || kvType.GetType() == typeof(double))
                     {
                         WhereClause += QuoteIdentifier(item.Key) + "=" + item.Value;
                     }
@@ -751,7 +753,8 @@ namespace BelneRa.DataAccessLayer
                         {
                             NAME = "DefaultDeliveryWarehouse",
                             ISDEFAULT = false,
-                            ISVIRTUAL = 1
+                            ISVIRTUAL = 1,
+                            ISDELWARE = 1
                         };
                         conn.Execute("INSERT INTO RMD_WAREHOUSE(NAME,ADDRESS,PHONE,REMARKS,ISDEFAULT,IsAdjustment,AdjustmentAcc,ISVIRTUAL,VIRTUAL_PARENT,DIVISION,ISDELWARE,WID) VALUES(@NAME,@ADDRESS,@PHONE,@REMARKS,@ISDEFAULT,@IsAdjustment,@AdjustmentAcc,@ISVIRTUAL,@VIRTUAL_PARENT,@DIVISION,@ISDELWARE,@WID)",wh);
                     }

@@ -53,7 +53,7 @@ public class GeneralMethods
 
     /// <summary>
     /// Falls back to today when the series has no row for this voucher name, division and fiscal
-    /// id, so callers always get a date.
+    /// id, or no date in it, so callers always get a date.
     /// </summary>
     public static DateTime GetLastEntryDate(string prefix, string division, string phiscalid)
     {
@@ -62,7 +62,7 @@ public class GeneralMethods
             string query = @"SELECT LastTransactionDate from RMD_SEQUENCES WHERE VNAME = @vname AND DIVISION = @division AND PHISCALID = @phiscalid";
             object date = connection.ExecuteScalar(query, new { vname = GlobalClass.getVname(prefix), division, phiscalid });
 
-            if (date == null)
+            if (date == null || date == DBNull.Value)
             {
                 return DateTime.Today;
             }

@@ -361,12 +361,10 @@ ALTER TABLE RMD_TRNPROD_STATUS ADD EndTime VARCHAR(10)");
                 {
                     cnn.Open();
                     // Adds the column with the given default, filling existing rows, only if it is
-                    // absent, then reads the first row's value. The length argument is not
-                    // forwarded, so string columns are always varchar(20). Any failure returns
-                    // null.
+                    // absent, then reads the first row's value. Any failure returns null.
                     string sql = @"If not exists(select * from syscolumns where name='" + ColumnName
                         + "' and id=(select id from sysobjects where name ='" + TableName + "')) alter table " + TableName + " add " + ColumnName
-                        + " " + GetDataType(dataType) + " Default "
+                        + " " + GetDataType(dataType, length) + " Default "
                         + defValue + " with values";
 
                     var result = cnn.Execute(sql);
@@ -454,7 +452,26 @@ ALTER TABLE RMD_TRNPROD_STATUS ADD EndTime VARCHAR(10)");
                 * 5 / Convert.ToInt32(1.ToString().PadRight(Precision + 1, '0'));
         }
 
-        public static Exception GetRootException(Exception ex)
+        /// <summary>
+        /// The Dapper parameters of a model row: one per readable property of a simple type
+        /// (text, number, date, flag), named like the property. Tree and view members marked
+        /// IgnoreProperty(true) and object-valued members such as Parent are left out.
+        /// </summary>
+        public static DynamicParameters GetParamters(object model)
+        {
+            var param = new DynamicParameters();
+            foreach (var p in model.GetType().GetProperties())
+            {
+                if (!p.CanRead || p.GetIndexParameters().Length > 0 || p.GetCustomAttribute<IgnorePropertyAttribute>()?.IgnoreProperty == true)
+                    continue;
+                var t = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
+                if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime) || t == typeof(Guid))
+                    param.Add(p.Name, p.GetValue(model));
+            }
+            return param;
+        }
+
+        public static Exception GetRootException(this Exception ex)
         {
             // Follows InnerException to the innermost one; ex must not be null.
             while (ex.InnerException != null)

@@ -69,7 +69,7 @@ values(@ScheduleName,@ScheduleId,@DateStart,@DateEnd,@DayOfWeek,@TimeStart,@Time
                     connection.Execute(sqlStr, saveObj.data);
                 }
 
-                return new FunctionResponse() { status = "Ok", result = "Scheme Saved" };
+                return new FunctionResponse() { status = "ok", result = "Scheme Saved" };
             }
             catch (Exception ex)
             {
@@ -138,9 +138,7 @@ values(@ScheduleName,@ScheduleId,@DateStart,@DateEnd,@DayOfWeek,@TimeStart,@Time
                     // On an empty table ISNULL turns MAX into 0, so the first schedule gets number
                     // 1; with ids 1, 2 and 7 the next is 8.
                     string sqlStr = "select ISNULL(MAX(DisID), 0) + 1 from Discount_Scheme";
-                    // Convert.ToInt16 throws above 32767, and the catch then returns null instead
-                    // of a number.
-                    int id = Convert.ToInt16(connection.ExecuteScalar(sqlStr));
+                    int id = Convert.ToInt32(connection.ExecuteScalar(sqlStr));
                     return id.ToString();
                 }
             }

@@ -64,8 +64,8 @@ namespace BelneRa.DataAccessLayer
         {
             using (SqlConnection conn = new SqlConnection(ConnectionDbInfo.ConnectionString))
             {
-                 conn.Execute("select DESCA from MENUITEM where MCODE=@MCODE", new { MCODE });
-                return new FunctionResponse() { status = "ok" };
+                 string DESCA = conn.ExecuteScalar<string>("select DESCA from MENUITEM where MCODE=@MCODE", new { MCODE });
+                return new FunctionResponse() { status = "ok", result = DESCA };
             }
         }
         public FunctionResponse ATreePropertyChange(dynamic selectedacc)
@@ -135,6 +135,7 @@ namespace BelneRa.DataAccessLayer
                 try
                 {
                     string query = "delete from Discount_Rate where DisID="+DisID;
+                    conn.Execute(query);
                     return new FunctionResponse()
                     {
                         status = "ok"
@@ -1082,7 +1083,7 @@ where IsIndividual=1 and A.SchemeType='SchemeDiscount' order by DateEnd desc";
             {
                 string strSQl = "select dr.*,mg.DESCA DESCA_MGROUP,P.DESCA DESCA_PARENT,I.DESCA DESCA_ITEM,I.PARENT PARENT  from Discount_Rate dr " +
                                                     " LEFT join menuitem mg on dr.Mgroup=mg.MCODE LEFT JOIN MENUITEM P ON dr.Parent=P.MCODE LEFT JOIN MENUITEM I ON I.MCODE=dr.Mcode where DisID=" + schemeId;
-                var query = conn.Execute(strSQl);
+                var query = conn.Query<TDiscount_Rate>(strSQl);
                 return new FunctionResponse()
                 {
                     status = "ok",

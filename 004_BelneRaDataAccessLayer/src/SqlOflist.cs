@@ -50,7 +50,7 @@ namespace BelneRa.DataAccessLayer
 
                         if (dt != null)
                         {
-                            str = (string)dt;
+                            str = (string)dt.query;
                             // Runs the stored query once as a check; Last throws on an empty
                             // result, so a query returning no rows is treated as unusable and the
                             // default is used instead.

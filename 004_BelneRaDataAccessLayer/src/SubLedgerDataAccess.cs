@@ -34,14 +34,13 @@ namespace BelneRa.DataAccessLayer
                         {
                             cmd.Transaction = trns;
 
-                            // This log entry records subledgerObj.ACID before it is rebuilt below,
-                            // so it holds the value passed in, not the stored "SL" + SERIAL id.
-                            ActivityLog.SetUserActivityLog(GlobalClass.CurUser.UNAME, trns, Session.SessionId, "SUBLEDGER ",
-                                "NEW", "", subledgerObj.ACID);
-
                             // For example, SERIAL 12 gives ACID "SL12"; ACCODE is also set from
                             // SERIAL in the insert.
                             subledgerObj.ACID = "SL" + subledgerObj.SERIAL;
+
+                            // The log entry records the stored "SL" + SERIAL id.
+                            ActivityLog.SetUserActivityLog(GlobalClass.CurUser.UNAME, trns, Session.SessionId, "SUBLEDGER ",
+                                "NEW", "", subledgerObj.ACID);
 
                             cmd.CommandText = @"INSERT INTO RMD_SUBLEDGER(SERIAL,ACID,ACNAME,TYPE,ACCODE) 
                                                         VALUES(@SERIAL,@ACID,@ACNAME,'A',@SERIAL)";

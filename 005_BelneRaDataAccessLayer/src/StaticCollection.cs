@@ -112,7 +112,7 @@ namespace BelneRa.DataAccessLayer
             {
                 if (_UserRights == null)
                 {
-                    RefreshUserList();
+                    RefreshUserRights();
                 }
                 return _UserRights;
             }
@@ -907,7 +907,7 @@ namespace BelneRa.DataAccessLayer
 
         public static void RefreshMenuList(SqlConnection conn)
         {
-            _MenuList = conn.Query<IFormMenu>("SELECT MENUNAME, PARENT, IMAGEPATH, FORMPATH, SHORTCUTKEY, DATACONTEXT, [NEW], [EDIT], [DELETE], [PRINT], [EXPORT], MENUINDEX FROM MENU").ToList();
+            _MenuList = conn.Query<FormMenu>("SELECT MENUNAME, PARENT, IMAGEPATH, FORMPATH, SHORTCUTKEY, DATACONTEXT, [NEW], [EDIT], [DELETE], [PRINT], [EXPORT], MENUINDEX FROM MENU").ToList<IFormMenu>();
         }
 
         public static void RefreshBillMenuList()
@@ -920,7 +920,7 @@ namespace BelneRa.DataAccessLayer
 
         public static void RefreshBillMenuList(SqlConnection conn)
         {
-            _BillMenuList = conn.Query<IFormMenu>("SELECT MENUNAME, PARENT, IMAGEPATH, FORMPATH, SHORTCUTKEY, DATACONTEXT, [NEW], [EDIT], [DELETE], [PRINT], [EXPORT] FROM BILLINGMENU").ToList();
+            _BillMenuList = conn.Query<FormMenu>("SELECT MENUNAME, PARENT, IMAGEPATH, FORMPATH, SHORTCUTKEY, DATACONTEXT, [NEW], [EDIT], [DELETE], [PRINT], [EXPORT] FROM BILLINGMENU").ToList<IFormMenu>();
         }
 
         public static void RefreshBrandList()
@@ -1283,6 +1283,17 @@ namespace BelneRa.DataAccessLayer
         }
 
         /// <summary>
+        /// Loads the menu rights (TBLUSERRIGHTS rows) behind UserRights.
+        /// </summary>
+        public static void RefreshUserRights()
+        {
+            using (SqlConnection Con = new SqlConnection(ConnectionDbInfo.ConnectionString))
+            {
+                _UserRights = Con.Query<MenuRight>("SELECT * FROM TBLUSERRIGHTS").ToList();
+            }
+        }
+
+        /// <summary>
         /// Loaded only through ForexList or a direct call. No batch refresh includes it.
         /// </summary>
         public static void RefreshForexList()
@@ -1295,6 +1306,7 @@ namespace BelneRa.DataAccessLayer
 
         private static void RefreshSchedule()
         {
+            _ScheduleList = new ScheduleDataAccess().GetScheduleList()?.ToList();
         }
 
         /// <summary>

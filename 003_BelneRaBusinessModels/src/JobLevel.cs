@@ -1,0 +1,10 @@
+namespace BelneRa.BusinessModels
+{
+    /// <summary>
+    /// One JobLevel row, read by its level id.
+    /// </summary>
+    public class JobLevel
+    {
+        public string LEVELID { get; set; }
+    }
+}

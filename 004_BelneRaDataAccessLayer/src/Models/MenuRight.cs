@@ -1,0 +1,10 @@
+namespace BelneRa.Models
+{
+    /// <summary>
+    /// A TBLUSERRIGHTS row: a right granted on the menu named MID.
+    /// </summary>
+    public class MenuRight : BaseModel
+    {
+        public string MID { get; set; }
+    }
+}

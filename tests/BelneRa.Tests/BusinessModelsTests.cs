@@ -1,0 +1,397 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using BelneRa.BusinessModels;
+using BelneRa.DataAccessLayer;
+using BelneRa.Models;
+using Xunit;
+
+namespace BelneRa.Tests
+{
+    public partial class BusinessModelsTests
+    {
+        // Bills are built here as a caller builds them: settings and user on a ConnectingUser,
+        // lines with their menu item and an (empty) manual discount.
+        private static SystemSettings Settings() => new SystemSettings
+        {
+            SalesAc = "SALES",
+            Vat_Sales = "VAT-SALES",
+            RoundOffAc = "ROUNDOFF",
+            PurchaseAc = "PURCHASE",
+            Vat_Purchase = "VAT-PURCHASE",
+            VATRate = 0.13m,
+            ServiceTaxRate = 0.1m,
+        };
+
+        private static ConnectingUser User(SystemSettings settings = null, params string[] rights) => new ConnectingUser
+        {
+            systemsettings = settings ?? Settings(),
+            userProfile = new UserProfile
+            {
+                CompanyInfo = new Company(),
+                PhiscalYearInfo = new FiscalYear { PhiscalID = "80/81" },
+                userWarehouse = "Main Warehouse",
+                userRights = rights.Select(r => new userRight { right = r, value = "1" }).ToList(),
+            },
+        };
+
+        private static TrnProd Line(string mcode, decimal qty, decimal rate, byte isVat = 1, byte serviceCharge = 0) => new TrnProd
+        {
+            MCODE = mcode,
+            ITEMDESC = "Item " + mcode,
+            Quantity = qty,
+            RealQty = qty,
+            RATE = rate,
+            ALTRATE = rate,
+            ALTCONFACTOR = 1,
+            UNIT = "PCS",
+            ALTUNIT = "PCS",
+            WAREHOUSE = "Main Warehouse",
+            ISVAT = isVat,
+            ISSERVICECHARGE = serviceCharge,
+            GSTRATE = 13,
+            AMOUNT = qty * rate,
+            Product = new Product { MCODE = mcode, DISMODE = "DISCOUNTABLE" },
+            IndividualDiscount = new Discount(),
+        };
+
+        private static TrnMainBaseModel Bill(VoucherTypeEnum type, params TrnProd[] lines)
+        {
+            var bill = new TrnMainBaseModel { VoucherType = type, Mode = "NEW", TRNDATE = DateTime.Today };
+            foreach (var line in lines) bill.ProdList.Add(line);
+            return bill;
+        }
+
+        // ---- discounts ----
+
+        [Fact]
+        public void Line_discount_by_rate_and_by_amount()
+        {
+            var byRate = Line("A", 3, 200);
+            byRate.IndividualDiscount.DiscountRate = 5;
+            var byAmount = Line("B", 2, 100);
+            byAmount.IndividualDiscount.DiscountAmount = 20;
+            var bill = Bill(VoucherTypeEnum.Sales, byRate, byAmount);
+
+            new DiscountCalculator().CalculateBillDiscount(bill);
+
+            Assert.Equal(30m, byRate.INDDISCOUNT);
+            Assert.Equal(20m, byAmount.INDDISCOUNT);
+            Assert.Contains("Manual", byRate.SCHEMESAPPLIED);
+        }
+
+        [Fact]
+        public void Bill_discount_amount_is_spread_over_the_lines()
+        {
+            var bill = Bill(VoucherTypeEnum.Sales, Line("A", 3, 500, isVat: 0), Line("B", 1, 500, isVat: 0));
+            bill.BillDiscount = new Discount { DiscountAmount = 100 };
+
+            new SalesCalculation(null, new DiscountCalculator()).reCalculate(bill, User());
+
+            Assert.Equal(75m, bill.ProdList[0].INDDISCOUNT);
+            Assert.Equal(25m, bill.ProdList[1].INDDISCOUNT);
+            Assert.Equal(100m, bill.DCAMNT);
+            Assert.Equal(1900m, bill.NETAMNT);
+        }
+
+        [Fact]
+        public void Member_discount_is_applied_on_recalculation()
+        {
+            var line = Line("A", 2, 500, isVat: 0);
+            line.Product.SCHEME_A = 10;
+            var bill = Bill(VoucherTypeEnum.Sales, line);
+            bill.Member = new Customer { MemberName = "Sita", MemberNo = "M1", MemberScheme = "scheme_a" };
+
+            new SalesCalculation(null, new DiscountCalculator()).reCalculate(bill, User());
+
+            Assert.Equal(100m, line.LOYALTY);
+            Assert.Equal(100m, bill.TOTALLOYALTY);
+            Assert.Equal(900m, bill.NETAMNT);
+        }
+
+        // ---- bill totals ----
+
+        [Fact]
+        public void Bill_totals_for_taxable_non_taxable_and_service_charged_lines()
+        {
+            var bill = Bill(VoucherTypeEnum.Sales,
+                Line("T", 1, 100), Line("N", 1, 50, isVat: 0), Line("S", 1, 100, serviceCharge: 1));
+
+            new SalesCalculation(null, new DiscountCalculator()).ReCalculateBillNew(bill, User());
+
+            var service = bill.ProdList[2];
+            Assert.Equal(10m, service.SERVICETAX);
+            Assert.Equal(124.30m, service.NETAMOUNT);
+            Assert.Equal(210m, bill.TAXABLE);
+            Assert.Equal(50m, bill.NONTAXABLE);
+            Assert.Equal(27.30m, bill.VATAMNT);
+            Assert.Equal(10m, bill.ServiceCharge);
+            Assert.Equal(287.30m, bill.NETWITHOUTROUNDOFF);
+            Assert.Equal(287m, bill.NETAMNT);
+            Assert.Equal(-0.30m, bill.ROUNDOFF);
+        }
+
+        // ---- price slabs ----
+
+        [Fact]
+        public void Price_slab_from_mrp_gst_and_margins()
+        {
+            var margins = new List<ProductMargin>
+            {
+                new ProductMargin { PartyType = "retailer", MarginPercent = 0.25 },
+                new ProductMargin { PartyType = "distributor", MarginPercent = 0.10 },
+                new ProductMargin { PartyType = "superdistributor", MarginPercent = 0.05 },
+                new ProductMargin { PartyType = "primarydiscount", MarginPercent = 0.02 },
+            };
+
+            Rates rates = new PriceCalculator().CalculateRate_Static("M1", 118, 0.18, "distributor", margins, "superdistributor");
+
+            Assert.Equal(100, rates.RetailSellingRate, 6);
+            Assert.Equal(80, rates.DistributorSellingRate, 6);
+            Assert.Equal(80 / 1.1, rates.SuperDistributorSellingRate, 6);
+            Assert.Equal(80 / 1.1 / 1.05, rates.SuperDistributorLandingRate, 6);
+            Assert.Equal(Math.Round(0.02 * 80 / 1.1 / 1.05, 5), rates.primaryDiscountAmount, 6);
+        }
+
+        [Fact]
+        public void Price_formula_is_evaluated_through_the_rate_rows()
+        {
+            var data = new PriceCalculationDataAccess();
+            var formula = data.RefreshFormulaList()
+                .Where(x => x.FromParty == "distributor" && x.ToParty == "retailer" && x.RateType == "open").ToList();
+
+            var rows = new PriceCalculator().CalculateRate(118, 0.18, "open", data.GetMarginsOld("1008", ""), formula);
+
+            // 1008: retailer 0.125, distributor 0.0472, superdistributor 0.04, primary 0.02, secondary 0.03.
+            double distributor = 100 / 1.125;
+            double landing = distributor / 1.0472 / 1.04;
+            double final = distributor - landing * 0.02 - distributor * 0.03;
+            Assert.Equal(100, rows.Single(x => x.ColNo == 3).Value, 6);
+            Assert.Equal(final, rows.Single(x => x.ColType == "finalprice").Value, 6);
+        }
+
+        // ---- table resolver ----
+
+        [Theory]
+        [InlineData(VoucherTypeEnum.Sales, "TRNMAIN", "TRNPROD", "TRNTRAN")]
+        [InlineData(VoucherTypeEnum.Purchase, "PURMAIN", "PURPROD", "PURTRAN")]
+        [InlineData(VoucherTypeEnum.Journal, "SUMMAIN", "SUMPROD", "SUMTRAN")]
+        [InlineData(VoucherTypeEnum.StockTransfer, "INVMAIN", "INVPROD", "INVTRAN")]
+        public void Voucher_type_gives_its_save_and_load_tables(VoucherTypeEnum type, string main, string prod, string tran)
+        {
+            var saver = new TrnmainSaveAndLoad(Bill(type));
+
+            TransactionTableResolver.GetTablesForSave(saver, out var saveMain, out var saveProd, out var saveTran);
+
+            Assert.Equal((main, prod, tran), (saveMain, saveProd, saveTran));
+            Assert.Equal(main, TransactionTableResolver.GetPrimaryMain(type, null));
+            Assert.Equal(prod, TransactionTableResolver.GetPrimaryProd(type, null));
+            Assert.Equal(tran, TransactionTableResolver.GetPrimaryTran(type, null));
+        }
+
+        // ---- postings ----
+
+        [Fact]
+        public void Cash_sale_postings_balance_and_hit_cash_sales_and_vat()
+        {
+            var bill = Bill(VoucherTypeEnum.SalesInvoice);
+            bill.TRNMODE = "CASH";
+            bill.TRNAC = "CASH";
+            bill.TOTAMNT = 1000; bill.DCAMNT = 100; bill.VATAMNT = 117; bill.NETAMNT = 1017;
+
+            bill.PrepareTranList(Settings());
+
+            var rows = bill.TrntranList;
+            Assert.Equal(rows.Sum(x => x.DRAMNT), rows.Sum(x => x.CRAMNT));
+            Assert.Equal(1017m, rows.Where(x => x.A_ACID == "CASH").Sum(x => x.DRAMNT));
+            Assert.Equal(900m, rows.Where(x => x.A_ACID == "SALES").Sum(x => x.CRAMNT));
+            Assert.Equal(117m, rows.Where(x => x.A_ACID == "VAT-SALES").Sum(x => x.CRAMNT));
+        }
+
+        [Fact]
+        public void Credit_purchase_postings_balance_and_credit_the_supplier()
+        {
+            var bill = Bill(VoucherTypeEnum.PurchaseInvoice);
+            bill.TRNMODE = "CREDIT";
+            bill.TRNAC = "SUPPLIER";
+            bill.TOTAMNT = 1000; bill.TAXABLE = 1000; bill.VATAMNT = 130; bill.NETAMNT = 1130;
+
+            bill.PrepareTranList(Settings());
+
+            var rows = bill.TrntranList;
+            Assert.Equal(rows.Sum(x => x.DRAMNT), rows.Sum(x => x.CRAMNT));
+            Assert.Equal(1130m, rows.Where(x => x.A_ACID == "SUPPLIER").Sum(x => x.CRAMNT));
+            Assert.Equal(1000m, rows.Where(x => x.A_ACID == "PURCHASE").Sum(x => x.DRAMNT));
+            Assert.Equal(130m, rows.Where(x => x.A_ACID == "VAT-PURCHASE").Sum(x => x.DRAMNT));
+        }
+
+        [Fact]
+        public void Sale_in_mixed_tender_mode_without_tenders_still_gets_postings()
+        {
+            var settings = Settings();
+            settings.GblEnableMixedTenderMode = 1;
+            var bill = Bill(VoucherTypeEnum.SalesInvoice);
+            bill.TRNMODE = "CASH";
+            bill.TRNAC = "CASH";
+            bill.TOTAMNT = 500; bill.NETAMNT = 500;
+
+            bill.PrepareTranList(settings);
+
+            Assert.Equal(500m, bill.TrntranList.Where(x => x.A_ACID == "CASH").Sum(x => x.DRAMNT));
+        }
+
+        [Fact]
+        public void Splitting_a_line_into_batches_keeps_its_individual_discount()
+        {
+            var line = Line("A", 10, 10);
+            line.INDDISCOUNT = 30;
+            line.BASEUNIT = "PCS";
+            line.BatchWiseEditList = new List<VoucherEdit>
+            {
+                new VoucherEdit { BATCH = "B1", INVOICEQTY = 4 },
+                new VoucherEdit { BATCH = "B2", INVOICEQTY = 3 },
+            };
+            var bill = Bill(VoucherTypeEnum.Sales, line);
+
+            bill.CombineEditedBatchListWithProd(Settings());
+
+            Assert.Equal(3, bill.ProdList.Count);
+            Assert.Equal(10m, bill.ProdList.Sum(x => x.Quantity));
+            Assert.Equal(30m, bill.ProdList.Sum(x => x.INDDISCOUNT));
+        }
+
+        // ---- checks ----
+
+        private static TrnMainBaseModel CalculatedSale()
+        {
+            TransactionValidator.VatableVouchers = new[] { VoucherTypeEnum.Sales };
+            var bill = Bill(VoucherTypeEnum.Sales, Line("T", 2, 100), Line("S", 1, 100, serviceCharge: 1));
+            return new SalesCalculation(null, new DiscountCalculator()).ReCalculateBillNew(bill, User());
+        }
+
+        [Fact]
+        public void Validator_passes_a_correctly_calculated_sale()
+        {
+            var bill = CalculatedSale();
+            string message = "";
+
+            Assert.True(new TransactionValidator(bill, User()).ValidateTrnProd(bill, bill.VoucherType, ref message), message);
+        }
+
+        [Fact]
+        public void Validator_rejects_a_line_whose_totals_do_not_add_up()
+        {
+            var bill = CalculatedSale();
+            bill.ProdList[0].NETAMOUNT += 1;
+            string message = "";
+
+            Assert.False(new TransactionValidator(bill, User()).ValidateTrnProd(bill, bill.VoucherType, ref message));
+            Assert.Contains("Net Amount is Invalid", message);
+        }
+
+        [Fact]
+        public void Validator_rejects_a_zero_rate_unless_the_user_may_enter_one()
+        {
+            var bill = CalculatedSale();
+            bill.ProdList[0].RATE = 0;
+            bill.ProdList[0].ALTRATE = 0;
+            string message = "";
+
+            Assert.False(new TransactionValidator(bill, User()).ValidateTrnProd(bill, bill.VoucherType, ref message));
+            Assert.Contains("Rate is invalid", message);
+            message = "";
+            var allowed = User(null, "ALLOWZERORATEINPI");
+            Assert.True(new TransactionValidator(bill, allowed).ValidateTrnProd(bill, bill.VoucherType, ref message), message);
+        }
+
+        [Fact]
+        public void Validator_rejects_an_unbalanced_journal()
+        {
+            var rows = new List<TrnTran>
+            {
+                new TrnTran { A_ACID = "RENT", DRAMNT = 500 },
+                new TrnTran { A_ACID = "BANK", CRAMNT = 400 },
+            };
+            string message = "";
+
+            Assert.False(new TransactionValidator().ValidateTrnTran(rows, VoucherTypeEnum.JournalVoucher, ref message));
+            Assert.Equal("Debit Amount does not match with Credit Amount", message);
+        }
+
+        [Fact]
+        public void Journal_debit_row_with_matching_sub_ledger_passes()
+        {
+            var debit = new TrnTran { A_ACID = "DEBTORS", DRAMNT = 500 };
+            debit.SubledgerTranList.Add(new TSubLedgerTran { A_ACID = "C1", DRAMNT = 300 });
+            debit.SubledgerTranList.Add(new TSubLedgerTran { A_ACID = "C2", DRAMNT = 200 });
+            var rows = new List<TrnTran> { debit, new TrnTran { A_ACID = "SALES", CRAMNT = 500 } };
+            string message = "";
+
+            Assert.True(new TransactionValidator().ValidateTrnTran(rows, VoucherTypeEnum.JournalVoucher, ref message), message);
+        }
+
+        [Fact]
+        public void A_single_detail_and_summary_mismatch_fails()
+        {
+            var bill = Bill(VoucherTypeEnum.Sales, Line("A", 5, 10), Line("B", 2, 10));
+            foreach (var line in bill.ProdList) line.BATCH = "B1";
+            bill.ProdListWithDetailInfo = new ObservableCollection<TrnProd> { Line("A", 5, 10), Line("B", 3, 10) };
+            string message = "";
+
+            Assert.False(new TransactionValidator().ValidateFinalTrnProd(bill, ref message));
+        }
+
+        [Fact]
+        public void Warehouse_mirror_lines_are_kept_for_sales_chalan_and_dispatch_return()
+        {
+            var chalan = Bill(VoucherTypeEnum.SalesChalan, Line("A", 4, 10));
+            chalan.REFBILL = "PP-1";
+            chalan.MWAREHOUSE = "Main Warehouse";
+            var dispatchReturn = Bill(VoucherTypeEnum.DispatchReturn, Line("A", 0, 10));
+            dispatchReturn.ProdList[0].REALQTY_IN = 4;
+            string message = "";
+            var validator = new TransactionValidator();
+
+            Assert.True(validator.FillWarehouse(chalan, User(), ref message), message);
+            Assert.True(validator.FillWarehouse(dispatchReturn, User(), ref message), message);
+
+            Assert.Equal(new[] { 4m, 0m }, chalan.ProdList.Select(x => x.RealQty));
+            Assert.Equal(new[] { 0m, 4m }, chalan.ProdList.Select(x => x.REALQTY_IN));
+            Assert.Equal(new[] { 0m, 4m }, dispatchReturn.ProdList.Select(x => x.RealQty));
+            Assert.Equal("DN Warehouse", dispatchReturn.ProdList[1].WAREHOUSE);
+        }
+
+        // ---- held sale ----
+
+        [Fact]
+        public void Held_sale_comes_back_only_into_a_new_voucher()
+        {
+            string prefix = "T" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string file = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\VELLENO\\POS" + "\\" + prefix + ".bks";
+            try
+            {
+                var held = Bill(VoucherTypeEnum.Sales, Line("A", 2, 50), Line("B", 1, 20));
+                held.VoucherPrefix = prefix;
+                DumpData.SaveDumpData(held);
+
+                var fresh = Bill(VoucherTypeEnum.Sales);
+                fresh.VoucherPrefix = prefix;
+                DumpData.LoadProdFromDump(fresh);
+                var edited = Bill(VoucherTypeEnum.Sales);
+                edited.VoucherPrefix = prefix;
+                edited.Mode = "EDIT";
+                DumpData.LoadProdFromDump(edited);
+
+                Assert.Equal(new[] { "A", "B" }, fresh.ProdList.Select(x => x.MCODE));
+                Assert.Equal(2m, fresh.ProdList[0].Quantity);
+                Assert.Empty(edited.ProdList);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}

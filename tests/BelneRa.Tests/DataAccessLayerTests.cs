@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using BelneRa.DataAccessLayer;
+using BelneRa.DataValidationLayer;
+using BelneRa.Models;
+using Xunit;
+
+namespace BelneRa.Tests
+{
+    public partial class DataAccessLayerTests
+    {
+        // GlobalClass's voucher code tables. No connection string is set, so GlobalClass's static
+        // constructor gives up at once and these pure lookups still work.
+
+        [Theory]
+        [InlineData("AI")] [InlineData("SI")] [InlineData("SR")] [InlineData("PI")] [InlineData("IS")]
+        [InlineData("IC")] [InlineData("DM")] [InlineData("SA")] [InlineData("RC")] [InlineData("TR")]
+        [InlineData("TO")] [InlineData("DL")] [InlineData("DR")] [InlineData("TI")] [InlineData("CN")]
+        [InlineData("DN")] [InlineData("PV")] [InlineData("RV")] [InlineData("JV")] [InlineData("SO")]
+        [InlineData("PO")] [InlineData("OB")] [InlineData("AO")] [InlineData("OP")] [InlineData("GR")]
+        [InlineData("AC")] [InlineData("ZS")] [InlineData("PX")] [InlineData("RR")] [InlineData("PP")]
+        [InlineData("PQ")] [InlineData("BA")] [InlineData("DD")] [InlineData("DQ")]
+        public void Voucher_prefix_maps_to_its_type_and_back(string prefix)
+        {
+            VoucherTypeEnum type = GlobalClass.GetVoucherType(prefix);
+
+            Assert.NotEqual(VoucherTypeEnum.Default, type);
+            Assert.Equal(prefix, GlobalClass.GetVoucherDefaultPrefix(type));
+            Assert.Equal(type, GlobalClass.GetVoucherType(prefix.ToLower()));
+        }
+
+        [Fact]
+        public void Unknown_voucher_code_gives_Default_and_no_prefix()
+        {
+            Assert.Equal(VoucherTypeEnum.Default, GlobalClass.GetVoucherType("XX"));
+            Assert.Equal("", GlobalClass.GetVoucherDefaultPrefix(VoucherTypeEnum.Default));
+        }
+
+        [Fact]
+        public void Voucher_series_gives_its_sequence_name_and_unknown_stays()
+        {
+            Assert.Equal("Sales", GlobalClass.getVname("SI"));
+            Assert.Equal("Journal", GlobalClass.getVname("JV"));
+            Assert.Equal("EXPENSE", GlobalClass.getVname("PV"));
+            Assert.Equal("XY", GlobalClass.getVname("XY"));
+        }
+
+        [Fact]
+        public void Default_voucher_name_gives_prefix_name_alias_and_reverse_type()
+        {
+            var (prefix, name, alias, reverse) = GlobalClass.GetDefaultVoucherName(VoucherTypeEnum.Purchase);
+            Assert.Equal(("PI", "PURCHASE", "PI", VoucherTypeEnum.PosTransfer), (prefix, name, alias, reverse));
+
+            // A voucher number given decides the alias by its first two letters.
+            Assert.Equal("TI", GlobalClass.GetDefaultVoucherName(VoucherTypeEnum.Sales, "TI15-001-2080").Item3);
+
+            Assert.Equal(("", "", "", VoucherTypeEnum.Default), GlobalClass.GetDefaultVoucherName(VoucherTypeEnum.Default));
+        }
+
+        [Fact]
+        public void Voucher_number_joins_number_division_and_fiscal_year()
+        {
+            Assert.Equal(("SI15", "SI15-001-2080", "SI15"), GlobalClass.CreateVchrno("SI15", "001", "2080"));
+        }
+
+        // GlobalClass's object helpers.
+
+        [Fact]
+        public void CloneJson_makes_a_separate_deep_copy()
+        {
+            var terminal = new SalesTerminal
+            {
+                INITIAL = "T1",
+                NAME = "Counter 1",
+                CounterProductList = new List<TCounterProduct> { new TCounterProduct { COUNTER = "T1", PRODUCT = "M1", DESCA = "Tea" } }
+            };
+
+            SalesTerminal copy = terminal.CloneJson();
+            copy.CounterProductList[0].DESCA = "Coffee";
+
+            Assert.NotSame(terminal, copy);
+            Assert.Equal("Counter 1", copy.NAME);
+            Assert.Single(copy.CounterProductList);
+            Assert.Equal("Tea", terminal.CounterProductList[0].DESCA);
+        }
+
+        [Fact]
+        public void CopyPropertyValues_copies_every_property_into_the_destination()
+        {
+            var source = new TWarehouse { NAME = "Main", ADDRESS = "Road 1", ISDEFAULT = true, ISVIRTUAL = 1 };
+            var destination = new TWarehouse { NAME = "Old", REMARKS = "Old remark" };
+
+            TWarehouse result = GlobalClass.CopyPropertyValues(source, destination);
+
+            Assert.Same(destination, result);
+            Assert.Equal("Main", destination.NAME);
+            Assert.Equal("Road 1", destination.ADDRESS);
+            Assert.True(destination.ISDEFAULT);
+            Assert.Equal(1, destination.ISVIRTUAL);
+            Assert.Null(destination.REMARKS);
+        }
+
+        [Theory]
+        [InlineData(12.347, 2, 12.35)]
+        [InlineData(12.32, 2, 12.30)]
+        [InlineData(12.33, 2, 12.35)]
+        [InlineData(17, 0, 15)]
+        public void RoundingValue_rounds_to_the_nearest_five_in_the_last_place(double value, int precision, double expected)
+        {
+            Assert.Equal(expected, GlobalClass.RoundingValue(value, precision, null), 10);
+        }
+
+        // ProductMasterValidator: the rate rules answer before any database check.
+
+        [Fact]
+        public void Selling_rates_may_not_be_under_the_purchase_rate()
+        {
+            var validator = new ProductMasterValidator(null);
+
+            FunctionResponse retail = validator.ValidateProduct(new Product { PRATE_A = 100, RATE_A = 90 }, "add", null);
+            FunctionResponse wholesale = validator.ValidateProduct(new Product { PRATE_A = 100, RATE_A = 120, RATE_B = 99 }, "add", null);
+            FunctionResponse interCompany = validator.ValidateProduct(new Product { PRATE_A = 100, RATE_A = 120, RATE_C = 50 }, "edit", null);
+            FunctionResponse api = validator.ValidateProductApi(new Product { MCODE = "M1", DESCA = "Tea", PRATE_A = 100, RATE_A = 0 });
+
+            Assert.Equal(("error", "Retail Rate cannot be less than Purchase Rate"), (retail.status, (string)retail.result));
+            Assert.Equal(("error", "Whole Sale Rate cannot be less than Purchase Rate"), (wholesale.status, (string)wholesale.result));
+            Assert.Equal(("error", "Inter Company Rate cannot be less than Purchase Rate"), (interCompany.status, (string)interCompany.result));
+            Assert.Equal(("error", "Retail Rate for Tea(M1) is less than Purchase Rate"), (api.status, (string)api.result));
+        }
+    }
+}
