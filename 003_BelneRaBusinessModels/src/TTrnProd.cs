@@ -69,6 +69,8 @@ namespace BelneRa.BusinessModels
         private decimal _FREEQTY;
         private byte _ISVAT;
         private byte _ISSERVICECHARGE;
+        private byte _HASECSCHARGE;
+        private string _TRANTYPE;
         private DateTime? _MFGDATE;
         private DateTime? _EXPDATE;
         #endregion Private fields
@@ -133,6 +135,8 @@ namespace BelneRa.BusinessModels
         public decimal FREEQTY { get { return _FREEQTY; } set { _FREEQTY = value; OnPropertyChanged("FREEQTY"); } }
         public byte ISVAT { get { return _ISVAT; } set { _ISVAT = value; OnPropertyChanged("ISVAT"); } }
         public byte ISSERVICECHARGE { get { return _ISSERVICECHARGE; } set { _ISSERVICECHARGE = value; OnPropertyChanged("ISSERVICECHARGE"); } }
+        public byte HASECSCHARGE { get { return _HASECSCHARGE; } set { _HASECSCHARGE = value; OnPropertyChanged("HASECSCHARGE"); } }
+        public string TRANTYPE { get { return _TRANTYPE; } set { _TRANTYPE = value; OnPropertyChanged("TRANTYPE"); } }
         public DateTime? MFGDATE { get { return _MFGDATE; } set { _MFGDATE = value; OnPropertyChanged("MFGDATE"); } }
         public DateTime? EXPDATE { get { return _EXPDATE; } set { _EXPDATE = value; OnPropertyChanged("EXPDATE"); } }
         // Further line columns that the save statements bind by name (RMD_TRNPROD and its variants).

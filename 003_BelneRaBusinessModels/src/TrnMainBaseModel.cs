@@ -14,6 +14,11 @@ namespace BelneRa.BusinessModels
     {
         public string Mode { get; set; }
         public int DOFULLRETURN { get; set; }
+        public int DOMANUALSALESRETURN { get; set; }
+        // The member who referred MEMBERNO; referral points are messaged to this member.
+        public string REFERMEMBERNO { get; set; }
+        // The points message of the last loyalty calculation or return on this bill.
+        public Models.Models.MemPointMessageBody MemPointMessageBody { get; set; }
         public string STOCKMESSAGE { get; set; }
         private string _NextVno;
         public string NextVno

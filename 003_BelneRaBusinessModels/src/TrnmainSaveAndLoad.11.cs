@@ -299,7 +299,8 @@ namespace BelneRa.BusinessModels
         /// </summary>
         public TrnMainBaseModel LoadVoucher(VoucherTypeEnum vt, string Vno = "", string Div = "", string fiscalid = "", ConnectingUser conUser = null)
         {
-            this.conUser = conUser ?? this.conUser;
+            conUser = conUser ?? this.conUser;
+            this.conUser = conUser;
             return LoadVoucher(Vno, Div, fiscalid, TransactionTableResolver.GetPrimaryMain(vt,conUser),
                 TransactionTableResolver.GetPrimaryProd(vt,conUser), TransactionTableResolver.GetPrimaryProdSummary(vt), TransactionTableResolver.GetPrimaryTran(vt,conUser), "",
                 "", "");

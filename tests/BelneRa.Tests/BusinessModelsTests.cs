@@ -6,6 +6,7 @@ using System.Linq;
 using BelneRa.BusinessModels;
 using BelneRa.DataAccessLayer;
 using BelneRa.Models;
+using BelneRa.Models.Models;
 using Xunit;
 
 namespace BelneRa.Tests
