@@ -1353,6 +1353,7 @@ namespace BelneRa.BusinessModels
                         newProd.RealQty = 0;
                         newProd.ALTQTY_IN = prod.AltQty;
                         newProd.AltQty = 0;
+                        productList.Add(newProd);
                     }
                 }
 

@@ -1053,7 +1053,8 @@ namespace BelneRa.BusinessModels
 
         /// <summary>
         /// B2B posts by TRNMODE: credit purchases go against TRNAC, cash purchases against the
-        /// party. Modes other than CASH and CREDIT post nothing in B2B.
+        /// party. Modes other than CASH and CREDIT post nothing in B2B. The purchase account
+        /// takes the goods value after discount, taxable and non-taxable alike.
         /// </summary>
         private void PurchaseTranList()
         {
@@ -1061,7 +1062,7 @@ namespace BelneRa.BusinessModels
             {
                 if (this.TRNMODE.ToUpper() == "CREDIT")
                 {
-                    AddInTran(this.settings.PurchaseAc, this.TAXABLE, this.TRNAC, COSTCENTER);
+                    AddInTran(this.settings.PurchaseAc, this.TOTAMNT - this.DCAMNT, this.TRNAC, COSTCENTER);
                     #region  ServiceCharge
                     if (ServiceCharge > 0)
                     {
@@ -1075,7 +1076,7 @@ namespace BelneRa.BusinessModels
                 }
                 if (this.TRNMODE.ToUpper() == "CASH")
                 {
-                    AddInTran(this.settings.PurchaseAc, this.TAXABLE, this.PARAC, COSTCENTER);
+                    AddInTran(this.settings.PurchaseAc, this.TOTAMNT - this.DCAMNT, this.PARAC, COSTCENTER);
                     #region  ServiceCharge
                     if (ServiceCharge > 0)
                     {
@@ -1106,7 +1107,7 @@ namespace BelneRa.BusinessModels
                     this.NETAMNT = this.EnetAmount;
                 }
 
-                AddInTran(this.settings.PurchaseAc, this.TAXABLE, this.TRNAC, COSTCENTER);
+                AddInTran(this.settings.PurchaseAc, this.TOTAMNT - this.DCAMNT, this.TRNAC, COSTCENTER);
                 #region  ServiceCharge
                 if (ServiceCharge > 0)
                 {

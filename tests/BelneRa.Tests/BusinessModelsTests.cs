@@ -217,14 +217,14 @@ namespace BelneRa.Tests
             var bill = Bill(VoucherTypeEnum.PurchaseInvoice);
             bill.TRNMODE = "CREDIT";
             bill.TRNAC = "SUPPLIER";
-            bill.TOTAMNT = 1000; bill.TAXABLE = 1000; bill.VATAMNT = 130; bill.NETAMNT = 1130;
+            bill.TOTAMNT = 1500; bill.TAXABLE = 1000; bill.NONTAXABLE = 500; bill.VATAMNT = 130; bill.NETAMNT = 1630;
 
             bill.PrepareTranList(Settings());
 
             var rows = bill.TrntranList;
             Assert.Equal(rows.Sum(x => x.DRAMNT), rows.Sum(x => x.CRAMNT));
-            Assert.Equal(1130m, rows.Where(x => x.A_ACID == "SUPPLIER").Sum(x => x.CRAMNT));
-            Assert.Equal(1000m, rows.Where(x => x.A_ACID == "PURCHASE").Sum(x => x.DRAMNT));
+            Assert.Equal(1630m, rows.Where(x => x.A_ACID == "SUPPLIER").Sum(x => x.CRAMNT));
+            Assert.Equal(1500m, rows.Where(x => x.A_ACID == "PURCHASE").Sum(x => x.DRAMNT));
             Assert.Equal(130m, rows.Where(x => x.A_ACID == "VAT-PURCHASE").Sum(x => x.DRAMNT));
         }
 
