@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using BelneRa.BusinessModels;
 using BelneRa.DataAccessLayer;
 using BelneRa.Models;
@@ -393,6 +394,240 @@ namespace BelneRa.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        // TrnmainSaveAndLoad, part 1, and GeneralBusinessMethods: what they compute before any
+        // database call.
+
+        [Fact]
+        public void AssignSummaryGuidtoProdList_gives_each_line_the_guid_of_its_items_summary()
+        {
+            var lines = new ObservableCollection<TrnProd>
+            {
+                new TrnProd { MCODE = "M1", guid = "old" },
+                new TrnProd { MCODE = "M1" },
+                new TrnProd { MCODE = "M2", guid = "keep" },
+            };
+            var summary = new ObservableCollection<TrnProd>
+            {
+                new TrnProd { MCODE = "M1", guid = "g1" },
+                new TrnProd { MCODE = "M1", guid = "g1-last" },
+                new TrnProd { MCODE = "M3", guid = "g3" },
+            };
+
+            var result = new TrnmainSaveAndLoad().AssignSummaryGuidtoProdList(lines, summary);
+
+            Assert.Same(lines, result);
+            Assert.Equal(new[] { "g1-last", "g1-last", "keep" }, new[] { lines[0].guid, lines[1].guid, lines[2].guid });
+        }
+
+        [Fact]
+        public void AssignSummaryGuidtoProdList_leaves_lines_alone_without_a_summary()
+        {
+            var lines = new ObservableCollection<TrnProd> { new TrnProd { MCODE = "M1", guid = "g" } };
+            var saver = new TrnmainSaveAndLoad();
+
+            Assert.Equal("g", saver.AssignSummaryGuidtoProdList(lines, null)[0].guid);
+            Assert.Equal("g", saver.AssignSummaryGuidtoProdList(lines, new ObservableCollection<TrnProd>())[0].guid);
+        }
+
+        [Fact]
+        public void CHeckMenuRight_for_sales_answers_from_the_menu_rights_instead_of_recursing()
+        {
+            var saver = new TrnmainSaveAndLoad(new TrnMainBaseModel { VoucherType = VoucherTypeEnum.Sales });
+
+            Assert.False(saver.CHeckMenuRight(new ConnectingUser(), "Add"));
+        }
+
+        [Fact]
+        public void SaveTrantranToDatabase_refuses_an_unbalanced_ledger_before_touching_the_database()
+        {
+            var main = new TrnMainBaseModel
+            {
+                VoucherType = VoucherTypeEnum.Journal,
+                TrntranList = new ObservableCollection<TrnTran>
+                {
+                    new TrnTran { A_ACID = "A1", B_ACID = "A2", DRAMNT = 100 },
+                    new TrnTran { A_ACID = "A2", B_ACID = "A1", CRAMNT = 99.99m },
+                },
+            };
+            var user = new ConnectingUser { systemsettings = new SystemSettings() };
+            var saver = new TrnmainSaveAndLoad(main, user);
+
+            var ex = Assert.Throws<Exception>(() => saver.SaveTrantranToDatabase(null, null, "ACCTRAN"));
+            Assert.Equal("Debit Amount and Credit Amount do not match", ex.Message);
+        }
+
+        [Fact]
+        public void SaveTrantranToDatabase_without_a_user_argument_uses_the_class_user()
+        {
+            // The day end calls the savers on an instance; the user handed to the constructor
+            // stands in for the missing argument.
+            var main = new TrnMainBaseModel { VoucherType = VoucherTypeEnum.Journal, TrntranList = new ObservableCollection<TrnTran>() };
+            var saver = new TrnmainSaveAndLoad(main, new ConnectingUser { systemsettings = new SystemSettings() });
+
+            var ex = Assert.Throws<Exception>(() => saver.SaveTrantranToDatabase(null, null, "ACCTRAN"));
+            Assert.Equal("Tranlist is empty", ex.Message);
+        }
+
+        [Theory]
+        [InlineData("SI", "Sales")]
+        [InlineData("TI", "VAT")]
+        [InlineData("GR", "GoodsReceived")]
+        [InlineData("RL", "RecurringLog")]
+        [InlineData("XY", "XY")]
+        public void GetVname_maps_a_prefix_to_its_sequence_name(string prefix, string vname)
+        {
+            Assert.Equal(vname, new GeneralBusinessMethods().getVname(prefix));
+        }
+
+        [Fact]
+        public void BillCalcu_rebuilds_line_amounts_and_bill_totals_with_round_off()
+        {
+            var bill = new TrnMainBaseModel();
+            bill.ProdList.Add(new TrnProd { Quantity = 2, ALTRATE = 50, TAXABLE = 90, VAT = 11.7m, DISCOUNT = 10, INDDISCOUNT = 10 });
+            bill.ProdList.Add(new TrnProd { Quantity = 1, ALTRATE = 20.5m, NONTAXABLE = 20.5m });
+
+            new GeneralBusinessMethods().BillCalcu(bill, null);
+
+            Assert.Equal(100m, bill.ProdList[0].AMOUNT);
+            Assert.Equal(101.7m, bill.ProdList[0].NETAMOUNT);
+            Assert.Equal(120.5m, bill.TOTAMNT);
+            Assert.Equal(10m, bill.DCAMNT);
+            Assert.Equal(90m, bill.TAXABLE);
+            Assert.Equal(20.5m, bill.NONTAXABLE);
+            Assert.Equal(11.7m, bill.VATAMNT);
+            Assert.Equal(122.2m, bill.NETWITHOUTROUNDOFF);
+            Assert.Equal(122m, bill.NETAMNT);
+            Assert.Equal(-0.2m, bill.ROUNDOFF);
+        }
+
+        // TrnmainSaveAndLoad, part 2: loyalty messages and the batch-split helpers that run
+        // without a database.
+
+        [Theory]
+        [InlineData(VoucherTypeEnum.BillingVoucher, "POINTS", "POINTSGAINED")]
+        [InlineData(VoucherTypeEnum.SalesReturnVoucher, "POINTS", "POINTSDEDUCTION")]
+        [InlineData(VoucherTypeEnum.SalesVoucher, "", "")]
+        [InlineData(VoucherTypeEnum.Purchase, "", "")]
+        public void PointMessage_type_and_header_follow_the_voucher_type(VoucherTypeEnum type, string expectedType, string expectedHeader)
+        {
+            var saver = new TrnmainSaveAndLoad();
+            Assert.Equal(expectedType, saver.PointMessageType(type));
+            Assert.Equal(expectedHeader, saver.PointMessageHeader(type));
+        }
+
+        [Fact]
+        public void PrepareWhereCondition_lists_the_values_of_the_key_it_is_given()
+        {
+            var lines = new ObservableCollection<TrnProd>
+            {
+                new TrnProd { MCODE = "M1", BATCH = "B1" },
+                new TrnProd { MCODE = "O'K", BATCH = "B2" },
+            };
+            var saver = new TrnmainSaveAndLoad();
+            Assert.Equal("MCODE IN('M1','O''K')", saver.prepareWhereCondition(lines, "MCODE"));
+            Assert.Equal("BATCH IN('B1','B2')", saver.prepareWhereCondition(lines, "BATCH"));
+        }
+
+        [Fact]
+        public void Batch_split_stock_of_a_multi_price_sale_is_narrowed_to_the_landing_cost()
+        {
+            var saver = new TrnmainSaveAndLoad(new TrnMainBaseModel { VoucherType = VoucherTypeEnum.Sales });
+            var user = new ConnectingUser { systemsettings = new SystemSettings() };
+            var stock = new List<BatchWiseStockForSplit>
+            {
+                new BatchWiseStockForSplit { MCODE = "M1", BATCH = "B1", LANDINGCOST = 90, STOCK = 5 },
+                new BatchWiseStockForSplit { MCODE = "M1", BATCH = "B2", LANDINGCOST = 100, STOCK = 7 },
+            };
+            var line = new TrnProd { MCODE = "M1", RATE = 100, HasMulitplePrice = 1 };
+
+            var batches = saver.getParticularItemWiseStock(stock, line, "Main Warehouse", user);
+
+            Assert.Equal("B2", Assert.Single(batches).BATCH);
+        }
+
+        [Fact]
+        public void Batch_split_stock_of_a_variant_is_narrowed_to_its_barcode_in_barcode_billing()
+        {
+            var saver = new TrnmainSaveAndLoad(new TrnMainBaseModel { VoucherType = VoucherTypeEnum.Sales });
+            var user = new ConnectingUser { systemsettings = new SystemSettings { GblBarcodeWiseBilling = 1 } };
+            var stock = new List<BatchWiseStockForSplit>
+            {
+                new BatchWiseStockForSplit { MCODE = "M1", BATCH = "B1", BC = "RED" },
+                new BatchWiseStockForSplit { MCODE = "M1", BATCH = "B2", BC = "BLUE" },
+            };
+            var line = new TrnProd { MCODE = "M1", BC = "BLUE", MENUCODE = "SHIRT", HASVARIANT = 1 };
+
+            var batches = saver.getParticularItemWiseStock(stock, line, "Main Warehouse", user);
+
+            Assert.Equal("B2", Assert.Single(batches).BATCH);
+        }
+
+        [Fact]
+        public void MergeProdList_restamps_only_the_added_lines_and_keeps_them_last()
+        {
+            var main = new TrnMainBaseModel { VCHRNO = "SI1", DIVISION = "D1", PhiscalID = "80/81", MWAREHOUSE = "W1", COMPANYID = "C1" };
+            var saver = new TrnmainSaveAndLoad(main);
+            var kept = new TrnProd { MCODE = "A", VCHRNO = "OLD", WAREHOUSE = "W0" };
+            var added = new TrnProd { MCODE = "B", VCHRNO = "REF", WAREHOUSE = "W9" };
+
+            var merged = saver.mergeProdList(new ObservableCollection<TrnProd> { kept }, new List<TrnProd> { added });
+
+            Assert.Equal(new[] { "A", "B" }, merged.ConvertAll(x => x.MCODE));
+            Assert.Equal(("OLD", "W0"), (kept.VCHRNO, kept.WAREHOUSE));
+            Assert.Equal(("SI1", "D1", "80/81", "W1", "C1"), (added.VCHRNO, added.DIVISION, added.PhiscalID, added.WAREHOUSE, added.COMPANYID));
+        }
+
+        // Day end (DayEndDataAccess): the rules that run without a database.
+
+        [Fact]
+        public void DayEnd_without_a_date_works_on_today()
+        {
+            var dayEnd = new DayEndDataAccess();
+            Assert.Equal(DateTime.Today, dayEnd.TrnDate);
+        }
+
+        [Fact]
+        public void DayEnd_without_a_date_still_reports_progress()
+        {
+            // Built with no synchronization context, so the reports run on the thread pool.
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            DayEndDataAccess dayEnd;
+            try { dayEnd = new DayEndDataAccess(); }
+            finally { SynchronizationContext.SetSynchronizationContext(context); }
+            var changed = new ManualResetEventSlim();
+            var names = new List<string>();
+            dayEnd.PropertyChanged += (s, e) => { lock (names) names.Add(e.PropertyName); if (e.PropertyName == "Progress") changed.Set(); };
+            // The save reports through its private IProgress<ProgressModel>; a report with a
+            // caption and an increment must reach ProgressCaption and Progress.
+            var p = (IProgress<ProgressModel>)typeof(DayEndDataAccess)
+                .GetField("P", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(dayEnd);
+            Assert.NotNull(p);
+            p.Report(new ProgressModel { Caption = "Saving Transaction [SI1]", ProgressIncrement = 25 });
+            Assert.True(changed.Wait(TimeSpan.FromSeconds(5)));
+            Assert.Equal("Saving Transaction [SI1]", dayEnd.ProgressCaption);
+            Assert.Equal(25, dayEnd.Progress);
+            lock (names) Assert.Contains("ProgressCaption", names);
+        }
+
+        [Fact]
+        public void DayEnd_report_of_no_day_is_null()
+        {
+            Assert.Null(new DayEndDataAccess(new DateTime(2024, 1, 1)).getDayEndReportData(null));
+        }
+
+        // UpdateModule: the build-number gate reads SETTING.AppBuildNo as handed in; a database
+        // build newer than this assembly asks for an update without touching the database.
+        [Fact]
+        public void UpdateModule_newer_database_build_needs_update()
+        {
+            var user = new ConnectingUser { systemsettings = new SystemSettings { AppBuildNo = "{\"BACKEND\": 999999, \"BILLING\": 999999, \"CheckOnlineLicense\": 0}" } };
+            UpdateModule.NeedUpdate = false;
+            new UpdateModule(null).CheckAppVersion("POS", user);
+            Assert.True(UpdateModule.NeedUpdate);
         }
     }
 }
