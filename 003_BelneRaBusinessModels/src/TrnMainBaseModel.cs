@@ -1392,6 +1392,10 @@ namespace BelneRa.BusinessModels
                     {
                         this.AddInTran(this.TRNAC, this.VATAMNT, this.settings.Vat_Sales, COSTCENTER, "", "", "", 3);
                     }
+                    if (ROUNDOFF != 0)
+                    {
+                        this.AddInTran(this.TRNAC, this.ROUNDOFF, this.settings.RoundOffAc, COSTCENTER, "", "", "", 5);
+                    }
 
                     // With discount accounting on, the discount is posted from the discount
                     // account against sales. DCAMNT is already deducted from the sales row above.

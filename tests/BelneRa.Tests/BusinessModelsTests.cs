@@ -201,7 +201,7 @@ namespace BelneRa.Tests
             var bill = Bill(VoucherTypeEnum.SalesInvoice);
             bill.TRNMODE = "CASH";
             bill.TRNAC = "CASH";
-            bill.TOTAMNT = 1000; bill.DCAMNT = 100; bill.VATAMNT = 117; bill.NETAMNT = 1017;
+            bill.TOTAMNT = 1000; bill.DCAMNT = 100; bill.VATAMNT = 117.3m; bill.ROUNDOFF = -0.3m; bill.NETAMNT = 1017;
 
             bill.PrepareTranList(Settings());
 
@@ -209,7 +209,8 @@ namespace BelneRa.Tests
             Assert.Equal(rows.Sum(x => x.DRAMNT), rows.Sum(x => x.CRAMNT));
             Assert.Equal(1017m, rows.Where(x => x.A_ACID == "CASH").Sum(x => x.DRAMNT));
             Assert.Equal(900m, rows.Where(x => x.A_ACID == "SALES").Sum(x => x.CRAMNT));
-            Assert.Equal(117m, rows.Where(x => x.A_ACID == "VAT-SALES").Sum(x => x.CRAMNT));
+            Assert.Equal(117.3m, rows.Where(x => x.A_ACID == "VAT-SALES").Sum(x => x.CRAMNT));
+            Assert.Equal(-0.3m, rows.Where(x => x.A_ACID == "ROUNDOFF").Sum(x => x.CRAMNT));
         }
 
         [Fact]
