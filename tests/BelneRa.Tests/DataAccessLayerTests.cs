@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using BelneRa.DataAccessLayer;
 using BelneRa.DataValidationLayer;
@@ -125,6 +126,57 @@ namespace BelneRa.Tests
             Assert.Equal(("error", "Whole Sale Rate cannot be less than Purchase Rate"), (wholesale.status, (string)wholesale.result));
             Assert.Equal(("error", "Inter Company Rate cannot be less than Purchase Rate"), (interCompany.status, (string)interCompany.result));
             Assert.Equal(("error", "Retail Rate for Tea(M1) is less than Purchase Rate"), (api.status, (string)api.result));
+        }
+
+        // BaseDataAccess: SQL text of the generic save and of the query clauses (no database).
+
+        private static readonly DateTime SaveDate = new DateTime(2024, 1, 2);
+
+        [Fact]
+        public void GenericInsertNamesEveryPropertyAsColumnAndParameter()
+        {
+            var sql = new BaseDataAccess().getInsertStrings(new { NAME = "Main", QTY = 5, EDATE = SaveDate }, "RMD_WAREHOUSE");
+            Assert.Equal("insert into RMD_WAREHOUSE (NAME,QTY,EDATE) values(@NAME,@QTY,@EDATE)", sql);
+        }
+
+        [Fact]
+        public void GenericUpdateSetsNonNullColumnsAndMatchesOnTheKey()
+        {
+            var sql = new BaseDataAccess().getUpdateStrings(new { NAME = "Main", QTY = 5, EDATE = SaveDate, REMARKS = (string)null }, "name", "RMD_WAREHOUSE");
+            Assert.Equal("update RMD_WAREHOUSE set QTY = @QTY,EDATE = @EDATE where name =@name", sql);
+        }
+
+        [Fact]
+        public void GenericUpdateGivesNoSqlWithoutAKeyValue()
+        {
+            Assert.Null(new BaseDataAccess().getUpdateStrings(new { NAME = (string)null, QTY = 5 }, "NAME", "RMD_WAREHOUSE"));
+        }
+
+        [Fact]
+        public void WhereClauseQuotesTextAndDatesButNotNumbers()
+        {
+            var where = new BaseDataAccess().generateWhereClause(new { NAME = "O'Neil", QTY = 5, EDATE = SaveDate });
+            Assert.Equal("[NAME]= 'O''Neil' and [QTY]=5 and [EDATE]= '" + SaveDate + "'", where);
+        }
+
+        [Fact]
+        public void WhereClauseOfNothingIsAnError()
+        {
+            Assert.Equal("error", new BaseDataAccess().generateWhereClause(null));
+        }
+
+        [Fact]
+        public void OrderByClauseSortsDescendingOnlyWhereAskedTo()
+        {
+            var orderBy = new BaseDataAccess().generateOrderByClause(new { NAME = "desc", QTY = 5, EDATE = SaveDate });
+            Assert.Equal("[NAME]  DESC , [QTY] , [EDATE]", orderBy);
+        }
+
+        [Fact]
+        public void ClauseIdentifiersAreBracketedPerPart()
+        {
+            var orderBy = new BaseDataAccess().generateOrderByClause(new Dictionary<string, object> { ["M.DES]CA"] = "DESC" });
+            Assert.Equal("[M].[DES]]CA]  DESC", orderBy);
         }
     }
 }
