@@ -344,6 +344,10 @@ namespace BelneRa.BusinessModels
                                     saveTran.Rollback();
                                     return prodResponse;
                                 }
+                                // The scheme rows come from the saved lines (their primary
+                                // schemes) and Main.DmsSchemesApplied; with neither it writes
+                                // nothing.
+                                SaveDmsSchemeToDataBase(saveCon, saveTran);
                             }
                             if (DoSaveProdSummary)
                                 SaveProdSummaryToDatabase(saveCon, saveTran, TransactionTableResolver.GetPrimaryProdSummary(Main.VoucherType), conUser);
@@ -351,6 +355,8 @@ namespace BelneRa.BusinessModels
                                 SaveTrantranToDatabase(saveCon, saveTran, TranTable, conUser);
                             if (DoSaveRmdJournal)
                                 SaveRMDJournalToDatabase(saveCon, saveTran, TranTable);
+                            if (Main.gstItcReversalList != null)
+                                SavegstItcReversalList(saveCon, saveTran);
                             if (_DoSaveBarcode)
                                 SaveBarcodeToDatabase(saveCon, saveTran, BcodeList);
                             // The division rates copy the item rates, so they follow the item
@@ -366,6 +372,41 @@ namespace BelneRa.BusinessModels
                                 SaveTenderInformaitonToDataBase(saveCon, saveTran);
                                 SaveBillPendingInformaitonToDataBase(saveCon, saveTran);
                             }
+                            // Delivery rows against the order this voucher refers to; without
+                            // REFORDBILL there is no order to tie them to.
+                            if (!string.IsNullOrEmpty(Main.REFORDBILL))
+                            {
+                                var poResponse = SavePOdetailsToDatabase(saveCon, saveTran, conUser, Main.Mode?.ToUpper());
+                                if (poResponse.status != "ok")
+                                {
+                                    saveTran.Rollback();
+                                    return poResponse;
+                                }
+                            }
+                            // Member points: a billing voucher earns them, a sales return
+                            // reverses those of its REFBILL (PointMessageHeader: POINTSGAINED /
+                            // POINTSDEDUCTION). A bill that earns no points still saves.
+                            if (Main.VoucherType == VoucherTypeEnum.BillingVoucher)
+                            {
+                                var pointResponse = calculateMemberPoint(saveCon, saveTran, Main.ProdList);
+                                // calculateMemberPoint rolls the transaction back itself when
+                                // its insert fails.
+                                if (saveTran.Connection == null)
+                                    return pointResponse;
+                            }
+                            else if (Main.VoucherType == VoucherTypeEnum.SalesReturnVoucher)
+                            {
+                                var pointResponse = ReturnMembershipPoint(saveCon, saveTran);
+                                if (pointResponse.status != "ok")
+                                {
+                                    saveTran.Rollback();
+                                    return pointResponse;
+                                }
+                            }
+                            if (Main.MainKotAfterSplit != null && Main.TempKotAfterSplit != null)
+                                SplitItemBeforeBillingForBillSplit(saveTran);
+                            // Queues the bill for CBMS sync unless SyncToCBMS is 0.
+                            SaveCbmsLog(saveTran, conUser);
                             if (DoUpdateVoucherStatus)
                                 UpdateVoucherStatusToDatabase(ConnStr, Main.VoucherStatus);
                             // An edited voucher keeps its number; a new one uses up the number
@@ -377,7 +418,10 @@ namespace BelneRa.BusinessModels
                         }
                         catch (Exception)
                         {
-                            saveTran.Rollback();
+                            // A saver that already rolled back (calculateMemberPoint) leaves
+                            // the transaction without a connection.
+                            if (saveTran.Connection != null)
+                                saveTran.Rollback();
                             throw;
                         }
                     }

@@ -1,5 +1,5 @@
 // Stub: a small replacement for the Dapper.Contrib package (not served by NuGet here), with only the
-// members BelneRa calls: Insert and Update of one object on a connection. Like Dapper.Contrib, it
+// members BelneRa calls: Insert and Update of one object on a connection. It
 // names the table after the type plus "s", takes the property named Id as the key, and writes the
 // object's public read/write properties of simple types as [column] = @property (SQL Server).
 using System;
