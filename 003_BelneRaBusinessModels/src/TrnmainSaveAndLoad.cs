@@ -307,7 +307,9 @@ namespace BelneRa.BusinessModels
         /// <summary>
         /// The voucher save. GetTablesForSave picks the tables for Main's voucher type and sets
         /// the DoSave flags; then, in one transaction on ConnStr, the header is written and each
-        /// saver whose flag is on runs, the bill sequence of a new voucher advances, and the
+        /// saver whose flag is on runs (and those that Main's data call for: DMS schemes, ITC
+        /// reversal, order delivery, member points, KOT split, CBMS queue), the bill sequence of a
+        /// new voucher advances, and the
         /// transaction commits. Any failure rolls the whole voucher back and is returned as
         /// status "error". Without a conUser argument the class's conUser is used.
         /// </summary>
@@ -348,6 +350,15 @@ namespace BelneRa.BusinessModels
                                 // schemes) and Main.DmsSchemesApplied; with neither it writes
                                 // nothing.
                                 SaveDmsSchemeToDataBase(saveCon, saveTran);
+                            }
+                            if (DoSaveProdDetail)
+                            {
+                                var detailResponse = SaveDetailTrnprodToDatabase(saveCon, saveTran);
+                                if (detailResponse.status != "ok")
+                                {
+                                    saveTran.Rollback();
+                                    return detailResponse;
+                                }
                             }
                             if (DoSaveProdSummary)
                                 SaveProdSummaryToDatabase(saveCon, saveTran, TransactionTableResolver.GetPrimaryProdSummary(Main.VoucherType), conUser);

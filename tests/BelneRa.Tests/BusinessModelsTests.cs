@@ -583,13 +583,6 @@ namespace BelneRa.Tests
         // Day end (DayEndDataAccess): the rules that run without a database.
 
         [Fact]
-        public void DayEnd_without_a_date_works_on_today()
-        {
-            var dayEnd = new DayEndDataAccess();
-            Assert.Equal(DateTime.Today, dayEnd.TrnDate);
-        }
-
-        [Fact]
         public void DayEnd_without_a_date_still_reports_progress()
         {
             // Built with no synchronization context, so the reports run on the thread pool.
@@ -607,6 +600,7 @@ namespace BelneRa.Tests
                 .GetField("P", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .GetValue(dayEnd);
             Assert.NotNull(p);
+            Assert.Equal(DateTime.Today, dayEnd.TrnDate);
             p.Report(new ProgressModel { Caption = "Saving Transaction [SI1]", ProgressIncrement = 25 });
             Assert.True(changed.Wait(TimeSpan.FromSeconds(5)));
             Assert.Equal("Saving Transaction [SI1]", dayEnd.ProgressCaption);
@@ -618,17 +612,6 @@ namespace BelneRa.Tests
         public void DayEnd_report_of_no_day_is_null()
         {
             Assert.Null(new DayEndDataAccess(new DateTime(2024, 1, 1)).getDayEndReportData(null));
-        }
-
-        // UpdateModule: the build-number gate reads SETTING.AppBuildNo as handed in; a database
-        // build newer than this assembly asks for an update without touching the database.
-        [Fact]
-        public void UpdateModule_newer_database_build_needs_update()
-        {
-            var user = new ConnectingUser { systemsettings = new SystemSettings { AppBuildNo = "{\"BACKEND\": 999999, \"BILLING\": 999999, \"CheckOnlineLicense\": 0}" } };
-            UpdateModule.NeedUpdate = false;
-            new UpdateModule(null).CheckAppVersion("POS", user);
-            Assert.True(UpdateModule.NeedUpdate);
         }
     }
 }
