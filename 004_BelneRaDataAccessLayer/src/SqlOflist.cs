@@ -51,10 +51,11 @@ namespace BelneRa.DataAccessLayer
                         if (dt != null)
                         {
                             str = (string)dt.query;
-                            // Runs the stored query once as a check; Last throws on an empty
-                            // result, so a query returning no rows is treated as unusable and the
-                            // default is used instead.
-                            dynamic dt2 = connection.Query(str).Last();
+                            // Runs the stored query once as a check, with the values
+                            // ListOfVouchers binds; Last throws on an empty result, so a query
+                            // returning no rows is treated as unusable and the default is used
+                            // instead.
+                            dynamic dt2 = connection.Query(str, new { Prefix = xprefix, GlobalClass.CurFiscalYear.PhiscalID, GlobalClass.DIVISION }).Last();
 
                             if (dt2 == null)
                             {
