@@ -37,9 +37,9 @@ namespace BelneRa.BusinessModels
                             Vname = Vseries.VoucherName;
                         else
                             Vname = Main.VoucherName;
-                        // With a series given, the sequence still uses Main's own name, prefix and
-                        // division, and the returned counter is discarded.
-                        GetBillSequences(cmd, Main.VoucherAbbName, Main.VoucherName, Main.VoucherPrefix, ref vno, ref Chalanno, ref NextNumber, Main.DIVISION);
+                        // With a series given, the sequence is the series' name and prefix, and
+                        // the returned counter is discarded.
+                        GetBillSequences(cmd, Main.VoucherAbbName, Vname, Vseries.Prefix ?? Main.VoucherPrefix, ref vno, ref Chalanno, ref NextNumber, Main.DIVISION);
                     }
                     else
                     {

@@ -153,17 +153,17 @@ namespace BelneRa.BusinessModels
             if (userProfile != null)
             {
                 dynamic menuRights = connectingUser.userProfile.menuRights;
-                if (menuRights)
+                if (menuRights != null)
                 {
                     foreach (var menuRight in menuRights)
                     {
-                        if (menuRights[menuRight].menu == menu)
+                        if (menuRight.menu == menu)
                         {
-                            if (menuRights[menuRight].right.length > 0)
+                            if (menuRight.right != null)
                             {
-                                foreach (var rightIndex in menuRights[menuRight].right)
+                                foreach (var rightName in menuRight.right)
                                 {
-                                    if (menuRights[menuRight].right[rightIndex] == right)
+                                    if (rightName == right)
                                     {
                                         flag = true;
                                     }

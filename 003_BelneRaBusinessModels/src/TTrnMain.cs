@@ -116,6 +116,8 @@ namespace BelneRa.BusinessModels
         private string _VNUM; public string VNUM { get { return _VNUM; } set { _VNUM = value; OnPropertyChanged("VNUM"); } }
         private string _SalesManID; public string SalesManID { get { return _SalesManID; } set { _SalesManID = value; OnPropertyChanged("SalesManID"); } }
         private string _SALESMAN; public string SALESMAN { get { return _SALESMAN; } set { _SALESMAN = value; OnPropertyChanged("SALESMAN"); } }
+        private string _ROUTE; public string ROUTE { get { return _ROUTE; } set { _ROUTE = value; OnPropertyChanged("ROUTE"); } }
+        private string _ROUTENAME; public string ROUTENAME { get { return _ROUTENAME; } set { _ROUTENAME = value; OnPropertyChanged("ROUTENAME"); } }
         private string _EditUser; public string EditUser { get { return _EditUser; } set { _EditUser = value; OnPropertyChanged("EditUser"); } }
         private string _TERMINAL; public string TERMINAL { get { return _TERMINAL; } set { _TERMINAL = value; OnPropertyChanged("TERMINAL"); } }
         private string _POSTUSER; public string POSTUSER { get { return _POSTUSER; } set { _POSTUSER = value; OnPropertyChanged("POSTUSER"); } }

@@ -335,9 +335,9 @@ namespace BelneRa.BusinessModels
                             // Items are deleted before the header so that no INVPROD row is left
                             // without its header partway through the transaction.
                             var txt1 = $@"delete from INVPROD where VCHRNO = @VCHRNO AND DIVISION=@DIVISION  AND PHISCALID=@PhiscalID";
-                            await con.ExecuteAsync(txt1, new { VCHRNO = Main.VCHRNO, DIVISION = Main.DIVISION, PhiscalID = Main.PhiscalID }, t);
+                            await con.ExecuteAsync(txt1, new { VCHRNO = main.VCHRNO, DIVISION = main.DIVISION, PhiscalID = main.PhiscalID }, t);
                             var txt2 = $@"delete from INVMAIN where VCHRNO = @VCHRNO AND DIVISION=@DIVISION  AND PHISCALID=@PhiscalID";
-                            await con.ExecuteAsync(txt2, new { VCHRNO = Main.VCHRNO, DIVISION = Main.DIVISION, PhiscalID = Main.PhiscalID }, t);
+                            await con.ExecuteAsync(txt2, new { VCHRNO = main.VCHRNO, DIVISION = main.DIVISION, PhiscalID = main.PhiscalID }, t);
                             // Unlike the approval insert, every column here, including TRNTIME,
                             // Stamp and STATUS, comes from the passed model.
                             var txtVoucher = $@"INSERT INTO [INVMAIN]

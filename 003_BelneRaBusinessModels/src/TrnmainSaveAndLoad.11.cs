@@ -303,7 +303,7 @@ namespace BelneRa.BusinessModels
             this.conUser = conUser;
             return LoadVoucher(Vno, Div, fiscalid, TransactionTableResolver.GetPrimaryMain(vt,conUser),
                 TransactionTableResolver.GetPrimaryProd(vt,conUser), TransactionTableResolver.GetPrimaryProdSummary(vt), TransactionTableResolver.GetPrimaryTran(vt,conUser), "",
-                "", "");
+                "", conUser?.userProfile?.userWarehouse);
         }
 
     }

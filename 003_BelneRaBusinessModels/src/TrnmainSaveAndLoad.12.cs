@@ -361,12 +361,11 @@ namespace BelneRa.BusinessModels
                 if (Mn.VoucherType == VoucherTypeEnum._PURCHASE && Mn.CNDN_MODE == 10)
                 {
                     // For an import purchase (CNDN_MODE 10) with no currency row, the rate falls
-                    // back to the first line's EXRATE. It is read as int, so a fractional rate
-                    // such as 1.6 would be truncated or rejected by the mapper.
+                    // back to the first line's EXRATE.
                     if (Mn.EXRATE == 0)
                     {
                         string sQuery1 = "SELECT EXRATE FROM PURPROD WHERE VCHRNO =@VCHRNO AND DIVISION=@DIVISION AND PHISCALID=@PHISCALID";
-                        int fiscalexRate = con.Query<int>(sQuery1, new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid }, null, true).FirstOrDefault();
+                        decimal fiscalexRate = con.Query<decimal>(sQuery1, new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid }, null, true).FirstOrDefault();
                         Mn.EXRATE = fiscalexRate;
                     }
                     Mn.IMPORTDETAILS = new IMPORTDETAILS();

@@ -176,6 +176,11 @@ namespace BelneRa.BusinessModels
                             Pd.ForEach(x => x.VoucherType = Mn.VoucherType);
                             Mn.ProdList = new ObservableCollection<TrnProd>(Pd);
                         }
+                        // The ledger lines and the currency row are assigned as LoadVoucher does.
+                        Tr.ForEach(x => x.VoucherType = Mn.VoucherType);
+                        Mn.TrntranList = new ObservableCollection<TrnTran>(Tr);
+                        Mn.TrntranList.CollectionChanged += Mn.TrnTranList_CollectionChanged;
+                        if (FC != null) { Mn.FCurrency = FC.FCurrency; Mn.EXRATE = FC.FCurrencyRate; }
                     }
                     queryString = "SELECT RMD_ACLIST.ACNAME,RMD_ACLIST.ACID,RMD_ACLIST.PRICELEVEL,state_master.STATENAME FROM [dbo].[RMD_ACLIST] left join state_master on RMD_ACLIST.state = state_master.StateCode";
                     SqlCon.Query<TAcList>(queryString, null, null, true, null, null);
@@ -272,12 +277,11 @@ namespace BelneRa.BusinessModels
 
                     if (Mn.VoucherType == VoucherTypeEnum.Purchase && Mn.CNDN_MODE == (int)CNDN_MODE.GRN_TO_IMPORT_PURCHASE)
                     {
-                        // When the header has no exchange rate, it is taken from PURPROD. It is
-                        // read as int, so any fractional part of a stored rate is lost.
+                        // When the header has no exchange rate, it is taken from PURPROD.
                         if (Mn.EXRATE == 0)
                         {
                             string sql = @"SELECT EXRATE FROM PURPROD WHERE VCHRNO =@VCHRNO AND DIVISION=@DIVISION AND PHISCALID=@PHISCALID";
-                            var EXRATE = SqlCon.Query<int>(sql, new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid }, null, true, null, null).FirstOrDefault();
+                            var EXRATE = SqlCon.Query<decimal>(sql, new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid }, null, true, null, null).FirstOrDefault();
                             Mn.EXRATE = EXRATE;
                         }
                         Mn.IMPORTDETAILS = SqlCon.QueryFirstOrDefault<IMPORTDETAILS>(@"SELECT VCHRNO,DIVISION,PPNO as DOCUMENTNO,LCNO LCNUM,SUPPLIER,TAXABLEVALUE TAXABLE,NTAXABLEVALUE NONTAXABLE,VATVALUE VAT,NETVALUE NETAMOUNT,PHISCALID,STAMP,COMPANYID FROM PURMAIN_IMPORTDETAIL WHERE VCHRNO =@VCHRNO AND DIVISION=@DIVISION AND PHISCALID=@PHISCALID", new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid });

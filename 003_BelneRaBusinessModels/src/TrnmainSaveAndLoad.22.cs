@@ -73,8 +73,7 @@ namespace BelneRa.BusinessModels
                     var ProdList = multi.Read<TrnProd>().ToList();
                     var TranList = multi.Read<TrnTran>().ToList();
 
-                    // Only the first currency row is used and null means none is stored; fccur is
-                    // not applied to the result further down.
+                    // Only the first currency row is used and null means none is stored.
                     var fccur = db.Query<TFCurrency>(currencysql, new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid }, buffered: true).FirstOrDefault();
 
                     if (Mn != null)
@@ -95,6 +94,11 @@ namespace BelneRa.BusinessModels
                         ProdList.ForEach(x => x.VoucherType = Mn.VoucherType);
                         Mn.ProdList = new ObservableCollection<TrnProd>(ProdList);
                     }
+                    // The ledger lines and the currency row are assigned as LoadVoucher does.
+                    TranList.ForEach(x => x.VoucherType = Mn.VoucherType);
+                    Mn.TrntranList = new ObservableCollection<TrnTran>(TranList);
+                    Mn.TrntranList.CollectionChanged += Mn.TrnTranList_CollectionChanged;
+                    if (fccur != null) { Mn.FCurrency = fccur.FCurrency; Mn.EXRATE = fccur.FCurrencyRate; }
 
                     // The whole account list is read with no filter, and ac is not used further
                     // down.
@@ -189,12 +193,11 @@ namespace BelneRa.BusinessModels
                     // Import details are loaded only for import vouchers in mode 10.
                     if (Mn.VoucherType == VoucherTypeEnum.Import && Mn.CNDN_MODE== 10)
                     {
-                        // A missing header rate is taken from the first PURPROD line, read as an
-                        // int, so any decimal part is lost.
+                        // A missing header rate is taken from the first PURPROD line.
                         if (Mn.EXRATE == 0)
                         {
                             string qeex = "SELECT EXRATE FROM PURPROD WHERE VCHRNO =@VCHRNO AND DIVISION=@DIVISION AND PHISCALID=@PHISCALID";
-                            int exrate = db.Query<int>(qeex, new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid }).FirstOrDefault();
+                            decimal exrate = db.Query<decimal>(qeex, new { VCHRNO = Vno, DIVISION = Div, PHISCALID = fiscalid }).FirstOrDefault();
                             Mn.EXRATE = exrate;
                         }
 

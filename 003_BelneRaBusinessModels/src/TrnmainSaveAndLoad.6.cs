@@ -393,7 +393,7 @@ namespace BelneRa.BusinessModels
                             {
                                 var wDate = Convert.ToDateTime(Main.TRNDATE.ToString());
                                 var exDate = wDate.AddMonths(x.WARRANTY);
-                                warrantyList.Add(new WarrantyInfo
+                                pWarrant.Add(new WarrantyInfo
                                 {
                                     SALES_INVOICE_NO = Main.VCHRNO,
                                     SALES_DATE = wDate,
@@ -412,7 +412,7 @@ namespace BelneRa.BusinessModels
                         {
                             query = "insert into WARRANTY_INFO(CUSTID,IMEINO,MCODE,SALES_INVOICE_NO,WARRANTY_EXPIRY_DATE,WARRANTY_PERIOD, DIVISION,COMAPNYID)\r\n" +
                                           "                                          values(@CUSTID,@IMEINO,@MCODE,@SALES_INVOICE_NO,@WARRANTY_EXPIRY_DATE,@WARRANTY_PERIOD,@DIVISION,@COMPANYID)";
-                            if (SaveCon.Execute(query, warrantyList, SaveTran) == 0)
+                            if (SaveCon.Execute(query, pWarrant, SaveTran) == 0)
                             {
                                 throw new Exception("Product  Warrenty Info  is not saved");
                             }

@@ -326,6 +326,17 @@ namespace BelneRa.BusinessModels
                     {
                         try
                         {
+                            // An edit first moves the stored voucher to the log tables and
+                            // deletes it, as DeleteSaveTransaction does, in this transaction.
+                            if (Main.Mode?.ToUpper() == "EDIT")
+                            {
+                                var deleteResponse = DeleteSaveTransaction(new FunctionRequest<BillInfo> { data = new BillInfo { VCHRNO = Main.VCHRNO, DIVISION = Main.DIVISION, PHISCALID = Main.PhiscalID } }, conUser, saveTran);
+                                if (deleteResponse.status != "ok")
+                                {
+                                    saveTran.Rollback();
+                                    return deleteResponse;
+                                }
+                            }
                             // The header goes first: it sets Main.STAMP, which every later row
                             // carries.
                             if (!SaveTrnmainToDatabase(saveCon, saveTran, MainTable, conUser))
@@ -335,10 +346,12 @@ namespace BelneRa.BusinessModels
                             }
                             if (DoSaveProd)
                             {
-                                // The batch writer sets the BATCHID that the line insert binds.
-                                if (Main.Mode?.ToUpper() == "EDIT")
+                                // The batch writer sets the BATCHID that the line insert binds; it
+                                // prices incoming stock, so it runs where lines bring stock in.
+                                bool stockIn = Main.ProdList.Any(x => x.REALQTY_IN > 0);
+                                if (stockIn && Main.Mode?.ToUpper() == "EDIT")
                                     SaveBatchToBatchPriceMasterINEDITMODE(saveTran, Main.ProdList, conUser, Main.PARAC);
-                                else
+                                else if (stockIn)
                                     SaveBatchToBatchPriceMaster(saveTran, Main.ProdList, conUser, Main.PARAC);
                                 var prodResponse = SaveTrnprodToDatabase(saveCon, saveTran, ProdTable, conUser);
                                 if (prodResponse.status != "ok")
@@ -368,6 +381,12 @@ namespace BelneRa.BusinessModels
                                 SaveRMDJournalToDatabase(saveCon, saveTran, TranTable);
                             if (Main.gstItcReversalList != null)
                                 SavegstItcReversalList(saveCon, saveTran);
+                            if (Main.JournalGstList != null)
+                                SaveJournalGstList(saveCon, saveTran);
+                            if (Main.VoucherRemark != null)
+                                SaveVoucherRemarkToDataBase(saveCon, saveTran);
+                            if (!string.IsNullOrEmpty(Main.AdditionalCostJson))
+                                SaveAddtionalCostJson(saveCon, saveTran);
                             if (_DoSaveBarcode)
                                 SaveBarcodeToDatabase(saveCon, saveTran, BcodeList);
                             // The division rates copy the item rates, so they follow the item
@@ -378,11 +397,12 @@ namespace BelneRa.BusinessModels
                                 UpdateDivisioWiseRate(saveCon, saveTran, ProdTable);
                             if (DoSaveNonInventoryCost)
                                 UpdateNONINVENTORYCOST(saveCon, saveTran, ProdTable);
-                            if (DoSavePaymenMode)
-                            {
+                            // A bill's tenders and pending amounts are written where it carries
+                            // them, as well as when DoSavePaymenMode asks for them.
+                            if (DoSavePaymenMode || Main.TenderList?.Count > 0)
                                 SaveTenderInformaitonToDataBase(saveCon, saveTran);
+                            if (DoSavePaymenMode || Main.BillPendingInfoList?.Count > 0)
                                 SaveBillPendingInformaitonToDataBase(saveCon, saveTran);
-                            }
                             // Delivery rows against the order this voucher refers to; without
                             // REFORDBILL there is no order to tie them to.
                             if (!string.IsNullOrEmpty(Main.REFORDBILL))
@@ -418,13 +438,15 @@ namespace BelneRa.BusinessModels
                                 SplitItemBeforeBillingForBillSplit(saveTran);
                             // Queues the bill for CBMS sync unless SyncToCBMS is 0.
                             SaveCbmsLog(saveTran, conUser);
-                            if (DoUpdateVoucherStatus)
-                                UpdateVoucherStatusToDatabase(ConnStr, Main.VoucherStatus);
                             // An edited voucher keeps its number; a new one uses up the number
                             // that getVoucherNo read.
                             if (Main.Mode?.ToUpper() != "EDIT")
                                 new GeneralBusinessMethods().updateBillSequencesNew(saveTran, Main.VoucherPrefix, Main.DIVISION, Main.PhiscalID);
                             saveTran.Commit();
+                            // The status runs on its own connection, so only a committed
+                            // voucher changes it.
+                            if (DoUpdateVoucherStatus)
+                                UpdateVoucherStatusToDatabase(ConnStr, Main.VoucherStatus);
                             return new FunctionResponse { status = "ok", result = new { Main.VCHRNO, Main.DIVISION, Main.PhiscalID }, RefNo = Main.VCHRNO };
                         }
                         catch (Exception)
@@ -445,7 +467,7 @@ namespace BelneRa.BusinessModels
         }
 
         //Delete Transaction
-        public FunctionResponse DeleteSaveTransaction(FunctionRequest<BillInfo> receivedObj, ConnectingUser connectingUser)
+        public FunctionResponse DeleteSaveTransaction(FunctionRequest<BillInfo> receivedObj, ConnectingUser connectingUser, IDbTransaction editTran = null)
         {
             try
             {
@@ -461,10 +483,14 @@ namespace BelneRa.BusinessModels
                 var trnProd = TransactionTableResolver.GetPrimaryProd(vtype, connectingUser);
                 var trnTran = TransactionTableResolver.GetPrimaryTran(vtype, connectingUser);
 
-                using (var conn = new SqlConnection(ConnStr))
+                // With editTran (an edit in SaveData) the statements run on the caller's
+                // transaction, which the caller commits or rolls back.
+                using (var ownConn = editTran == null ? new SqlConnection(ConnStr) : null)
                 {
-                    conn.Open();
-                    var trans = conn.BeginTransaction();
+                    var conn = editTran?.Connection ?? ownConn;
+                    if (editTran == null)
+                        conn.Open();
+                    var trans = editTran ?? conn.BeginTransaction();
                     #region log user activity
                     // The activity row is written inside the delete transaction, so it is rolled
                     // back together with the delete when no header row is found.
@@ -556,7 +582,8 @@ EDITSTAMP) SELECT  VCHRNO, DIVISION, CHALANNO, TRNDATE, BSDATE, TRNTIME, TOTAMNT
                     // detail deletes above, so a voucher with no header is left exactly as it was.
                     if (conn.Execute(delSql3, new { obj.VCHRNO, obj.DIVISION, obj.PHISCALID }, transaction: trans) > 0)
                     {
-                        trans.Commit();
+                        if (editTran == null)
+                            trans.Commit();
                         return new FunctionResponse
                         {
                             status = "ok",
@@ -565,7 +592,8 @@ EDITSTAMP) SELECT  VCHRNO, DIVISION, CHALANNO, TRNDATE, BSDATE, TRNTIME, TOTAMNT
                     }
                     else
                     {
-                        trans.Rollback();
+                        if (editTran == null)
+                            trans.Rollback();
                         return new FunctionResponse
                         {
                             status = "error",

@@ -433,11 +433,15 @@ namespace BelneRa.Tests
         }
 
         [Fact]
-        public void CHeckMenuRight_for_sales_answers_from_the_menu_rights_instead_of_recursing()
+        public void CHeckMenuRight_for_sales_grants_only_a_right_listed_under_the_sales_menu()
         {
             var saver = new TrnmainSaveAndLoad(new TrnMainBaseModel { VoucherType = VoucherTypeEnum.Sales });
+            // The rights arrive as the profile's JSON: entries of a menu and its list of rights.
+            var user = new ConnectingUser { userProfile = new UserProfile { menuRights = Newtonsoft.Json.JsonConvert.DeserializeObject(
+                "[{menu:'Purchase',right:['Delete']},{menu:'Sales',right:['Add','Edit']}]") } };
 
-            Assert.False(saver.CHeckMenuRight(new ConnectingUser(), "Add"));
+            Assert.True(saver.CHeckMenuRight(user, "Edit"));
+            Assert.False(saver.CHeckMenuRight(user, "Delete"));
         }
 
         [Fact]
