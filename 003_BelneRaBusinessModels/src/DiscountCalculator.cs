@@ -7,9 +7,11 @@ namespace BelneRa.BusinessModels
 {
     public class DiscountCalculator
     {
-        public DiscountCalculator()
-        {
+        private readonly SchemeAndDiscountDataAccess SchemeData;
 
+        public DiscountCalculator(SchemeAndDiscountDataAccess schemeData = null)
+        {
+            SchemeData = schemeData;
         }
 
         public void CalculateIndividualDiscount(TrnProd Tpod)
@@ -333,7 +335,7 @@ namespace BelneRa.BusinessModels
         public void CalculateMemberDiscount(TrnMainBaseModel Tmain, ConnectingUser conUser = null)
         {
             var memberschemeName = "";
-            SchemeCalculator schemeCalculator = new SchemeCalculator();
+            SchemeCalculator schemeCalculator = new SchemeCalculator(SchemeData);
             // A scheme is used only when the member has both a name and a number; otherwise the
             // empty name makes each line return without change.
             if (!string.IsNullOrEmpty(Tmain.Member.MemberName) && !string.IsNullOrEmpty(Tmain.Member.MemberNo))
@@ -356,13 +358,7 @@ namespace BelneRa.BusinessModels
                 var TpodsNew = schemeCalculator.CalculateMemberScheme(Tpods.ToList(), MemberScheme);
                 if (TpodsNew.Count > 0)
                 {
-                    // Only the local copy Tpods is refilled; Tmain.ProdList is not reassigned in
-                    // this branch.
-                    Tpods.Clear();
-                    foreach (var item in TpodsNew)
-                    {
-                        Tpods.Add(item);
-                    }
+                    Tmain.ProdList = new System.Collections.ObjectModel.ObservableCollection<TrnProd>(TpodsNew);
                 }
             }
             else if (conUser.systemsettings.GblMemberShipMode == 0)
@@ -376,7 +372,7 @@ namespace BelneRa.BusinessModels
         // END//===************ member dis
         public void CalculateSchemeDiscountForAll(TrnMainBaseModel Tmain,ConnectingUser conUser=null)
         {
-            SchemeCalculator schemeCalculator = new SchemeCalculator();
+            SchemeCalculator schemeCalculator = new SchemeCalculator(SchemeData);
             var Tpods = schemeCalculator.CalculateScheme(Tmain.ProdList.ToList());
             // With compulsory barcodes, each scheme line is matched against bill lines of the same
             // MCODE, smallest quantity first, so every resulting line carries one real barcode and
@@ -411,6 +407,12 @@ namespace BelneRa.BusinessModels
                             if (p.Quantity < prod.Quantity)
                             {
                                 var pro = prod.Clone() as TrnProd;
+                                // The piece takes its share of the amount and discounts; the rest stays on prod.
+                                var share = p.Quantity / prod.Quantity;
+                                pro.AMOUNT = prod.AMOUNT * share;
+                                pro.PROMOTION = prod.PROMOTION * share;
+                                pro.INDDISCOUNT = prod.INDDISCOUNT * share;
+                                pro.IndividualDiscount = new Discount { DiscountAmount = pro.INDDISCOUNT };
                                 pro.BC = p.BC;
                                 pro.AltQty = p.AltQty;
                                 pro.ALTUNIT = p.ALTUNIT;
@@ -420,6 +422,10 @@ namespace BelneRa.BusinessModels
                                 tpodSrc.Remove(p);
                                 prod.Quantity = prod.Quantity - p.Quantity;
                                 prod.RealQty = prod.RealQty - p.RealQty;
+                                prod.AMOUNT -= pro.AMOUNT;
+                                prod.PROMOTION -= pro.PROMOTION;
+                                prod.INDDISCOUNT -= pro.INDDISCOUNT;
+                                prod.IndividualDiscount.DiscountAmount = prod.INDDISCOUNT;
                             }
                         }
                     }
@@ -442,7 +448,7 @@ namespace BelneRa.BusinessModels
 
         public SchemeDetail CalculateTotalScheme(List<TrnProd> TpodList)
         {
-            SchemeCalculator schemeCalculator = new SchemeCalculator();
+            SchemeCalculator schemeCalculator = new SchemeCalculator(SchemeData);
             return schemeCalculator.CalculateTotalScheme(TpodList);
         }
 
@@ -477,8 +483,17 @@ namespace BelneRa.BusinessModels
             }
         }
 
+        /// <summary>
+        /// The line rule of ReCalculateBillNew: the base is the amount after the discounts
+        /// reCalculate counts in DCAMNT, plus service charge; VAT comes from GSTRATE.
+        /// </summary>
         public void CalculateVAT(TrnProd Tpod)
         {
+            var net = Tpod.AMOUNT - Tpod.INDDISCOUNT - Tpod.PROMOTION - Tpod.LOYALTY - Tpod.FLATDISCOUNT + Tpod.SERVICETAX;
+            Tpod.TAXABLE = Tpod.ISVAT == 1 ? net : 0M;
+            Tpod.NONTAXABLE = Tpod.ISVAT == 1 ? 0M : net;
+            Tpod.VAT = Tpod.TAXABLE * Tpod.GSTRATE / 100M;
+            Tpod.NETAMOUNT = Tpod.TAXABLE + Tpod.NONTAXABLE + Tpod.VAT;
         }
 
         public void CalculateAllVAT(List<TrnProd> TpodList)

@@ -201,7 +201,7 @@ namespace BelneRa.BusinessModels
                 rate.DistributorSellingRate = ((priceRate3 == null) ? 0.0 : priceRate3.Value);
                 PriceRate? priceRate4 = priceRates.Find(x => x.ColType == "sellingprice" && x.ColName == "superdistributor");
                 rate.SuperDistributorSellingRate = ((priceRate4 == null) ? 0.0 : priceRate4.Value);
-                PriceRate? priceRate5 = priceRates.Find(x => x.ColType == "value" && x.ColName == "superdistributorlandingprice");
+                PriceRate? priceRate5 = priceRates.Find(x => x.ColType == "landingprice" && x.ColName == "SuperDistributorLandingPrice");
                 rate.SuperDistributorLandingRate = ((priceRate5 == null) ? 0.0 : priceRate5.Value);
                 PriceRate? priceRate6 = priceRates.Find(x => x.ColType == "discount" && x.ColName == "primary");
                 rate.PrimaryDiscount = ((priceRate6 == null) ? 0.0 : priceRate6.Value);

@@ -15,7 +15,7 @@ namespace BelneRa.BusinessModels
         /// Each call opens and disposes its own connection; the list is fully materialised by
         /// ToList before the connection closes.
         /// </summary>
-        public List<SchemeDiscount> getSchemes(string mcode)
+        public virtual List<SchemeDiscount> getSchemes(string mcode)
         {
 
             using (var conn = new SqlConnection(ConnectionDbInfo.ConnectionString))
@@ -97,7 +97,7 @@ namespace BelneRa.BusinessModels
         /// Loads the detail rows for one scheme, picking the source table by schemeType. The
         /// connection is opened for every call, even the branch that never queries.
         /// </summary>
-        public List<SchemeDetail> getSchemDetails(SchemeDiscount schm)
+        public virtual List<SchemeDetail> getSchemDetails(SchemeDiscount schm)
         {
             List<SchemeDetail> schemedetails;
             using (var conn = new SqlConnection(ConnectionDbInfo.ConnectionString))

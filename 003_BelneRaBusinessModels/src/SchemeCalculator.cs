@@ -17,11 +17,11 @@ public class SchemeCalculator
     private List<TrnProd> TrnprodList;
     private List<TrnProd> TrnProdDiscountedList;
 
-    public SchemeCalculator()
+    public SchemeCalculator(SchemeAndDiscountDataAccess schemeData = null)
     {
         schemes = new List<SchemeDiscount>();
         items = new List<SchemeItem>();
-        SchemeData = new SchemeAndDiscountDataAccess();
+        SchemeData = schemeData ?? new SchemeAndDiscountDataAccess();
         TrnprodList = new List<TrnProd>();
     }
 
@@ -30,7 +30,7 @@ public class SchemeCalculator
         TrnprodList = trnProds;
         items = new List<SchemeItem>();
         foreach (var trnProd in trnProds)
-            AddItemMemberScheme(trnProd.MCODE, trnProd.RealQty, trnProd.RATE, trnProd.DISCOUNT, schemeid, trnProd.ITEMDESC);
+            AddItemMemberScheme(trnProd.MCODE, trnProd.RealQty, trnProd.RATE, trnProd.INDDISCOUNT, schemeid, trnProd.ITEMDESC);
         sumItemsinList();
         CalculateDiscount();
         return CreateNewTrnProds("loayal");
@@ -110,10 +110,11 @@ public class SchemeCalculator
             newtrnprod.RealQty = disItem.qty;
             
             newtrnprod.INDDISCOUNT = disItem.indDiscount;
-            newtrnprod.PROMOTION = disItem.DiscountAmount;
+            if (schemetype == "loayal") newtrnprod.LOYALTY = disItem.DiscountAmount;
+            else newtrnprod.PROMOTION = disItem.DiscountAmount;
             // The amount is recomputed because the quantity may be only part of the original line.
             newtrnprod.AMOUNT = disItem.qty * newtrnprod.RATE;
-            newtrnprod.IndividualDiscount.DiscountAmount = disItem.indDiscount;
+            newtrnprod.IndividualDiscount = new Discount { DiscountAmount = disItem.indDiscount };
 
             trnProd.Add(newtrnprod);
             newtrnprod.SCHEMESAPPLIED =
@@ -248,7 +249,6 @@ public class SchemeCalculator
         // This starts high so the first member's set count always replaces it. If any member is
         // absent from the remaining quantities, it drops to 0 and no combo is given.
         decimal MinQty = 100000000; // an unrealistically large minimum comboQty
-        decimal indDiscAmnt = 0;
         foreach (var schemeitm in scheme.schemeDetail)
         {
             var itm = remainingList.Find(x => x.Mcode == schemeitm.Mcode);
@@ -262,7 +262,6 @@ public class SchemeCalculator
             // example, with A at qty 7 needing 2 and B at qty 5 needing 3, the counts are 3 and 1,
             // so only 1 set is given.
             var itmComboQty = Math.Truncate(itm.qty / schemeitm.DisQty);
-            indDiscAmnt = itm.indDiscount / itm.qty;
             if (itmComboQty < MinQty) MinQty = itmComboQty;
         }
 
@@ -270,6 +269,7 @@ public class SchemeCalculator
             foreach (var itmFromSchem in scheme.schemeDetail)
             {
                 var remitm = remainingList.Find(x => x.Mcode == itmFromSchem.Mcode);
+                var indDiscAmnt = remitm.indDiscount / remitm.qty;
                 var actualItmQty = MinQty * itmFromSchem.DisQty;
                 var actualIndDiscAmnt = indDiscAmnt * actualItmQty;
                 decimal discountedAmnt;
@@ -460,9 +460,9 @@ public class SchemeCalculator
 
                     remainingList.RemoveAll(x => x.qty == 0);
                     // Each call runs again on the reduced pool, so sets keep being taken until
-                    // fewer than MinQty units remain.
+                    // fewer than MinQty units remain; this pass's QtyAdded and remaining are spent.
                     getisAnyFromList(scheme);
-                    continue;
+                    return;
                 }
 
                 remaining.Add(itm);

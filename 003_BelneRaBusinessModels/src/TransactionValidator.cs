@@ -1519,7 +1519,7 @@ namespace BelneRa.BusinessModels
                         Message = "Transaction Date is greater than Fiscal year end date";
                         return false;
                     }
-                    if (trndate < data.Begindate)
+                    if (trndate < data.BeginDate)
                     {
                         Message = "Transaction Date is less than Fiscal year begin date";
                         return false;

@@ -85,17 +85,20 @@ namespace BelneRa.Tests
         }
 
         [Fact]
-        public void Bill_discount_amount_is_spread_over_the_lines()
+        public void Bill_discount_amount_is_spread_over_the_lines_and_vat_taken_after_it()
         {
-            var bill = Bill(VoucherTypeEnum.Sales, Line("A", 3, 500, isVat: 0), Line("B", 1, 500, isVat: 0));
+            var bill = Bill(VoucherTypeEnum.Sales, Line("A", 3, 500, isVat: 0), Line("B", 1, 500));
             bill.BillDiscount = new Discount { DiscountAmount = 100 };
 
             new SalesCalculation(null, new DiscountCalculator()).reCalculate(bill, User());
 
             Assert.Equal(75m, bill.ProdList[0].INDDISCOUNT);
             Assert.Equal(25m, bill.ProdList[1].INDDISCOUNT);
+            Assert.Equal((1425m, 0m, 1425m), (bill.ProdList[0].NONTAXABLE, bill.ProdList[0].VAT, bill.ProdList[0].NETAMOUNT));
+            Assert.Equal((475m, 61.75m, 536.75m), (bill.ProdList[1].TAXABLE, bill.ProdList[1].VAT, bill.ProdList[1].NETAMOUNT));
+            Assert.Equal((475m, 1425m, 61.75m), (bill.TAXABLE, bill.NONTAXABLE, bill.VATAMNT));
             Assert.Equal(100m, bill.DCAMNT);
-            Assert.Equal(1900m, bill.NETAMNT);
+            Assert.Equal(1961.75m, bill.NETAMNT);
         }
 
         [Fact]
@@ -111,6 +114,90 @@ namespace BelneRa.Tests
             Assert.Equal(100m, line.LOYALTY);
             Assert.Equal(100m, bill.TOTALLOYALTY);
             Assert.Equal(900m, bill.NETAMNT);
+        }
+
+        // ---- schemes ----
+
+        // Scheme rows as SP_GETSCHEMEDISCOUNT and the detail tables would give them.
+        private class SchemeRows : SchemeAndDiscountDataAccess
+        {
+            private readonly SchemeDiscount[] rows;
+            public SchemeRows(params SchemeDiscount[] rows) { this.rows = rows; }
+            public override List<SchemeDiscount> getSchemes(string mcode) => rows.Where(x => x.schemeDetail.Any(d => d.Mcode == mcode)).ToList();
+            public override List<SchemeDetail> getSchemDetails(SchemeDiscount schm) => schm.schemeDetail;
+        }
+
+        private static SchemeDiscount Scheme(string type, decimal disRate, params string[] mcodes) => new SchemeDiscount
+        {
+            schemeId = 1, schemeType = type, SchemeName = type,
+            schemeDetail = mcodes.Select(m => new SchemeDetail { Mcode = m, DisQty = 1, DisRate = disRate }).ToList(),
+        };
+
+        [Fact]
+        public void Any_items_scheme_gives_one_set_per_min_quantity()
+        {
+            var any = Scheme("AnyItems", 0, "A", "B", "C");
+            any.MinQty = 5;
+            any.SchemeDisAmount = 50;
+
+            var lines = new SchemeCalculator(new SchemeRows(any)).CalculateScheme(new List<TrnProd> { Line("A", 2, 10), Line("B", 4, 10), Line("C", 3, 10) });
+
+            Assert.Equal(5m, lines.Where(x => x.PROMOTION > 0).Sum(x => x.Quantity));
+            Assert.Equal(50m, lines.Sum(x => x.PROMOTION));
+            Assert.Equal(9m, lines.Sum(x => x.Quantity));
+        }
+
+        [Fact]
+        public void Combo_scheme_keeps_each_members_own_individual_discount_on_its_split_lines()
+        {
+            var a = Line("A", 3, 100);
+            a.INDDISCOUNT = 30;
+            a.IndividualDiscount.DiscountAmount = 30;
+
+            var lines = new SchemeCalculator(new SchemeRows(Scheme("Combo", 10, "A", "B"))).CalculateScheme(new List<TrnProd> { a, Line("B", 1, 100) });
+
+            var split = lines.Where(x => x.MCODE == "A").ToList();
+            Assert.Equal(new[] { 9m, 0m }, split.Select(x => x.PROMOTION));
+            Assert.Equal(new[] { 10m, 20m }, split.Select(x => x.INDDISCOUNT));
+            Assert.Equal(new[] { 10m, 20m }, split.Select(x => x.IndividualDiscount.DiscountAmount));
+            Assert.Equal(30m, a.IndividualDiscount.DiscountAmount);
+        }
+
+        [Fact]
+        public void Member_scheme_in_mode_3_gives_loyalty_after_the_line_discount()
+        {
+            var settings = Settings();
+            settings.GblMemberShipMode = 3;
+            var line = Line("A", 2, 500, isVat: 0);
+            line.IndividualDiscount.DiscountRate = 10;
+            var bill = Bill(VoucherTypeEnum.Sales, line);
+            bill.Member = new Customer { MemberName = "Sita", MemberNo = "M1", MemberScheme = "1" };
+
+            new SalesCalculation(null, new DiscountCalculator(new SchemeRows(Scheme("Discount", 10, "A")))).reCalculate(bill, User(settings));
+
+            var member = Assert.Single(bill.ProdList);
+            Assert.Equal((100m, 0m, 90m), (member.INDDISCOUNT, member.PROMOTION, member.LOYALTY));
+            Assert.Equal(90m, bill.TOTALLOYALTY);
+            Assert.Equal(810m, bill.NETAMNT);
+        }
+
+        [Fact]
+        public void Scheme_line_split_over_barcodes_shares_out_its_amount_and_discounts()
+        {
+            var settings = Settings();
+            settings.EnableCompulsoryBarcode = 1;
+            var first = Line("A", 2, 100);
+            var second = Line("A", 3, 100);
+            (first.BC, first.INDDISCOUNT, second.BC, second.INDDISCOUNT) = ("b1", 20, "b2", 30);
+            var bill = Bill(VoucherTypeEnum.Sales, first, second);
+
+            new DiscountCalculator(new SchemeRows(Scheme("Discount", 10, "A"))).CalculateSchemeDiscountForAll(bill, User(settings));
+
+            Assert.Equal(new[] { "b1", "b2" }, bill.ProdList.Select(x => x.BC));
+            Assert.Equal(new[] { 200m, 300m }, bill.ProdList.Select(x => x.AMOUNT));
+            Assert.Equal(new[] { 18m, 27m }, bill.ProdList.Select(x => x.PROMOTION));
+            Assert.Equal(new[] { 20m, 30m }, bill.ProdList.Select(x => x.INDDISCOUNT));
+            Assert.Equal(new[] { 20m, 30m }, bill.ProdList.Select(x => x.IndividualDiscount.DiscountAmount));
         }
 
         // ---- bill totals ----
@@ -172,6 +259,11 @@ namespace BelneRa.Tests
             double final = distributor - landing * 0.02 - distributor * 0.03;
             Assert.Equal(100, rows.Single(x => x.ColNo == 3).Value, 6);
             Assert.Equal(final, rows.Single(x => x.ColType == "finalprice").Value, 6);
+
+            // Non-open super-distributor to distributor: the super-distributor price comes off the distributor price.
+            var nonOpen = data.RefreshFormulaList().Where(x => x.FromParty == "superdistributor" && x.RateType == "nonopen").ToList();
+            rows = new PriceCalculator().CalculateRate(118, 0.18, "nonopen", data.GetMarginsOld("M265", ""), nonOpen);
+            Assert.Equal(100 / 1.2 / 1.05, rows.Single(x => x.ColNo == 7).Value, 6);
         }
 
         // ---- table resolver ----
