@@ -263,8 +263,9 @@ namespace BelneRa.BusinessModels
                 var memberSmsmessages = new List<MemberPointMessage>();
                 var memberPointMessageBodies = new List<MemPointMessageBody>();
                 // The points are negated in SQL so the copied rows offset the originals when
-                // summed. The column COMPANY comes back as COMPANYID, which the insert binds.
-                string getPrevPointInfo = @"select VCHRNO,DIVISION,MEMBERID,AMOUNT,-MEMTOTPOINT as MEMTOTPOINT,REMARKS,PhiscalID,MEMREDEEMPOINT,TRNDATE,REFER_MODE,COMPANY as COMPANYID,REFER_MODE from memgradetran where VCHRNO =@REFBILL";
+                // summed. The column COMPANY reaches COMPANYID (MemberGradePoints.COMPANY), which
+                // the insert binds as @COMPANYID.
+                string getPrevPointInfo = @"select VCHRNO,DIVISION,MEMBERID,AMOUNT,-MEMTOTPOINT as MEMTOTPOINT,REMARKS,PhiscalID,MEMREDEEMPOINT,TRNDATE,REFER_MODE,COMPANY,REFER_MODE from memgradetran where VCHRNO =@REFBILL";
                 List<MemberGradePoints> returnPointList = SaveCon.Query<MemberGradePoints>(getPrevPointInfo, new { REFBILL = Main.REFBILL }, SaveTran).ToList();
                 // A bill that earned no points returns "ok" with nothing written.
                 if (returnPointList.Count() == 0) return new FunctionResponse { status = "ok", result = $"Member Point is not calculated" };

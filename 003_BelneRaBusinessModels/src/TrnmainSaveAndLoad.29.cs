@@ -57,6 +57,8 @@ namespace BelneRa.BusinessModels
         public string LCNUM { get; set; }
         public decimal TAXABLE { get; set; }
         public decimal NONTAXABLE { get; set; }
+        // The loaders read the column NTAXABLEVALUE as NOTAXABLE, here and in IMPORT_DETAILS_PROD.
+        public decimal NOTAXABLE { get { return NONTAXABLE; } set { NONTAXABLE = value; } }
         public decimal VAT { get; set; }
         public decimal NETAMOUNT { get; set; }
 
@@ -72,6 +74,7 @@ namespace BelneRa.BusinessModels
         public decimal QUANTITY { get; set; }
         public decimal TAXABLE { get; set; }
         public decimal NONTAXABLE { get; set; }
+        public decimal NOTAXABLE { get { return NONTAXABLE; } set { NONTAXABLE = value; } }
         public decimal VAT { get; set; }
         public decimal NETAMOUNT { get; set; }
         public string VCHRNO { get; set; }

@@ -23,6 +23,8 @@ namespace BelneRa.Models.Models
         public int MEMREDEEMPOINT { get; set; }
         public DateTime TRNDATE { get; set; }
         public string COMPANYID { get; set; }
+        // The column COMPANY of MEMGRADETRAN, read by ReturnMembershipPoint, is the COMPANYID its insert binds.
+        public string COMPANY { get { return COMPANYID; } set { COMPANYID = value; } }
         public string MCAT { get; set; }
         /// <summary>
         /// REFER_MODE and IsReferMode are independent, so setting one does not change the other.
