@@ -113,6 +113,9 @@ namespace BelneRa.BusinessModels
 
                     foreach (var model in trnList)
                     {
+                        // The code in the VoucherType column arrives as VoucherAbbName; it gives
+                        // the voucher type as it does in the voucher loaders.
+                        model.VoucherType = GlobalClass.GetVoucherType(model.VoucherAbbName);
                         model.ProdList = new ObservableCollection<TrnProd>(ProdList.Where(x => x.VCHRNO == model.VCHRNO));
                         model.TenderList = new ObservableCollection<TBillTender>(Tenders.Where(x => x.VCHRNO == model.VCHRNO));
                     }

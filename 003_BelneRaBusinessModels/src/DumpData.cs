@@ -29,6 +29,7 @@ public static class DumpData
 
             // There is one file per voucher prefix, so a new save replaces the earlier held sale.
             var fileNameName = clonedMainBaseModel.VoucherPrefix + ".bks";
+            Directory.CreateDirectory(appDataPath);
             File.WriteAllText(appDataPath + "\\" + fileNameName, JsonConvert.SerializeObject(clonedMainBaseModel));
         }
         catch (Exception ex)

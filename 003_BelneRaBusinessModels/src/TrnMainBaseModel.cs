@@ -379,6 +379,22 @@ namespace BelneRa.BusinessModels
             this.PropertyChanged += TrnMainBaseModel_PropertyChanged;
         }
 
+        /// <summary>
+        /// The savers write the voucher's two-letter code (VoucherAbbName) into the column
+        /// VoucherType, which the enum property cannot take. Vouchers read whole (select *: the day
+        /// end, the import) take that column as VoucherAbbName, as the print loader reads it; their
+        /// lines, which have no such property, leave it.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void ReadVoucherCodeColumn()
+        {
+            foreach (var type in new[] { typeof(TrnMainBaseModel), typeof(TrnProd) })
+            {
+                var byName = new Dapper.DefaultTypeMap(type);
+                Dapper.SqlMapper.SetTypeMap(type, new Dapper.CustomPropertyTypeMap(type, (t, column) =>
+                    string.Equals(column, "VoucherType", StringComparison.OrdinalIgnoreCase) ? t.GetProperty("VoucherAbbName") : byName.GetMember(column)?.Property));
+            }
+        }
 
 
         /// <summary>

@@ -31,9 +31,9 @@ namespace BelneRa.DataAccessLayer
                 if (sqlList !=null)
                 {
                 
-                    // An empty xprefix falls back to prefix, so the cache key and the FORMSETTING
-                    // lookup both use prefix in that case.
-                    if (xprefix == "")
+                    // An empty or null xprefix falls back to prefix, as in ListOfVouchers, so the
+                    // cache key and the FORMSETTING lookup both use prefix in that case.
+                    if (string.IsNullOrEmpty(xprefix))
                     {
                         xprefix = prefix;
                     }

@@ -38,10 +38,10 @@ namespace BelneRa.DataAccessLayer
         {
             try
             {
-                // An empty phiscalId falls back to the company's current fiscal id.
+                // An empty phiscalId falls back to the current fiscal year's id.
                 if (phiscalId == "")
                 {
-                    phiscalId = GlobalClass.company.PhiscalID;
+                    phiscalId = GlobalClass.CurFiscalYear.PhiscalID;
                 }
                 using (SqlConnection connection = new SqlConnection(ConnectionDbInfo.ConnectionString))
                 {
