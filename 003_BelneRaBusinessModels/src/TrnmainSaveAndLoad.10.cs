@@ -23,9 +23,8 @@ namespace BelneRa.BusinessModels
             {
                 string sSqlstr = string.Empty, sSql1 = "", sSql2 = "", sSql3 = "", sSql4 = "";
 				// The PCL value always comes from the connecting user's profile, overwriting
-				// whatever the caller set on Main; without a cnUser argument the class's conUser
-				// is used.
-				cnUser = cnUser ?? conUser;
+				// whatever the caller set on Main; cnUser must not be null even though the
+				// parameter defaults to null.
 				Main.PCL = cnUser.userProfile.PCL;
 				#region PREVENTION from duplicate Transaction 
                 // The duplicate check runs inside the same transaction as the insert, so a second

@@ -47,8 +47,6 @@ namespace BelneRa.BusinessModels
 
         public virtual int SaveTrantranToDatabase(System.Data.IDbConnection SaveCon, System.Data.IDbTransaction SaveTran, string TableTran = "RMD_TRNTRAN", ConnectingUser conUser = null)
         {
-            // Without a user argument the class's conUser is used (the parameter hides it).
-            conUser = conUser ?? this.conUser;
 
             if (conUser.systemsettings.MultiSales > 0)
             {

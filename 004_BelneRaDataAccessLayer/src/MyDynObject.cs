@@ -25,11 +25,5 @@ namespace BelneRa.DataAccessLayer
         {
             return _values.TryGetValue(binder.Name, out result);
         }
-
-        public override bool TrySetMember(SetMemberBinder binder, object value)
-        {
-            _values[binder.Name] = value;
-            return true;
-        }
     }
 }

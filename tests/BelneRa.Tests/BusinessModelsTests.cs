@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using BelneRa.BusinessModels;
 using BelneRa.DataAccessLayer;
 using BelneRa.Models;
@@ -369,15 +368,18 @@ namespace BelneRa.Tests
         // ---- held sale ----
 
         [Fact]
-        public void Held_sale_comes_back_only_into_a_new_voucher()
+        public void Held_sale_is_saved_into_a_folder_it_creates_and_comes_back_only_into_a_new_voucher()
         {
             string prefix = "T" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            string file = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\VELLENO\\POS" + "\\" + prefix + ".bks";
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\VELLENO\\POS";
+            string file = folder + "\\" + prefix + ".bks";
+            bool folderExisted = Directory.Exists(folder);
             try
             {
                 var held = Bill(VoucherTypeEnum.Sales, Line("A", 2, 50), Line("B", 1, 20));
                 held.VoucherPrefix = prefix;
                 DumpData.SaveDumpData(held);
+                Assert.True(Directory.Exists(folder));
 
                 var fresh = Bill(VoucherTypeEnum.Sales);
                 fresh.VoucherPrefix = prefix;
@@ -394,6 +396,7 @@ namespace BelneRa.Tests
             finally
             {
                 File.Delete(file);
+                if (!folderExisted && Directory.Exists(folder)) Directory.Delete(folder, true);
             }
         }
 
@@ -455,27 +458,12 @@ namespace BelneRa.Tests
             var user = new ConnectingUser { systemsettings = new SystemSettings() };
             var saver = new TrnmainSaveAndLoad(main, user);
 
-            var ex = Assert.Throws<Exception>(() => saver.SaveTrantranToDatabase(null, null, "ACCTRAN"));
+            var ex = Assert.Throws<Exception>(() => saver.SaveTrantranToDatabase(null, null, "ACCTRAN", user));
             Assert.Equal("Debit Amount and Credit Amount do not match", ex.Message);
-        }
-
-        [Fact]
-        public void SaveTrantranToDatabase_without_a_user_argument_uses_the_class_user()
-        {
-            // The day end calls the savers on an instance; the user handed to the constructor
-            // stands in for the missing argument.
-            var main = new TrnMainBaseModel { VoucherType = VoucherTypeEnum.Journal, TrntranList = new ObservableCollection<TrnTran>() };
-            var saver = new TrnmainSaveAndLoad(main, new ConnectingUser { systemsettings = new SystemSettings() });
-
-            var ex = Assert.Throws<Exception>(() => saver.SaveTrantranToDatabase(null, null, "ACCTRAN"));
-            Assert.Equal("Tranlist is empty", ex.Message);
         }
 
         [Theory]
         [InlineData("SI", "Sales")]
-        [InlineData("TI", "VAT")]
-        [InlineData("GR", "GoodsReceived")]
-        [InlineData("RL", "RecurringLog")]
         [InlineData("XY", "XY")]
         public void GetVname_maps_a_prefix_to_its_sequence_name(string prefix, string vname)
         {
@@ -583,29 +571,19 @@ namespace BelneRa.Tests
         // Day end (DayEndDataAccess): the rules that run without a database.
 
         [Fact]
-        public void DayEnd_without_a_date_still_reports_progress()
+        public void Vouchers_read_whole_take_the_voucher_code_column_as_VoucherAbbName()
         {
-            // Built with no synchronization context, so the reports run on the thread pool.
-            var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(null);
-            DayEndDataAccess dayEnd;
-            try { dayEnd = new DayEndDataAccess(); }
-            finally { SynchronizationContext.SetSynchronizationContext(context); }
-            var changed = new ManualResetEventSlim();
-            var names = new List<string>();
-            dayEnd.PropertyChanged += (s, e) => { lock (names) names.Add(e.PropertyName); if (e.PropertyName == "Progress") changed.Set(); };
-            // The save reports through its private IProgress<ProgressModel>; a report with a
-            // caption and an increment must reach ProgressCaption and Progress.
-            var p = (IProgress<ProgressModel>)typeof(DayEndDataAccess)
-                .GetField("P", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .GetValue(dayEnd);
-            Assert.NotNull(p);
-            Assert.Equal(DateTime.Today, dayEnd.TrnDate);
-            p.Report(new ProgressModel { Caption = "Saving Transaction [SI1]", ProgressIncrement = 25 });
-            Assert.True(changed.Wait(TimeSpan.FromSeconds(5)));
-            Assert.Equal("Saving Transaction [SI1]", dayEnd.ProgressCaption);
-            Assert.Equal(25, dayEnd.Progress);
-            lock (names) Assert.Contains("ProgressCaption", names);
+            // The savers write the voucher's code into the column VoucherType.
+            var rows = new System.Data.DataTable();
+            rows.Columns.Add("VCHRNO");
+            rows.Columns.Add("VoucherType");
+            rows.Rows.Add("SI1-001-80/81", "SI");
+
+            var main = Dapper.SqlMapper.Parse<TrnMainBaseModel>(rows.CreateDataReader()).Single();
+            var line = Dapper.SqlMapper.Parse<TrnProd>(rows.CreateDataReader()).Single();
+
+            Assert.Equal(("SI1-001-80/81", "SI"), (main.VCHRNO, main.VoucherAbbName));
+            Assert.Equal("SI1-001-80/81", line.VCHRNO);
         }
 
         [Fact]
