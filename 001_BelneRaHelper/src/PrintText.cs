@@ -148,23 +148,23 @@ namespace BelneRa.Helper
             // spaces, so a 16-character left text keeps its first 13 characters. A line without a
             // centre part takes the line so far as its centre, so the cut and append keep it as is.
             if (middle == "") middle = printString;
-            int widthMiddle =  middle.IndexOf(middle.Trim());
+            int widthMiddle = middle.Trim() == "" ? printString.Length : middle.IndexOf(middle.Trim());
             if (printString.Length > widthMiddle)
             {
                 printString = printString.Substring(0, widthMiddle);
             }
-            printString += middle.Substring(printString.Length);
+            printString += middle.Length > printString.Length ? middle.Substring(printString.Length) : "";
 
             // The same cut against the right text. With paperwidth 32 and right text "99.00", the
             // right text starts at column 27, and anything already placed is cut back to 27
             // characters. A line without a right part is kept as is in the same way.
             if (right == "") right = printString;
-            int widthRight = right.IndexOf(right.Trim());
+            int widthRight = right.Trim() == "" ? printString.Length : right.IndexOf(right.Trim());
             if (printString.Length > widthRight)
             {
                 printString = printString.Substring(0, widthRight);
             }
-            printString += right.Substring(printString.Length);
+            printString += right.Length > printString.Length ? right.Substring(printString.Length) : "";
             return printString;
         }
         /// <summary>
@@ -391,11 +391,11 @@ namespace BelneRa.Helper
                     else
                     {
                         // Only public properties whose names match the column names are read. A
-                        // property whose value is null makes ToString throw.
+                        // property whose value is null prints as an empty cell.
                         dynamic cell = row.GetType().GetProperty(header.name);
                         if (cell != null)
                         {
-                            string newText = cell.GetValue(row, null).ToString();
+                            string newText = Convert.ToString((object)cell.GetValue(row, null));
                             columns.Add(new SingleText() { text = newText, alignment = header.alignment, length = header.length,name = header.name, underline = header.underline });
                         }
                         
@@ -442,7 +442,7 @@ namespace BelneRa.Helper
                         dynamic cell = row.GetType().GetProperty(header.name);
                         if (cell != null)
                         {
-                            string newText = cell.GetValue(row, null).ToString();
+                            string newText = Convert.ToString((object)cell.GetValue(row, null));
                             columns.Add(new SingleText() { text = newText, alignment = header.alignment, length = header.length, name = header.name, underline = header.underline });
                         }
                         
