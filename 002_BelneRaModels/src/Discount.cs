@@ -17,9 +17,10 @@ namespace BelneRa.Models
                 // Zero or negative values leave the amount as it was, so both may stay non-zero.
                 if (value > 0)
                 {
-                    // Only "DiscountRate" is notified, so a view bound to DiscountAmount does not
-                    // see it cleared.
+                    // The cleared amount is notified too, so a view bound to DiscountAmount
+                    // sees it cleared.
                     _DiscountAmount = 0;
+                    OnPropertyChanged("DiscountAmount");
                 }
                 OnPropertyChanged("DiscountRate");
             }
@@ -30,11 +31,12 @@ namespace BelneRa.Models
             set
             {
                 _DiscountAmount = value;
-                // Mirrors DiscountRate: a positive amount zeroes the rate without a rate
-                // notification.
+                // Mirrors DiscountRate: a positive amount zeroes the rate and notifies the
+                // rate.
                 if (value > 0)
                 {
                     _DiscountRate = 0;
+                    OnPropertyChanged("DiscountRate");
                 }
                 OnPropertyChanged("DiscountAmount");
             }
