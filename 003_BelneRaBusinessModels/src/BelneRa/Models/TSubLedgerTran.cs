@@ -6,7 +6,7 @@ namespace BelneRa.Models
 {
     /// <summary>
     /// Debit and credit share one Amount, so whichever of DRAMNT or CRAMNT is set last decides the
-    /// Amount.
+    /// Amount, except that a zero CRAMNT leaves a nonzero debit in place.
     /// </summary>
     public class TSubLedgerTran : BaseModel
     {
@@ -67,7 +67,7 @@ namespace BelneRa.Models
             { 
                 _DRAMNT = value; 
                 OnPropertyChanged("DRAMNT");
-                // Mirrors the debit into Amount. A later CRAMNT assignment, even of zero,
+                // Mirrors the debit into Amount. A later nonzero CRAMNT assignment
                 // overwrites it.
                 Amount = value;
             } 
@@ -77,9 +77,9 @@ namespace BelneRa.Models
             set{
                 _CRAMNT = value;
                 OnPropertyChanged("CRAMNT");
-                // Mirrors the credit into Amount. When a loader sets DRAMNT then CRAMNT, Amount
-                // ends up as CRAMNT.
-                Amount = value;
+                // Mirrors the credit into Amount. A zero credit keeps a nonzero debit amount.
+                if (value != 0 || _DRAMNT == 0)
+                    Amount = value;
             } 
         }
         public string B_ACID { 
