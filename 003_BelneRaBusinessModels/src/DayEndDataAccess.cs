@@ -213,8 +213,7 @@ namespace BelneRa.BusinessModels
                                         // they are saved. The ledger lines are restamped with the
                                         // new VCHRNO, DIVISION and PhiscalID so they stay keyed to
                                         // their header.
-                                        // The number is read on the transaction's command, so the
-                                        // parameters it leaves there serve UpdateBillSequences below.
+                                        // The number is read on the transaction's command.
                                         cmd.Parameters.Clear();
                                         GeneralBusinessMethods.GetBillSequences(cmd, tran.VoucherAbbName, tran.VoucherName, tran.VoucherPrefix, ref vnum, ref chnum, ref figyrvnum, tran.DIVISION, tran.PhiscalID);
                                         tran.VCHRNO = vnum;

@@ -169,6 +169,10 @@ namespace BelneRa.BusinessModels
                 }
 
                 Cmd.CommandText = "Update RMD_SEQUENCES set Curno = Curno + 1, LastTransactionDate = CONVERT(DATE, GETDATE()) where VNAME = @vname and PhiscalID = @PhiscalID and division like @LDivision";
+                Cmd.Parameters.Clear();
+                Cmd.Parameters.Add(new SqlParameter("@vname", SqlDbType.VarChar) { Value = Vname });
+                Cmd.Parameters.Add(new SqlParameter("@PhiscalID", SqlDbType.VarChar) { Value = PhiscalID });
+                Cmd.Parameters.Add(new SqlParameter("@LDivision", SqlDbType.VarChar) { Value = LDivision });
                 // An UPDATE returns no result set, so ExecuteScalar yields null and VN ends up as
                 // Series alone.
                 VN = Series + Cmd.ExecuteScalar()?.ToString();
@@ -201,7 +205,7 @@ namespace BelneRa.BusinessModels
                 {
                     throw new Exception("Fiscal Year Empty detected...");
                 }
-                string query = "SELECT isnull(CURNO,0) CURNO FROM RMD_SEQUENCES WHERE VNAME = @vname and PhiscalID = @phiscalid and division like @division";
+                string query = "SELECT isnull(CURNO,0) CURNO FROM RMD_SEQUENCES WITH (UPDLOCK, HOLDLOCK) WHERE VNAME = @vname and PhiscalID = @phiscalid and division like @division";
                 // ExecuteScalar<int> turns both a missing row and a stored CURNO of 0 into 0, so
                 // either case takes the insert branch below.
                 int i = tran.Connection.ExecuteScalar<int>(query, new
