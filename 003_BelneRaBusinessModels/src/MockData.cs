@@ -193,12 +193,11 @@ namespace BelneRa.BusinessModels
                 {
                     if (p != null)
                     {
-                        // These values are cast straight to double below, with no ConvertToDouble
-                        // step, so a database NULL here throws at run time where GetScheme would
-                        // give 0.
-                        var primarymargin = p.primarydiscount;
-                        var secondarymargin = p.secondarydiscount;
-                        var liquidationmargin = p.liquidationdiscount;
+                        // ConvertToDouble turns a null or unconvertible column into 0, as in
+                        // GetScheme.
+                        var primarymargin = ConvertToDouble(p.primarydiscount);
+                        var secondarymargin = ConvertToDouble(p.secondarydiscount);
+                        var liquidationmargin = ConvertToDouble(p.liquidationdiscount);
 
                         marginList.Add(new ProductMargin()
                         {
