@@ -195,6 +195,7 @@ namespace BelneRa.BusinessModels
                 case VoucherTypeEnum.OutGRN:
                 case VoucherTypeEnum.PhysicalStock:
                 case VoucherTypeEnum.RequisitionOrder:
+                case VoucherTypeEnum.Sales_Indent:
                 case VoucherTypeEnum.ShopOrder:
                 case VoucherTypeEnum.StockAdjustment:
                 case VoucherTypeEnum.StockConversion:
@@ -285,9 +286,8 @@ namespace BelneRa.BusinessModels
         }
 
         /// <summary>
-        /// Returns the ledger-line table. Payments (MPayment, PPayment) are not listed, so they
-        /// fall to RMD_TRNTRAN, although GetPrimaryMain puts them in ACCMAIN. StockAdjustment,
-        /// StockIssue and PhysicalStock likewise fall to RMD_TRNTRAN.
+        /// Returns the ledger-line table. StockAdjustment, StockIssue and PhysicalStock are not
+        /// listed, so they fall to RMD_TRNTRAN.
         /// </summary>
         public static string GetPrimaryTran(VoucherTypeEnum VoucherType, ConnectingUser conUser)
         {
@@ -312,6 +312,8 @@ namespace BelneRa.BusinessModels
                 case VoucherTypeEnum.BillSundryCR:
                 case VoucherTypeEnum.BillSundryDR:
                 case VoucherTypeEnum.DebitNote:
+                case VoucherTypeEnum.MPayment:
+                case VoucherTypeEnum.PPayment:
                 case VoucherTypeEnum.SaleReturn:
                     return AccTran;
                 case VoucherTypeEnum.DeliveryNote:
