@@ -709,6 +709,7 @@ namespace BelneRa.BusinessModels
         /// </summary>
         void VELLENOErrorHandler_VellenoRecevieMessageHandler(object sender, VellenoExceptionArgs e)
         {
+            VELLENOErrorHandler.VellenoRecevieMessageHandler -= VELLENOErrorHandler_VellenoRecevieMessageHandler;
             if (e.VellenoAnswer == VellenoExceptionArgs.AnwserType.Yes)
             {
                 foreach (TrnProd item in ProdList)
@@ -1201,7 +1202,7 @@ namespace BelneRa.BusinessModels
                     AddInTran(this.TRNAC, TOTAMNT, String.IsNullOrEmpty(SHIFT) ? this.settings.PurchaseReturnAc : SHIFT, COSTCENTER);
                     if (DCAMNT > 0)
                     {
-                        AddInTran(this.TRNAC, DCAMNT, this.settings.DiscountAc, COSTCENTER);
+                        AddInTran(this.settings.DiscountAc, DCAMNT, this.TRNAC, COSTCENTER);
                     }
                 }
                 #region  ServiceCharge
@@ -1243,7 +1244,7 @@ namespace BelneRa.BusinessModels
 
         /// <summary>
         /// Splits a sales invoice across its tenders. Each tender's account takes the sales,
-        /// service charge and VAT in proportion to its share of NETAMNT.
+        /// service charge and VAT in proportion to its share of the tendered total.
         /// </summary>
         public void SalesTranListForAbbTender()
         {
@@ -1262,9 +1263,9 @@ namespace BelneRa.BusinessModels
                     {
                         if (String.IsNullOrEmpty(item.ACCOUNT))
                             throw new Exception($"Tender {item.TRNMODE} Account not found for amount:{item.AMOUNT}");
-                        // This tender's share of the bill. For example, tenders of 600 and 400 on
+                        // This tender's share of the total tendered. For example, tenders of 600 and 400 on
                         // a 1000 bill give 0.6 and 0.4, so sales of 900 post as 540 and 360.
-                        var amountRatio = (item.AMOUNT / this.NETAMNT);
+                        var amountRatio = (item.AMOUNT / this.TenderList.Sum(x => x.AMOUNT));
 
                         AddInTran(item.ACCOUNT, ((this.TOTAMNT - this.DCAMNT) * amountRatio), this.settings.SalesAc, COSTCENTER, CHEQUENO, CHEQUEDATE == null ? null : CHEQUEDATE.Value.ToString("MM/dd/yyyy"), REMARKS, 1);
                         if (ServiceCharge > 0)
@@ -1280,6 +1281,10 @@ namespace BelneRa.BusinessModels
 
                         }
                     }
+                }
+                else
+                {
+                    SalesTranList();
                 }
             }
         }
@@ -1309,7 +1314,7 @@ namespace BelneRa.BusinessModels
                 {
                     if (String.IsNullOrEmpty(item.ACCOUNT))
                         throw new Exception($"Tender {item.TRNMODE} Account not found for amount:{item.AMOUNT}");
-                    var amountRatio = item.AMOUNT / this.NETAMNT;
+                    var amountRatio = item.AMOUNT / this.TenderList.Sum(x => x.AMOUNT);
 
                     // For B2B with a party account, every tender share is posted to the party
                     // rather than to the tender's own account.
@@ -1325,11 +1330,11 @@ namespace BelneRa.BusinessModels
                             this.AddInTran(this.PARAC, (this.VATAMNT * amountRatio), this.settings.Vat_Sales, COSTCENTER, "", "", "", 3);
 
                         }
-                        // This sits inside the tender loop, so it runs once per tender and posts
-                        // the full NETAMNT each time.
+                        // This sits inside the tender loop, so each tender moves its own share
+                        // of NETAMNT.
                         if (TRNMODE.ToUpper() == "CASH" && settings.ALLOWCOUNTERSALES == 0)
                         {
-                            AddInTran(this.settings.CASHINHAND_AC, this.NETAMNT, this.PARAC, COSTCENTER, CHEQUENO, CHEQUEDATE == null ? null : CHEQUEDATE.Value.ToString("MM/dd/yyyy"), "CASH SALES ADJUSTED WITH PARTY A/C", 6);
+                            AddInTran(this.settings.CASHINHAND_AC, this.NETAMNT * amountRatio, this.PARAC, COSTCENTER, CHEQUENO, CHEQUEDATE == null ? null : CHEQUEDATE.Value.ToString("MM/dd/yyyy"), "CASH SALES ADJUSTED WITH PARTY A/C", 6);
                         }
                     }
                     else
@@ -1368,7 +1373,7 @@ namespace BelneRa.BusinessModels
                     }
                     if (ServiceCharge > 0)
                     {
-                        AddInTran(this.PARAC, ServiceCharge, this.settings.ServiceTaxAc, COSTCENTER, CHEQUENO, CHEQUEDATE == null ? null : CHEQUEDATE.Value.ToString("MM/dd/yyyy"), REMARKS, 2);
+                        AddInTran((TRNMODE.ToUpper() == "CASH" && settings.ALLOWCOUNTERSALES == 1) ? this.settings.CASHINHAND_AC : this.PARAC, ServiceCharge, this.settings.ServiceTaxAc, COSTCENTER, CHEQUENO, CHEQUEDATE == null ? null : CHEQUEDATE.Value.ToString("MM/dd/yyyy"), REMARKS, 2);
                     }
                     if (this.VATAMNT > 0)
                     {
