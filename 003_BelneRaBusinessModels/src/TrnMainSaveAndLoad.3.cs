@@ -696,7 +696,7 @@ namespace BelneRa.BusinessModels
                                 // Returning without Commit leaves the transaction to roll back on
                                 // dispose, so the deletes and inserts above are undone when no
                                 // staged row matches.
-                                return new FunctionResponse() { status = "ok", result = "successfully error" };
+                                return new FunctionResponse() { status = "error", result = "successfully error" };
                             }
                             t.Commit();
                         }
