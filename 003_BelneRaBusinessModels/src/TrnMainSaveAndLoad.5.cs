@@ -80,7 +80,7 @@ namespace BelneRa.BusinessModels
         }
 
         /// <summary>
-        /// Upserts the additional cost JSON keyed on vchrno only. On a match only the JSON is
+        /// Upserts the additional cost JSON keyed on vchrno, division and fiscal id. On a match only the JSON is
         /// replaced, while division, fiscal id and stamp keep their first saved values. An empty or
         /// missing JSON throws before anything is written.
         /// </summary>
@@ -91,7 +91,7 @@ namespace BelneRa.BusinessModels
 
             string Save_Vou_Cmd = @"merge AdditionalCost_json as target
                                 using (select @Vchrno vchrno,@Division division,@PhiscalId PhiscalId,@PiVchrno PIVchrno,@VoucherType VoucherType,@JsonAdditionalCost JsonAdditionalCost) as source
-                                on target.vchrno = source.vchrno
+                                on target.vchrno = source.vchrno and target.division = source.division and target.PhiscalId = source.PhiscalId
                                 when matched then
                                 update set jsonAdditionalCost = source.JsonAdditionalCost
                                 when not matched by target then
