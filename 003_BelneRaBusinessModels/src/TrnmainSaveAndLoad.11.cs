@@ -48,7 +48,7 @@ namespace BelneRa.BusinessModels
         public virtual int SaveTrantranToDatabase(System.Data.IDbConnection SaveCon, System.Data.IDbTransaction SaveTran, string TableTran = "RMD_TRNTRAN", ConnectingUser conUser = null)
         {
 
-            if (conUser.systemsettings.MultiSales > 0)
+            if (conUser != null && conUser.systemsettings.MultiSales > 0)
             {
                 // Only sales, returns and exchanges are split by product account; other voucher
                 // types keep the single sales posting.
@@ -61,9 +61,9 @@ namespace BelneRa.BusinessModels
 
                         var _pd = new DataAccessLayer.Product(_p.MCODE);
                         var _ttr = new TrnTran();
-                        // A sale or return credits each product's SAC account with the line
-                        // amount; an exchange debits the SRAC account instead.
-                        if (Main.VoucherType == VoucherTypeEnum.Sales || Main.VoucherType == VoucherTypeEnum.Sales_Return)
+                        // A sale credits each product's SAC account with the line
+                        // amount; a return or exchange debits the SRAC account instead.
+                        if (Main.VoucherType == VoucherTypeEnum.Sales)
                         {
                             _ttr.VCHRNO = Main.VCHRNO;
                             _ttr.DIVISION = Main.DIVISION;
@@ -112,6 +112,7 @@ namespace BelneRa.BusinessModels
                         T.CostCenter = _st.CostCenter;
                         T.NARATION = _st.NARATION;
                         T.B_ACID = _st.B_ACID;
+                        T.COMPANYID = _st.COMPANYID;
                         Main.TrntranList.Add(T);
                     }
 
