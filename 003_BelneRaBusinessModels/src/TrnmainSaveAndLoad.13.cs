@@ -376,7 +376,7 @@ namespace BelneRa.BusinessModels
             string query;
             using (var conn = new SqlConnection(ConnStr))
             {
-                query = @"INSERT INTO tblPrintLog(VCRHNO, DIVISION, PrintDate, PrintTime, PrintUser, PrintRemarks, PrintDesc, FYID) 
+                query = @"INSERT INTO tblPrintLog(VCHRNO, DIVISION, PrintDate, PrintTime, PrintUser, PrintRemarks, PrintDesc, FYID) 
 							VALUES (@VCHRNO, @DIVISION, CONVERT(VARCHAR,GETDATE(),101), CONVERT(VARCHAR, GETDATE(), 108), @PRINTUSER, @PRINTREMARKS, @PRINTDESC, @FYID)";
                 conn.Execute(query, new
                 {
@@ -479,11 +479,11 @@ namespace BelneRa.BusinessModels
             if (string.IsNullOrEmpty(prod.BATCH)) prod.BATCH = "";
 
             IDbConnection conn = savetran.Connection;
-            // Unlike the synchronous check, this query does not filter by warehouse or BC, so both
-            // checks can give different stock for the same item.
+            // Like the synchronous check, this query filters by warehouse and BC as well as item,
+            // batch and division.
             string Getstockquery = @"select sum(INQTY) - sum(OUTQTY) stock from STOCKSUMMARY where mcode = @MCODE and isnull(BATCH,'')=@BATCH  
-                        and division=@DIVISION";
-            decimal currentstock = await conn.ExecuteScalarAsync<decimal>(Getstockquery, new { prod.MCODE, prod.BATCH, prod.DIVISION }, transaction: savetran);
+                        and division=@DIVISION AND WAREHOUSE=@WAREHOUSE AND BC=@BC";
+            decimal currentstock = await conn.ExecuteScalarAsync<decimal>(Getstockquery, new { prod.MCODE, prod.BATCH, prod.DIVISION, prod.WAREHOUSE, prod.BC }, transaction: savetran);
             if (currentstock > 0)
             {
                 if (currentstock > prod.Quantity) return new FunctionResponse<bool> { status = "ok", result = true };
