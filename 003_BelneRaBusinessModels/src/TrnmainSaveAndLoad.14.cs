@@ -347,7 +347,7 @@ namespace BelneRa.BusinessModels
             try {
                 string maintable = "TRNMAIN";
                 string producttable = "TRNPROD";
-                if (string.IsNullOrEmpty(Main.REFBILL))
+                if (string.IsNullOrEmpty(Main.AdditionalObj.CREFBILL))
                 {
                     throw new Exception("Ref bill can not be null");
                 }
@@ -367,8 +367,8 @@ namespace BelneRa.BusinessModels
 									    inner join {maintable} c on a.VCHRNO = c.VCHRNO and a.WAREHOUSE = c.MWAREHOUSE
 									    and a.PhiscalID = c.PhiscalID and a.DIVISION = c.DIVISION
                                     where c.VCHRNO =@CREFBILL ";
-                // Unlike the other loaders, this one keys on the CREFBILL reference. The REFBILL
-                // check above only requires that a reference exists.
+                // Unlike the other loaders, this one keys on the CREFBILL reference. The check
+                // above requires that this reference exists.
                 List<TrnProd> prod = SaveCon.Query<TrnProd>(sqlString, new { CREFBILL = Main.AdditionalObj.CREFBILL }, transaction: tran, true).ToList();
 
                 if (prod.Count() < 0 || prod == null)
@@ -430,7 +430,7 @@ namespace BelneRa.BusinessModels
 
             /// <summary>
             /// Builds tax-invoice lines from the TRNPROD rows of the bill in CREFBILL. Issued
-            /// quantities are copied into the in column, and the out column is left as it was.
+            /// quantities are copied into the in column, and the out column is cleared.
             /// </summary>
             public List<TrnProd> getProdListForRerseTaxinvoice(ObservableCollection<TrnProd> rawProductList, IDbConnection SaveCon, IDbTransaction tran, ConnectingUser cnUser)
         {
@@ -471,6 +471,8 @@ namespace BelneRa.BusinessModels
                     j.VoucherType = VoucherTypeEnum.TaxInvoice;
                     j.REALQTY_IN = j.RealQty;
                     j.ALTQTY_IN = j.AltQty;
+                    j.RealQty = 0;
+                    j.AltQty = 0;
                     // Lines carrying a free quantity are assigned to a warehouse literally named
                     // "Free Warehouse". All other lines go to the user's warehouse.
                     j.WAREHOUSE = j.FREEQTY>0?"Free Warehouse": cnUser.userProfile.userWarehouse;
