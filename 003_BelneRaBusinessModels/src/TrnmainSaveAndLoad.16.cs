@@ -33,14 +33,14 @@ namespace BelneRa.BusinessModels
                 List<TrnProd> productList = new List<TrnProd>(rawProductList);
                 List<TrnProd> finalProdList = new List<TrnProd>();
 
-                // Grouped by code, barcode and rate with summed quantity. The group rows carry
-                // only these fields, so BATCH, NATURETYPE, PTYPE and PRATE read below are left at
-                // their defaults.
-                var productsWithBatches = productList.GroupBy(x => new { x.MCODE, x.BC, x.RATE })
-                    .Select(x => new TrnProd { MCODE = x.Key.MCODE, BC = x.Key.BC, RATE = x.Key.RATE, Quantity = x.Sum(y => y.Quantity) }).ToList();
+                // Grouped by code, barcode, rate and batch with summed quantity. The group rows
+                // also carry NATURETYPE, PTYPE, PRATE and ITEMDESC from the first line of each
+                // group.
+                var productsWithBatches = productList.GroupBy(x => new { x.MCODE, x.BC, x.RATE, x.BATCH })
+                    .Select(x => new TrnProd { MCODE = x.Key.MCODE, BC = x.Key.BC, RATE = x.Key.RATE, BATCH = x.Key.BATCH, NATURETYPE = x.First().NATURETYPE, PTYPE = x.First().PTYPE, PRATE = x.First().PRATE, ITEMDESC = x.First().ITEMDESC, Quantity = x.Sum(y => y.Quantity) }).ToList();
 
-                // Same grouping without barcode. Items handled in the loop above are processed
-                // again here, so the same code can add lines to the final list twice.
+                // Same grouping without barcode. Items handled in the loop above are skipped
+                // here, so the same code does not add lines to the final list twice.
                 var productWithoutBatches = productList.GroupBy(x => new { x.MCODE, x.RATE })
                     .Select(x => new TrnProd { MCODE = x.Key.MCODE, RATE = x.Key.RATE, Quantity = x.Sum(y => y.Quantity) }).ToList();
 
@@ -76,12 +76,12 @@ namespace BelneRa.BusinessModels
                         {
                             if (item.NATURETYPE != 1)
                             {
-                                // The clone comes from the first raw line with this code. Other
-                                // raw lines of the same code, such as other rates or barcodes, are
-                                // not used for their fields.
-                                var clonedProd = (TrnProd)productList.FirstOrDefault(x => x.MCODE == item.MCODE)
+                                // The clone comes from the first raw line with this code, barcode
+                                // and rate and no batch, and takes the group's summed quantity.
+                                var clonedProd = (TrnProd)productList.FirstOrDefault(x => x.MCODE == item.MCODE && x.BC == item.BC && x.RATE == item.RATE && string.IsNullOrEmpty(x.BATCH))
                                     .Clone();
                                 AssignBatchInfo(clonedProd, sumOfStock);
+                                AssignBatchQty(clonedProd, item.Quantity);
                                 clonedProd.PRATE = Main.VoucherType == VoucherTypeEnum.SalseReturn
                                     ? item.PRATE
                                     : sumOfStock.COSTPRICE;
@@ -98,18 +98,18 @@ namespace BelneRa.BusinessModels
                                 decimal currentqty = finalProdList.Where(x => x.MCODE == item.MCODE)
                                     .Sum(x => x.Quantity);
 
-                                if (item.Quantity <= currentqty)
+                                if (item.Quantity > currentqty)
                                 {
                                     var clonedProd = (TrnProd)productList.FirstOrDefault(x => x.MCODE == item.MCODE)
                                         .Clone();
-                                    AssignBatchInfo(clonedProd, sumOfStock);
+                                    AssignBatchInfo(clonedProd, eachBatch);
                                     clonedProd.PRATE = Main.VoucherType == VoucherTypeEnum.SalseReturn
                                         ? item.PRATE
-                                        : sumOfStock.COSTPRICE;
-                                    // Every split line gets the batch details of the first batch,
-                                    // sumOfStock, while its quantity comes from the batch being
-                                    // iterated.
-                                    AssignBatchQty(clonedProd, eachBatch.STOCK);
+                                        : eachBatch.COSTPRICE;
+                                    // Each split line gets the batch details of the batch being
+                                    // iterated, and takes its stock up to the quantity still
+                                    // needed.
+                                    AssignBatchQty(clonedProd, Math.Min(eachBatch.STOCK, item.Quantity - currentqty));
                                     finalProdList.Add(clonedProd);
                                 }
                             }
@@ -119,6 +119,8 @@ namespace BelneRa.BusinessModels
 
                 foreach (TrnProd item in productWithoutBatches)
                 {
+                    if (productsWithBatches.Any(x => x.MCODE == item.MCODE && x.RATE == item.RATE))
+                        continue;
                     if (!string.IsNullOrEmpty(item.BATCH))
                     {
                         var userSpeclis = (TrnProd)productList.FirstOrDefault(x => x.MCODE == item.MCODE && x.BATCH == item.BATCH)
@@ -258,16 +260,16 @@ namespace BelneRa.BusinessModels
                         decimal currentqty = finalProdList.Where(x => x.MCODE == item.MCODE)
                             .Sum(x => x.Quantity);
 
-                        if (item.Quantity <= currentqty)
+                        if (item.Quantity > currentqty)
                         {
                             var clonedProd = (TrnProd)productList.FirstOrDefault(x => x.MCODE == item.MCODE)
                                 .Clone();
 
-                            AssignBatchInfo(clonedProd, sumOfStock);
+                            AssignBatchInfo(clonedProd, eachBatch);
                             clonedProd.PRATE = Main.VoucherType == VoucherTypeEnum.SalseReturn
                                 ? item.PRATE
-                                : sumOfStock.COSTPRICE;
-                            AssignBatchQty(clonedProd, eachBatch.STOCK);
+                                : eachBatch.COSTPRICE;
+                            AssignBatchQty(clonedProd, Math.Min(eachBatch.STOCK, item.Quantity - currentqty));
                             finalProdList.Add(clonedProd);
                         }
                     }
@@ -322,6 +324,7 @@ namespace BelneRa.BusinessModels
 
                 List<TrnProd> productList = new List<TrnProd>(rawProductList);
                 List<TrnProd> finalProdList = new List<TrnProd>();
+                List<TrnProd> splitSources = new List<TrnProd>();
 
                 foreach (TrnProd item in productList)
                 {
@@ -472,6 +475,7 @@ namespace BelneRa.BusinessModels
                             }
                             else if (item.Quantity > sumOfStock.STOCK && item.NATURETYPE != 1)
                             {
+                                splitSources.Add(item);
                                 decimal qtydiff = item.Quantity;
                                 decimal stkUpdateVal = decimal.Zero;
                                 int currIndex = 0;
@@ -512,11 +516,10 @@ namespace BelneRa.BusinessModels
                                     p.ALTUNIT = item.ALTUNIT;
                                     p.ITEMDESC = item.ITEMDESC;
                                     p.Mcat = item.Mcat;
-                                    // The manufacture and expiry dates come from the incoming
-                                    // item, not from the batch; only BATCH and BATCHID are taken
-                                    // from the batch row.
-                                    p.MFGDATE = item.MFGDATE;
-                                    p.EXPDATE = item.EXPDATE;
+                                    // The manufacture and expiry dates come from the batch row,
+                                    // like BATCH and BATCHID.
+                                    p.MFGDATE = prodStockResult[ind].MFGDATE;
+                                    p.EXPDATE = prodStockResult[ind].EXPDATE;
                                     p.VCHRNO = item.VCHRNO;
                                     p.CHALANNO = item.CHALANNO;
                                     p.DIVISION = item.DIVISION;
@@ -588,11 +591,10 @@ namespace BelneRa.BusinessModels
                                         p.NONTAXABLE = p.AMOUNT + p.ECSAMOUNT - p.DISCOUNT + p.SERVICETAX;
                                     }
 
-                                    // Service tax is counted again here even though it is already
-                                    // inside TAXABLE or NONTAXABLE. Because exactly one of those
-                                    // two is set, the net amount is the base plus VAT plus service
-                                    // tax.
-                                    p.NETAMOUNT = p.TAXABLE + p.NONTAXABLE + p.VAT + p.SERVICETAX;
+                                    // Service tax is already inside TAXABLE or NONTAXABLE. Because
+                                    // exactly one of those two is set, the net amount is the base
+                                    // plus VAT.
+                                    p.NETAMOUNT = p.TAXABLE + p.NONTAXABLE + p.VAT;
                                     finalProdList.Add(p);
                                 }
                             }
@@ -602,8 +604,8 @@ namespace BelneRa.BusinessModels
                 if (finalProdList.Count > 0)
                 {
                     // Keys of the lines that were split or checked. The raw lines with the same
-                    // keys are removed below so that the split lines replace them and are not
-                    // counted twice.
+                    // keys that were split are removed below so that the split lines replace them
+                    // and are not counted twice.
                     var clonedProducts = finalProdList
                         .GroupBy(x => new { x.MCODE, x.RATE, x.HASVARIANT, x.BC })
                         .Select(x => new TrnProd
@@ -621,9 +623,9 @@ namespace BelneRa.BusinessModels
                             // Variant items are matched on barcode as well, so that other variants
                             // with the same code and rate stay in the list.
                             if (item.HASVARIANT == 1)
-                                productList.RemoveAll(x => x.MCODE == item.MCODE && x.RATE == item.RATE && x.BC == item.BC);
+                                productList.RemoveAll(x => x.MCODE == item.MCODE && x.RATE == item.RATE && x.BC == item.BC && splitSources.Contains(x));
                             else
-                                productList.RemoveAll(x => x.MCODE == item.MCODE && x.RATE == item.RATE);
+                                productList.RemoveAll(x => x.MCODE == item.MCODE && x.RATE == item.RATE && splitSources.Contains(x));
                         }
                     }
 
