@@ -106,7 +106,7 @@ namespace BelneRa.BusinessModels
 
                             var inserted = await Dapper.SqlMapper.ExecuteAsync(con, qstrsummary, Main.ProdListWithDetailInfo, tran);
                             // If no summary row is inserted, neither the bill sequence update nor
-                            // the commit runs, yet the method still reports success; the
+                            // the commit runs, and the method reports an error; the
                             // uncommitted transaction is rolled back when it is disposed.
                             if (inserted > 0)
                             {
@@ -115,6 +115,10 @@ namespace BelneRa.BusinessModels
                                 // failed save never consumes a voucher number.
                                 genBs.updateBillSequencesNew(tran, Main.VoucherPrefix, Main.DIVISION, Main.PhiscalID);
                                 tran.Commit();
+                            }
+                            else
+                            {
+                                return new FunctionResponse() { status = "error", result = "No summary rows were saved." };
                             }
                         }
                         catch (Exception)
