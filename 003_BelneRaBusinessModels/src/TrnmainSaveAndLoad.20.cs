@@ -216,7 +216,7 @@ namespace BelneRa.BusinessModels
                                     var vtran = new List<TrnTran>();
                                     var jgst = new List<RMD_JOURNAL_GST>();
                                     vprod = SaveConn.Query<TrnProd>("select * from TRNPROD_ITEM_RATE_ADJUSTMENT where vchrno = @VCHRNO", new { VCHRNO = TrnMain.VCHRNO }, SaveTran, true).ToList();
-                                    vtran = SaveConn.Query<TrnTran>("select VCHRNO,CHALANNO,DIVISION,A_ACID,DRAMNT,CRAMNT,B_ACID,NARATION,TOACID,NARATION1,Chequeno,ChequeDate,FCurrency,FCurAmount,CostCenter,MultiJournalSno,PhiscaliD,BANKDATE,SNO,stamp,COMPANYID from TRNTRAN where vchrno = @VCHRNO", new { VCHRNO = TrnMain.VCHRNO }, SaveTran, true).ToList();
+                                    vtran = SaveConn.Query<TrnTran>("select VCHRNO,CHALANNO,DIVISION,A_ACID,DRAMNT,CRAMNT,B_ACID,NARATION,TOACID,NARATION1,ChequeNo,ChequeDate,FCurrency,FCurAmount,CostCenter,MultiJournalSno,PhiscalID,SNO from TRNTRAN_ITEM_RATE_ADJUSTMENT where vchrno = @VCHRNO", new { VCHRNO = TrnMain.VCHRNO }, SaveTran, true).ToList();
                                     jgst = SaveConn.Query<RMD_JOURNAL_GST>("select * from RMD_JOURNAL_GST where vchrno = @VCHRNO", new { VCHRNO = TrnMain.VCHRNO }, SaveTran, true).ToList();
                                     DnVoucher.ProdList = new ObservableCollection<TrnProd>(vprod);
                                     DnVoucher.TrntranList = new ObservableCollection<TrnTran>(vtran);
@@ -248,7 +248,7 @@ namespace BelneRa.BusinessModels
 
                                     SaveConn.Execute("DELETE FROM TRNPROD_ITEM_RATE_ADJUSTMENT WHERE VCHRNO=@VCHRNO and companyid=@COMPANYID", new { VCHRNO = TrnMain.VCHRNO, COMPANYID = TrnMain.COMPANYID }, SaveTran);
 
-                                    SaveConn.Execute("DELETE FROM TRNTRAN WHERE VCHRNO=@VCHRNO", new { VCHRNO = TrnMain.VCHRNO }, SaveTran);
+                                    SaveConn.Execute("DELETE FROM TRNTRAN_ITEM_RATE_ADJUSTMENT WHERE VCHRNO=@VCHRNO", new { VCHRNO = TrnMain.VCHRNO }, SaveTran);
 
                                     SaveConn.Execute("DELETE FROM RMD_JOURNAL_GST WHERE VCHRNO=@VCHRNO and companyid=@COMPANYID", new { VCHRNO = TrnMain.VCHRNO, COMPANYID = TrnMain.COMPANYID }, SaveTran);
 
@@ -329,7 +329,7 @@ namespace BelneRa.BusinessModels
 ,ADJUSTMENTNEWRATE,DIFFERENCEAMOUNT,REMARKS)
 
                             values (@CHALANNO,@VCHRNO,@BILHEAD,@TRANSTID,@TRNTYPE,@UNIT,@STOCK,@RATE,@FCRATE,@MPRICE,@BATCH,@SIZE,@FCAMNT,@DISPER,@DISAMNT,@COSTPRICE,@VATPER,@VAT,@EXPIRYDATE,@OLDMRP,@PRDISAMNT,@AMOUNT,@MANUAL,@SNO,@DIVISION,@OLDQTY,@NOTES,@VCHRSNO,@FCCOSTPRICE,@SPDISPER,@GPER,@GAMT,@FREEQTY,@FPRICE,@PDATE,@BLISTER,@WEIGHT,@VOLUME,@MINSQTY,@MAXSQTY,@CRITICALIST,@DRINKINGMIN,@PERSPERSION,@CALORIES,@ELEMENTS,@ALLERGE,@PROTIVE,@COMPANYID,@MFID,@GSTper,@CessPer,@CessAmt,@RedirectReport,@CFCQty,@CFreeQty,@CFreeSize,@pid,@PhiscalID,@itemcode,@Qtyinbarcode,@BARCODE,@Printqty,@ItemNumber,@SchemeQty,@SchemeItem,@costprice_review,@pestimate,@tempqty,@VATEXAMT,@SCompany,@localVAT,@localAmount,@rowguid,@unitid,@UCost,@UFactor,@vendorsubledgercode,@selfsubledgercode,@gstmode,@cgst,@cgstamt,@sgst,@sgstamt,@igst,@igstamt,@Issue,@Receipt,
-(SELECT=case when ADJUSTMENTNEWRATE > 0 THEN CONVERT(DECIMAL(18,2), convert(int, (ADJUSTMENTNEWRATE * 100) / (100 + C.IGST )) / 100.0) ELSE 0 END FROM COA C WHERE C.AC=GPC),@DIFFERENCEAMOUNT,@REMARKS
+(SELECT case when @ADJUSTMENTNEWRATE > 0 THEN CONVERT(DECIMAL(18,2), convert(int, (@ADJUSTMENTNEWRATE * 100) / (100 + C.IGST )) / 100.0) ELSE 0 END FROM COA C WHERE C.AC=@GPC),@DIFFERENCEAMOUNT,@REMARKS
                                     )";
                 var row = param;
                 SaveCon.Execute(saveprod, row, SaveTran);
