@@ -157,6 +157,12 @@ namespace BelneRa.BusinessModels
                                 sb.Append($"{noStockSn}) {orderedQty} stock currently unavailable for {prod.ITEMDESC}, ");
                                 noStockSn++;
                             }
+                            else
+                            {
+                                connection.Execute(@"DELETE FROM RMD_ORDERPROD_REMSTOCKDETAILS WHERE VCHRNO = @VCHRNO AND MCODE = @MCODE",
+                                    new { VCHRNO = prod.VCHRNO, MCODE = prod.MCODE },
+                                    transaction);
+                            }
 
                         }
                         // Shortfall rows are committed only after every item has been processed.
