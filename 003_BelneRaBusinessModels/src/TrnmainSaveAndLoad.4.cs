@@ -35,6 +35,10 @@ namespace BelneRa.BusinessModels
                 {
                     // QueryFirstOrDefaultAsync yields null when no header has this VCHRNO.
                     TrnMainBaseModel res = await con.QueryFirstOrDefaultAsync<TrnMainBaseModel>(sql, new { VCHRNO = voucherNo });
+                    if (res == null)
+                    {
+                        throw new Exception("Voucher not Found");
+                    }
                     // The type is copied onto every line in the loop below, so it must be set
                     // before the loop.
                     res.VoucherType = VoucherTypeEnum.LPOInvoice;
@@ -61,16 +65,15 @@ namespace BelneRa.BusinessModels
 
 
                             // RIGHT JOIN keeps the item row even when it has no STOCKSUMMARY rows,
-                            // and ISNULL turns the empty sum into 0. Grouping includes DIVISION
-                            // and BRANCH, so TOP 1 returns one group's stock rather than a total.
-                            // For example, branches holding 5 and 3 yield a single row showing 5
-                            // or 3, not 8.
+                            // and ISNULL turns the empty sum into 0. Grouping is by item only, so
+                            // the single row holds the total across divisions and branches.
+                            // For example, branches holding 5 and 3 yield a single row showing 8.
                             sql = @"SELECT TOP 1 M.MCODE,ISNULL(SUM(B.INQTY-B.OUTQTY),0) STOCK,
                                                     M.MENUCODE,  M.DESCA, M.DESCB, M.BARCODE, M.BASEUNIT UNIT, ISNULL(M.PRATE_A,0) PRATE, ISNULL(M.RATE_A,0) RATE, ISNULL(M.VAT,0) ISVAT, ISNULL(M.CRATE,0),M.PTYPE,M.ISUNKNOWN, M.EDATE,M.PARENT,M.MGROUP,M.SUPCODE,ISNULL(M.MRP,0) MRP,ISNULL(M.GST,0) GST,ISNULL(M.GWEIGHT,0) GWEIGHT ,M.MCAT
                                                       FROM DBO.STOCKSUMMARY B
                                                     RIGHT JOIN MENUITEM M ON B.MCODE = M.MCODE
                                                     WHERE      M.MCODE=@MCODE   
-                                                  GROUP BY B.MCODE,B.DIVISION,B.BRANCH,M.MENUCODE, M.MCODE, M.DESCA, M.DESCB, M.BARCODE, M.BASEUNIT, M.PRATE_A, M.RATE_A,M.VAT,M.CRATE,M.PTYPE,M.ISUNKNOWN, M.EDATE,M.PARENT,M.MGROUP,M.SUPCODE,M.MRP,M.GST,M.GWEIGHT,M.MCAT 
+                                                  GROUP BY B.MCODE,M.MENUCODE, M.MCODE, M.DESCA, M.DESCB, M.BARCODE, M.BASEUNIT, M.PRATE_A, M.RATE_A,M.VAT,M.CRATE,M.PTYPE,M.ISUNKNOWN, M.EDATE,M.PARENT,M.MGROUP,M.SUPCODE,M.MRP,M.GST,M.GWEIGHT,M.MCAT 
                                                    ";
 
                             // Returns a dynamic row, so the property reads below are late-bound
