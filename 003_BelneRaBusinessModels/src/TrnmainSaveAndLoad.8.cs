@@ -269,7 +269,13 @@ VALUES(@MCODE,@BATCHCODE,@MRP,@LSP,@SELLRATEBEFORETAX,@STATUS,@STAMP,@CreateBy,@
                             // inserts only when no row has the same branch, item, batch code,
                             // dates and cost.
                             prod.BATCHID = id;
-                            savetran.Connection.Execute(batchPriceMasterSql, batchmaster, savetran);
+                            int inserted = savetran.Connection.Execute(batchPriceMasterSql, batchmaster, savetran);
+                            if (inserted == 0)
+                            {
+                                // Nothing was inserted, so the line takes the ID of the row the MERGE matched.
+                                prod.BATCHID = savetran.Connection.ExecuteScalar<string>(@"SELECT TOP(1) ID FROM BATCHPRICE_MASTER WHERE MCODE=@MCODE AND BCODE=@BCODE 
+                                AND BATCHCODE=@BATCHCODE AND MFGDATE=@MFGDATE AND EXPDATE=@EXPDATE AND COSTPRICE=@COSTPRICE", batchmaster, savetran);
+                            }
                             unique.UpdateMasterSequence(savetran, "BATCHPRICE_MASTER");
 
 
