@@ -205,7 +205,7 @@ VALUES(@MCODE,@BATCHCODE,@MRP,@LSP,@SELLRATEBEFORETAX,@STATUS,@STAMP,@CreateBy,@
                 {
                     if (prod.MCODE != prod.PMCODE)
                     {
-                        prod.BATCH = Main.ProdList.ToList().Where(x => (x.MCODE == x.PMCODE)).FirstOrDefault().BATCH;
+                        prod.BATCH = Main.ProdList.ToList().Where(x => (x.MCODE == x.PMCODE && x.MCODE == prod.PMCODE)).FirstOrDefault()?.BATCH ?? prod.BATCH;
                     }
                 }
             }
@@ -369,8 +369,9 @@ VALUES(@MCODE,@BATCHCODE,@MRP,@LSP,@SELLRATEBEFORETAX,@STATUS,@STAMP,@CreateBy,@
                             // factor of 5 gives 2 per unit. The rate uses the first non-zero value
                             // among the division CRATE, the division PRATE and the item CRATE, and
                             // falls back to the item PRATE_A.
-                            sqlcommand.CommandText = "select A.MCODE,C.BASEUNIT ,A.ENO,A.FACTOR,B.QTY QUANTITY,B.RMCODE,B.QTY/A.FACTOR QTY,CASE WHEN ISNULL(D.CRATE,0) =0 THEN CASE WHEN ISNULL(D.PRATE,0) =0 THEN CASE WHEN C.CRATE=0 THEN C.PRATE_A ELSE C.CRATE END ELSE D.PRATE END  ELSE D.CRATE END  PRATE FROM RECEIPEMAIN A INNER JOIN RECEIPEPROD B ON A.ENO=B.ENO \r\n\t\t\t\t\t\t\t\t\t\tINNER JOIN MENUITEM C ON B.RMCODE=C.MCODE LEFT JOIN MENUITEM_DIVISIONWISE_RATE D ON C.MCODE=D.MCODE \r\n\t\t\t\t\t\t\t\t\t\tWHERE A.FACTOR > 0 AND  A.MCODE=@MCODE AND ISNULL(B.IsTakeAwayItem,0)=0";
+                            sqlcommand.CommandText = "select A.MCODE,C.BASEUNIT ,A.ENO,A.FACTOR,B.QTY QUANTITY,B.RMCODE,B.QTY/A.FACTOR QTY,CASE WHEN ISNULL(D.CRATE,0) =0 THEN CASE WHEN ISNULL(D.PRATE,0) =0 THEN CASE WHEN C.CRATE=0 THEN C.PRATE_A ELSE C.CRATE END ELSE D.PRATE END  ELSE D.CRATE END  PRATE FROM RECEIPEMAIN A INNER JOIN RECEIPEPROD B ON A.ENO=B.ENO \r\n\t\t\t\t\t\t\t\t\t\tINNER JOIN MENUITEM C ON B.RMCODE=C.MCODE LEFT JOIN MENUITEM_DIVISIONWISE_RATE D ON C.MCODE=D.MCODE AND D.DIVISION=@DIVISION \r\n\t\t\t\t\t\t\t\t\t\tWHERE A.FACTOR > 0 AND  A.MCODE=@MCODE AND ISNULL(B.IsTakeAwayItem,0)=0";
                             sqlcommand.Parameters.AddWithValue("@MCODE", currentProd.MCODE);
+                            sqlcommand.Parameters.AddWithValue("@DIVISION", (object)currentProd.DIVISION ?? DBNull.Value);
                             System.Data.SqlClient.SqlDataReader sqldr = sqlcommand.ExecuteReader();
                             while (sqldr.Read())
                             {
