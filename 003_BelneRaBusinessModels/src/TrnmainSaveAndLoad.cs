@@ -568,7 +568,7 @@ EDITSTAMP) SELECT  VCHRNO, DIVISION, CHALANNO, TRNDATE, BSDATE, TRNTIME, TOTAMNT
                          TENDER, CHANGE, CardTranID, ReturnVchrID, TranID, VoucherStatus, VoucherType, PRESCRIBEBY, DISPENSEBY, RECEIVEBY, Edate, STATUS, CONFIRMEDBY, CONFIRMEDTIME, PhiscalID, Stamp, ROUNDOFF, 
                          Customer_Count, DBUSER, HOSTID, VNUM, TOTALREBATE, DISVALUE, STAXVALUE, TOTALFLATDISCOUNT, TOTALINDDISCOUNT, TOTALLOYALTY, TOTALPROMOTION, NETWITHOUTROUNDOFF, COSTCENTER, guid, JOBNO, 
                          MWAREHOUSE, POSTID, BRANCH, COMPANYID, INVOICETYPE,CNDN_MODE
-, CONVERT(FLOAT, GETDATE()) EDITSTAMP FROM trnmain where Vchrno=@VCHRNO and Division =@DIVISION AND PHISCALID = @PHISCALID;";
+, CONVERT(FLOAT, GETDATE()) EDITSTAMP FROM {trnMain} where Vchrno=@VCHRNO and Division =@DIVISION AND PHISCALID = @PHISCALID;";
 
                     // Every row matching voucher, division and fiscal year is copied. The header
                     // is normally one row, while the prod and tran copies may hold many.
