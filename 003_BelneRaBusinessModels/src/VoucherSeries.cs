@@ -63,6 +63,7 @@ namespace BelneRa.BusinessModels
             VoucherName = userinfo.Item2;
             _VoucherMainPrefix = userinfo.Item3;
             _reverseVouchertype = userinfo.Item4;
+            _VoucherType = vtype;
         }
 
         public override string ToString()
