@@ -446,6 +446,11 @@ namespace BelneRa.DataAccessLayer
                     // COUNT(ACCODE) skips rows whose ACCODE is null. No transaction or lock is
                     // held, so two callers can receive the same code.
                     object result = conn.ExecuteScalar("SELECT COUNT(ACCODE) + 1 as code FROM RMD_ACLIST");
+                    // When that code is already taken, the number is raised until a free code is found.
+                    while (conn.ExecuteScalar<int>("SELECT COUNT(*) FROM RMD_ACLIST WHERE ACCODE = @ACCODE", new { ACCODE = "P00" + result.ToString() }) > 0)
+                    {
+                        result = Convert.ToInt32(result) + 1;
+                    }
                     // The count gets a fixed "P00" prefix. For example, 41 counted codes give
                     // "P0042".
                     return new FunctionResponse { status = "ok", result = "P00" + result.ToString() };
@@ -730,7 +735,7 @@ SELECT B_ACID FROM RMD_TRNTRAN WHERE B_ACID = @ACID
             var UsedCurNo = (int)cmd.ExecuteScalar();
             if (UsedCurNo == 1)
             {
-                cmd.CommandText = "INSERT INTO tblMasterSequences(VNAME,CURNO) VALUES (@VNAME,1)";
+                cmd.CommandText = "IF NOT EXISTS (SELECT 1 FROM tblMasterSequences WHERE VNAME = @VNAME) INSERT INTO tblMasterSequences(VNAME,CURNO) VALUES (@VNAME,1)";
                 cmd.ExecuteNonQuery();
                 return Prefix + "1";
             }
