@@ -217,6 +217,7 @@ namespace BelneRa.DataAccessLayer
                     return new FunctionResponse { status = "error", result = "Object is null" };
                 }
 
+                bool ownsConnection = connection == null;
                 if (connection == null)
                 {
                     connection = new SqlConnection(ConnectionDbInfo.ConnectionString);
@@ -224,7 +225,7 @@ namespace BelneRa.DataAccessLayer
 
 
 
-                using (connection)
+                using (ownsConnection ? connection : null)
                 {
 
 
@@ -773,7 +774,7 @@ namespace BelneRa.DataAccessLayer
             using (SqlConnection conn = new SqlConnection(ConnStr))
             {
 
-                var mem = conn.Query<Customer>("SELECT MEMID MemberNo, Mobile MobileNo, (fname + ' ' + ISNULL(mname,'') + ' ' + ISNULL(lname,'')) as MemberName,isnull(schemeid,'') MemberScheme, reg_date,validity ExpiryDate,case when  validity > getdate() then 1 else 0 end as IsMemberExpired, ISNULL(SCOUNT,0) SCOUNT from MEMBERSHIP where MEMID like @MemNo + '%' OR MOBILE LIKE @MemNo + '%' ", new { MemNo }).FirstOrDefault();
+                var mem = conn.Query<Customer>("SELECT MEMID MemberNo, Mobile MobileNo, (fname + ' ' + ISNULL(mname,'') + ' ' + ISNULL(lname,'')) as MemberName,isnull(schemeid,'') MemberScheme, reg_date,validity ExpiryDate,case when  validity < getdate() then 1 else 0 end as IsMemberExpired, ISNULL(SCOUNT,0) SCOUNT from MEMBERSHIP where MEMID like @MemNo + '%' OR MOBILE LIKE @MemNo + '%' ", new { MemNo }).FirstOrDefault();
 
                 if (mem != null)
                 {
