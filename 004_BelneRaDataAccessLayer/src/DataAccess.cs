@@ -45,11 +45,11 @@ namespace BelneRa.DataAccessLayer
                         output  cast(inserted.CurNo  as int );";
             var vnameParam = cmd.Parameters.AddWithValue("@MasterSeqVname", VNAME ?? "");
             var vno = (int)cmd.ExecuteScalar();
-            // A value of 1 inserts a second row for the same VNAME; SetMasterSequence then updates
-            // every row with that VNAME.
+            // A value of 1 adds a row only if none exists yet for the VNAME, so SetMasterSequence
+            // updates a single row.
             if (vno == 1)
             {
-                cmd.CommandText = "INSERT INTO tblMasterSequences(VNAME,CURNO) VALUES (@MasterSeqVname,1)";
+                cmd.CommandText = "IF NOT EXISTS (SELECT 1 FROM tblMasterSequences WHERE VNAME=@MasterSeqVname) INSERT INTO tblMasterSequences(VNAME,CURNO) VALUES (@MasterSeqVname,1)";
                 cmd.ExecuteNonQuery();
                 // The parameter is removed so the caller's shared command can add it again without
                 // a duplicate-name error.
