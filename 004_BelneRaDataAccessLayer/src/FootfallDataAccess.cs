@@ -59,7 +59,7 @@ namespace BelneRa.DataAccessLayer
             using (var con = new SqlConnection(ConnectionDbInfo.ConnectionString))
             {
                 
-                var query = "delete from footfall where TotalFootfalls = @TotalFootfalls and Remarks = @Remarks and LoginUser = @LoginUser";
+                var query = "delete from footfall where TotalFootfalls = @TotalFootfalls and ISNULL(Remarks, '') = @Remarks and ISNULL(LoginUser, '') = @LoginUser";
                 con.Execute(query, new
                 {
                     TotalFootfalls = deleteobj.TotalFootfalls.ToString(),
