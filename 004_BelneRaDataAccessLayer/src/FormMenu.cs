@@ -541,8 +541,8 @@ namespace BelneRa.DataAccessLayer
                             // The user rights for a menu are removed before the menu row itself,
                             // so no rights row is left that points at a menu that no longer
                             // exists. This statement matches tbluserrights.mid against the menu
-                            // name.
-                            Conn.Execute("delete from tbluserrights where mid = @MENUNAME", new { mnu.MENUNAME }, transaction: Tran);
+                            // index.
+                            Conn.Execute("delete from tbluserrights where mid = @MENUINDEX", new { mnu.MENUINDEX }, transaction: Tran);
                             Conn.Execute("delete from menu where menuname = @MENUNAME", new { mnu.MENUNAME }, transaction: Tran);
                         }
                     }

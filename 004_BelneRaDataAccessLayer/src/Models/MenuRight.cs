@@ -1,7 +1,7 @@
 namespace BelneRa.Models
 {
     /// <summary>
-    /// A TBLUSERRIGHTS row: a right granted on the menu named MID.
+    /// A TBLUSERRIGHTS row: a right granted on the menu whose MENUINDEX is MID.
     /// </summary>
     public class MenuRight : BaseModel
     {
