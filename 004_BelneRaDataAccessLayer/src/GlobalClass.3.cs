@@ -67,7 +67,7 @@ namespace BelneRa.DataAccessLayer
         {
             using (SqlConnection conn = new SqlConnection(ConnectionDbInfo.ConnectionString))
             {
-                conn.Execute("UPDATE SESSION SET SESSIONENDDATE = GETDATE(),ENDUSER=@uname WHERE SESSIONID = (SELECT ISNULL(MAX(Sessionid),0) FROM Session) AND DIVISION =@division AND PhiscalID=@phiscalId",
+                conn.Execute("UPDATE SESSION SET SESSIONENDDATE = GETDATE(),SessionEndUser=@uname WHERE SESSIONID = (SELECT ISNULL(MAX(Sessionid),0) FROM Session) AND DIVISION =@division AND PhiscalID=@phiscalId",
                     new { uname = CurUser.UNAME, division = DIVISION, phiscalId = CurFiscalYear.PhiscalID });
             }
         }
@@ -88,7 +88,7 @@ namespace BelneRa.DataAccessLayer
             try
             {
                 CnnMain.Open();
-                SqlDataReader dr1 = new SqlCommand("select daystartid,daystartdate from days where dayenddate is null and division = @division and PhiscalID = @phiscalId", CnnMain) { Parameters = { new SqlParameter("@division", DIVISION ?? ""), new SqlParameter("@phiscalId", CurFiscalYear?.ToString() ?? "") } }.ExecuteReader();
+                SqlDataReader dr1 = new SqlCommand("select daystartid,daystartdate from days where dayenddate is null and division = @division and PhiscalID = @phiscalId", CnnMain) { Parameters = { new SqlParameter("@division", DIVISION ?? ""), new SqlParameter("@phiscalId", (object)CurFiscalYear?.PhiscalID ?? "") } }.ExecuteReader();
                 if (dr1.Read())
                 {
                     return (int)dr1["daystartid"];
@@ -638,7 +638,7 @@ namespace BelneRa.DataAccessLayer
                 try
                 {
                     object so = prop.GetValue(source);
-                    if (so != null && so.GetType().GetProperties().Count()>0 && so.GetType().Namespace!="System")
+                    if (so != null && so.GetType().GetProperties().Count()>0 && so.GetType().Namespace!="System" && !(so is System.Collections.IEnumerable))
                     {
                         CopyPropertyValues(so, Destination.GetType().GetProperty(prop.Name).GetValue(Destination));
               
