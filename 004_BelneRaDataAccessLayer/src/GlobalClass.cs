@@ -402,11 +402,11 @@ ALTER TABLE RMD_TRNPROD_STATUS ADD EndTime VARCHAR(10)");
             }
             else if (Datatype == sqlDataType.sqlBool)
             {
-                ReturnVal = "Boolean";
+                ReturnVal = "bit";
             }
             else if (Datatype == sqlDataType.sqlNumeric)
             {
-                ReturnVal = "Number(18," + _Length + ")";
+                ReturnVal = "numeric(18," + _Length + ")";
             }
             // An unlisted type yields an empty string, which leaves no type in the generated ALTER
             // statement.
@@ -490,11 +490,12 @@ ALTER TABLE RMD_TRNPROD_STATUS ADD EndTime VARCHAR(10)");
             foreach (var prop in source.GetType().GetProperties())
             {
                 object value = prop.GetValue(source, null);
-                // Non-System objects that expose properties are copied into the destination's
+                // Non-System, non-collection objects that expose properties are copied into the destination's
                 // existing object of the same property name rather than replacing the reference;
                 // the destination must have that property, and it must be non-null.
                 if (value != null && value.GetType().GetProperties().Count() > 0
-                    && value.GetType().Namespace != "System")
+                    && value.GetType().Namespace != "System"
+                    && !(value is System.Collections.IEnumerable))
                 {
                     CopyPropertyValues(value, Destination.GetType().GetProperty(prop.Name).GetValue(Destination, null));
                 }
