@@ -163,12 +163,13 @@ namespace BelneRa.DataAccessLayer
         {
 
             var temp = "";
-            foreach (var p in param) 
+            foreach (var p in param.OrderByDescending(x => x.Key.Length)) 
             {
                 if (p.Value != null)
                 {
                     var key = "@" + (p.Key).ToLower();
-                    var val = p.Value.ToString();
+                    var val = JsonConvert.ToString(p.Value.ToString());
+                    val = val.Substring(1, val.Length - 2);
                     temp = data.Replace(key, val);
                     data = temp;
                 }
