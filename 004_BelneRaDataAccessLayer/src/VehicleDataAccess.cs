@@ -32,7 +32,7 @@ namespace BelneRa.DataAccessLayer
                 // This join also requires MCODE to match on both tables.
                 string query = @"select barcode, barcode as EngineNumber, vehiclechasisno ChasisNumber, vehicleregistrationno RegistrationNumber,
                     vehiclemodel Model, Color, vehicleremarks Remarks
-                    from barcode_detail  b inner join barcode a on a.BCODE=b.BARCODE and a.MCODE=b.MCODE  where isnull(ISSOLD, 0) = 0  and a.mcode = @mcode and barcode = @bcode";
+                    from barcode_detail  b inner join barcode a on a.BCODE=b.BARCODE and a.MCODE=b.MCODE  where isnull(ISSOLD, 0) = 0 AND ISNULL(B.DELIVERY_VOUCHER,'')='' and a.mcode = @mcode and barcode = @bcode";
 
                 // Returns null when no unsold vehicle matches bcode within mcode.
                 var vehicle = db.Query<Vehicle>(query, new { mcode = mcode, bcode = bcode }).FirstOrDefault();
