@@ -293,8 +293,8 @@ namespace BelneRa.BusinessModels
                                 trnpro.ALTUNIT = item.ALTUNIT;
                                 trnpro.ITEMDESC = item.ITEMDESC;
                                 trnpro.Mcat = item.Mcat;
-                                trnpro.MFGDATE = item.MFGDATE;
-                                trnpro.EXPDATE = item.EXPDATE;
+                                trnpro.MFGDATE = splitBatchLookUp[i].MFGDATE;
+                                trnpro.EXPDATE = splitBatchLookUp[i].EXPDATE;
                                 trnpro.VCHRNO = item.VCHRNO;
                                 trnpro.CHALANNO = item.CHALANNO;
                                 trnpro.DIVISION = item.DIVISION;
@@ -367,10 +367,9 @@ namespace BelneRa.BusinessModels
                                     trnpro.VAT = 0;
                                     trnpro.NONTAXABLE = trnpro.AMOUNT + trnpro.ECSAMOUNT - trnpro.DISCOUNT + trnpro.SERVICETAX;
                                 }
-                                // SERVICETAX is already included in TAXABLE or NONTAXABLE and is
-                                // added again here. Totals that depend on NETAMOUNT rely on this
-                                // formula.
-                                trnpro.NETAMOUNT = trnpro.TAXABLE + trnpro.NONTAXABLE + trnpro.VAT + trnpro.SERVICETAX;
+                                // SERVICETAX is already included in TAXABLE or NONTAXABLE, so
+                                // NETAMOUNT is the base plus VAT.
+                                trnpro.NETAMOUNT = trnpro.TAXABLE + trnpro.NONTAXABLE + trnpro.VAT;
                                 splitProductList.Add(trnpro);
                             }
 

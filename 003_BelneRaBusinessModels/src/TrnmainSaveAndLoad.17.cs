@@ -179,9 +179,9 @@ SELECT SUM(P.REALQTY_IN) REALQTY_IN_R, P.MCODE MCODE_R, P.BATCH BATCH_R, P.EXPDA
                                     newProd.VAT = 0;
                                     newProd.NONTAXABLE = newProd.AMOUNT + newProd.ECSAMOUNT - newProd.DISCOUNT + newProd.SERVICETAX;
                                 }
-                                // Service charge is already inside TAXABLE or NONTAXABLE and is
-                                // added again here, so NETAMOUNT counts it twice.
-                                newProd.NETAMOUNT = newProd.TAXABLE + newProd.NONTAXABLE + newProd.VAT + newProd.SERVICETAX;
+                                // Service charge is already inside TAXABLE or NONTAXABLE, so
+                                // NETAMOUNT is the base plus VAT.
+                                newProd.NETAMOUNT = newProd.TAXABLE + newProd.NONTAXABLE + newProd.VAT;
                                 newMultiBatchProducts.Add(newProd);
                             }
                             // Adds this item's batch rows to those of the items before it.
