@@ -277,7 +277,7 @@ namespace BelneRa.DataAccessLayer
                     // ISNULL(' ' + mname, '') adds the space only when mname is present, because
                     // concatenating NULL yields NULL.
                     var qry = "SELECT MEMID MemberNo,Mobile MobileNo, (fname + ISNULL(' ' + mname,'') + ISNULL(' ' + lname,'')) as MemberName," +
-                        "isnull(schemeid,'') MemberScheme,ISNULL(validity,'01/01/2000') ExpiryDate,case when  validity > getdate() then 1 else 0 end as IsMemberExpired, " +
+                        "isnull(schemeid,'') MemberScheme,ISNULL(validity,'01/01/2000') ExpiryDate,case when  validity < getdate() then 1 else 0 end as IsMemberExpired, " +
                         "ISNULL(SCOUNT,0) SCOUNT, T_STREET Address, PANNo,CNO CardNo from MEMBERSHIP";
 
                     return con.Query<Customer>(qry);
@@ -351,7 +351,7 @@ namespace BelneRa.DataAccessLayer
             conn.Open();
             // Plain concatenation here yields a null name when mname or lname is null.
             SqlCommand cmd = new SqlCommand("select MEMID,Mobile, (fname + ' ' + mname + ' ' + lname) as memname,isnull(schemeid,'') schemeid," +
-                "reg_date,validity,case when  validity > getdate() then 1 else 0 end as IsExpired, " +
+                "reg_date,validity,case when  validity < getdate() then 1 else 0 end as IsExpired, " +
                 "ISNULL(SCOUNT,0) SCOUNT " +
                 "from MEMBERSHIP where MEMID like @MemNo + '%' and mobile like @Mobile and Fname like @MemName + '%'", conn);
             cmd.Parameters.AddWithValue("@MemNo", MemNo ?? "");
