@@ -337,6 +337,46 @@ namespace BelneRa.Tests
         }
 
         [Fact]
+        public void Mixed_tender_sale_with_change_posts_the_bill_not_the_tendered_cash()
+        {
+            var settings = Settings();
+            settings.GblEnableMixedTenderMode = 1;
+            var bill = Bill(VoucherTypeEnum.SalesInvoice);
+            bill.TRNMODE = "CASH";
+            bill.TOTAMNT = 900; bill.NETAMNT = 900;
+            bill.TenderList = new ObservableCollection<TBillTender>
+            {
+                new TBillTender { TRNMODE = "CASH", ACCOUNT = "CASH", AMOUNT = 600 },
+                new TBillTender { TRNMODE = "CARD", ACCOUNT = "CARD", AMOUNT = 400 },
+            };
+
+            bill.PrepareTranList(settings);
+
+            Assert.Equal(900m, bill.TrntranList.Where(x => x.A_ACID == "SALES").Sum(x => x.CRAMNT));
+            Assert.Equal(540m, bill.TrntranList.Where(x => x.A_ACID == "CASH").Sum(x => x.DRAMNT));
+        }
+
+        [Fact]
+        public void Purchase_return_with_a_separate_discount_account_debits_the_supplier_the_net()
+        {
+            var settings = Settings();
+            settings.GblSaveSeperateDiscountAccountInPurchase = 1;
+            settings.PurchaseReturnAc = "PURCHASE-RETURN";
+            settings.DiscountAc = "DISCOUNT";
+            var bill = Bill(VoucherTypeEnum.PurchaseReturnInvoice);
+            bill.TRNMODE = "CREDIT";
+            bill.TRNAC = "SUPPLIER";
+            bill.TOTAMNT = 1000; bill.DCAMNT = 100; bill.VATAMNT = 117; bill.NETAMNT = 1017;
+
+            bill.PrepareTranList(settings);
+
+            var rows = bill.TrntranList;
+            Assert.Equal(rows.Sum(x => x.DRAMNT), rows.Sum(x => x.CRAMNT));
+            Assert.Equal(1017m, rows.Where(x => x.A_ACID == "SUPPLIER").Sum(x => x.DRAMNT - x.CRAMNT));
+            Assert.Equal(100m, rows.Where(x => x.A_ACID == "DISCOUNT").Sum(x => x.DRAMNT));
+        }
+
+        [Fact]
         public void Splitting_a_line_into_batches_keeps_its_individual_discount()
         {
             var line = Line("A", 10, 10);

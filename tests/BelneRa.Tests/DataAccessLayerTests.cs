@@ -89,6 +89,10 @@ namespace BelneRa.Tests
             Assert.True(destination.ISDEFAULT);
             Assert.Equal(1, destination.ISVIRTUAL);
             Assert.Null(destination.REMARKS);
+
+            // A list property is handed over as it is, not walked into.
+            var profile = new UserProfile { userRights = new List<userRight> { new userRight { right = "NEW" } } };
+            Assert.Same(profile.userRights, GlobalClass.CopyPropertyValues(profile, new UserProfile()).userRights);
         }
 
         [Fact]

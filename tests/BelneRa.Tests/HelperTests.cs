@@ -89,6 +89,17 @@ namespace BelneRa.Tests
         }
 
         [Fact]
+        public void Receipt_prints_a_null_property_of_a_grid_row_as_an_empty_cell()
+        {
+            var receipt = new TextPrinting { paperwidth = 16 };
+            receipt.table.headercolumns.Add(new SingleText("Item", 8, 0, false, "item"));
+            receipt.table.headercolumns.Add(new SingleText("Amt", 8, 2, false, "amt"));
+            receipt.table.gridData = new List<object> { new { item = (string)null, amt = "9.00" } };
+
+            Assert.Equal("            9.00", Lines(receipt.generatePrintText())[3]);
+        }
+
+        [Fact]
         public void Equality_comparers_match_by_id()
         {
             var cash = new Account { ACID = "A1", ACNAME = "Cash" };
