@@ -303,7 +303,7 @@ namespace BelneRa.Models
         [ReverseVoucherType(VoucherTypeEnum.CancelPreDebitNote)]
         CancelPreDebitNote=98,
 
-        // Names of the voucher code tables (001 HelperStaticClass, 004 GlobalClass.3) for kinds this enum lacked. VatReturn, AcOPBill1 and
+        // Names of the voucher code tables (HelperStaticClass, GlobalClass) for kinds this enum lacked. VatReturn, AcOPBill1 and
         // PurchaseReturnNote stand beside CreditNote/SalesReturn, AcOPBill and PurchaseReturn as case labels of one switch, so they are kinds of
         // their own.
         [StringValue("VatReturn")]
@@ -487,7 +487,7 @@ namespace BelneRa.Models
         SaleQuotation = Quotation, RoyaltyPayable = Repack, PurchaseDebitNote = ProductionEntry,
         BatchIdTransfer = BatchAdjustment, StockEntrFIFO = StockSample, DDQRoyalty = PreDebitNote,
         StockEntrFIFOQ = CancelPreDebitNote, ProjectSales = PurchaseOrderCancel, Null = Default,
-        // By name, spelling or role (GlobalClass.3's GetDefaultVoucherName gives Income, GoodsReceived, Addtionalcost and DeliveryReturn these full names):
+        // By name, spelling or role (GlobalClass's GetDefaultVoucherName gives Income, GoodsReceived, Addtionalcost and DeliveryReturn these full names):
         Income = ReceiveVoucher, INCOME = ReceiveVoucher, ReceiptVoucher = ReceiveVoucher, Receive = ReceiveVoucher,
         GoodsReceivedNote = GoodsReceived, GRN = GoodsReceived, AdditionalCostVoucher = AddtionalCost,
         AdditionalCost = AddtionalCost, DeliveryReturnNote = DeliveryReturn, ICSales = InterCompanySales,
