@@ -190,7 +190,7 @@ namespace BelneRa.Models
         CanContinueShift,
         ComputerAndShiftUserDoesnotMatch,
         TerminalAndShiftTerminalDoesNotMatch,
-        // The session names 004 GlobalClass.CheckSession returns. OtherSessionExist covers both mismatch kinds above.
+        // The session names GlobalClass.CheckSession returns. OtherSessionExist covers both mismatch kinds above.
         ValidSession = CanContinueShift,
         NoSession = NoShiftExistsforthisComputer,
         OtherSessionExist = 4

@@ -15,7 +15,7 @@ namespace BelneRa.Models;
 		Boolean = 2,
 		DateTime = 3,
 		Number = 4,
-		// The names 004 GlobalClass.GetDataType uses.
+		// The names GlobalClass.GetDataType uses.
 		sqlString = String,
 		sqlByte = Byte,
 		sqlBool = Boolean,

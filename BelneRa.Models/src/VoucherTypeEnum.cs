@@ -323,7 +323,7 @@ namespace BelneRa.Models
         PosTransfer = 106,
         ExportCreditNote = 107,
         ExportDebitNote = 108,
-        // Kinds named by 003 TransactionTableResolver.
+        // Kinds named by TransactionTableResolver.
         MoneyReceipt = 109,
         MSales = 110,
         SalesChallan = 111,
@@ -367,7 +367,7 @@ namespace BelneRa.Models
         WorkOrderManual = 149,
         Reservation = 150,
         ReservationCancel = 151,
-        // Kinds named by 003 TransactionValidator.
+        // Kinds named by TransactionValidator.
         PurchaseReturnChalan = 152,
         GoodsReturnNote = 153,
         WarehouseIn = 154,
@@ -383,14 +383,14 @@ namespace BelneRa.Models
         InvoiceOrder = 164,
         ReverseChalan = 165,
         PurchaseOrderIn = 166,
-        // Kinds named by 003 TrnMainBaseModel.
+        // Kinds named by TrnMainBaseModel.
         BillOfMaterial = 167,
         DebitNoteInvoice = 168,
         CreditNoteInvoice = 169,
         PostDatedCheque = 170,
         Payment = 171,
         ConsumptionofGoods = 172,
-        // Kinds named by 003 TrnmainSaveAndLoad.CHeckMenuRight.
+        // Kinds named by TrnmainSaveAndLoad.CHeckMenuRight.
         OnlineSales = 173,
         PreviousOrderChallan = 174,
         PurchaseDN = 175,
