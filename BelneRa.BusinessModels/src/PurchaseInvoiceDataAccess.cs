@@ -21,7 +21,7 @@ namespace BelneRa.BusinessModels
                 sqlConnection.Open();
 
                 Sql = "SELECT TP.MCODE,DESCA ITEMDESC,MI.MENUCODE, UNIT, Quantity, RATE, AMOUNT, ISNULL(DISCOUNT,0) DISCOUNT, TP.VAT, RealQty, REALRATE, REALQTY_IN, ALTQTY,  TP.ALTUNIT,  ALTQTY_IN, ALTRATE, MI.VAT ISVAT, ISNULL(MI.HASSERVICECHARGE,0) ISSERVICECHARGE    FROM RMD_TRNPROD TP\r\nJOIN MENUITEM MI ON TP.MCODE = MI.MCODE WHERE VCHRNO = @vno AND DIVISION = @division";
-                return sqlConnection.Query<object>(this.Sql, new { vno, division }, (IDbTransaction)null, true, new int?(), new CommandType?()).ToList<object>();
+                return sqlConnection.Query<object>(this.Sql, new { vno, division }, null, true, new int?(), new CommandType?()).ToList<object>();
             }
         }
 

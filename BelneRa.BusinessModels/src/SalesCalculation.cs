@@ -107,7 +107,7 @@ namespace BelneRa.BusinessModels
             if (conUser.systemsettings.EnableRoundoff == 1)
             {
                 // VATAMNT is cast to decimal so that all terms add in decimal arithmetic.
-                var gtot = VmBill.TOTAMNT - VmBill.DCAMNT + VmBill.ServiceCharge + (decimal)VmBill.VATAMNT;
+                var gtot = VmBill.TOTAMNT - VmBill.DCAMNT + VmBill.ServiceCharge + VmBill.VATAMNT;
 
                 // Rounds the grand total to the nearest whole unit, with fractions of .5 or more
                 // rounding up. Example: 123.60 gives ROUNDOFF 0.40 (net 124), and 123.40 gives
@@ -126,7 +126,7 @@ namespace BelneRa.BusinessModels
                 VmBill.ROUNDOFF = 0;
             }
 
-            VmBill.NETAMNT = VmBill.TOTAMNT - VmBill.DCAMNT + VmBill.ServiceCharge + (decimal)VmBill.VATAMNT + VmBill.ROUNDOFF;
+            VmBill.NETAMNT = VmBill.TOTAMNT - VmBill.DCAMNT + VmBill.ServiceCharge + VmBill.VATAMNT + VmBill.ROUNDOFF;
             VmBill.TOTALLOYALTY = VmBill.ProdList.Sum((TrnProd x) => x.LOYALTY);
             VmBill.TOTALPROMOTION  = VmBill.ProdList.Sum((TrnProd x) => x.PROMOTION);
             VmBill.TOTALFLATDISCOUNT = VmBill.ProdList.Sum((TrnProd x) => x.FLATDISCOUNT);
@@ -227,14 +227,14 @@ namespace BelneRa.BusinessModels
                         tModel.TAXABLE = tModel.AMOUNT - tModel.DISCOUNT + tModel.SERVICETAX;
                         tModel.VAT = tModel.TAXABLE * tModel.GSTRATE / 100M;
                         tModel.NONTAXABLE = 0M;
-                        tModel.NCRATE = tModel.RATE * (decimal)tModel.EXRATE;
+                        tModel.NCRATE = tModel.RATE * tModel.EXRATE;
                     }
                     else
                     {
                         tModel.TAXABLE = 0M;
                         tModel.VAT = 0M;
                         tModel.NONTAXABLE = tModel.AMOUNT - tModel.DISCOUNT + tModel.SERVICETAX;
-                        tModel.NCRATE = tModel.RATE * (decimal)tModel.EXRATE;
+                        tModel.NCRATE = tModel.RATE * tModel.EXRATE;
                     }
 
                     // Line net is the taxable or non-taxable base (which already holds the

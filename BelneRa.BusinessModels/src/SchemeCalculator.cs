@@ -102,7 +102,7 @@ public class SchemeCalculator
             // A sale line can come back split into several lines, one per discounted portion and
             // one for the leftover. Each is a clone, so the input lines are not changed.
             var oldtrnProd =
-                TrnprodList.Find(x => x.MCODE == disItem.Mcode && x.ITEMDESC == disItem.ItemDesc) as TrnProd;
+                TrnprodList.Find(x => x.MCODE == disItem.Mcode && x.ITEMDESC == disItem.ItemDesc);
             if (oldtrnProd == null) continue;
             var newtrnprod = oldtrnProd.Clone() as TrnProd;
 

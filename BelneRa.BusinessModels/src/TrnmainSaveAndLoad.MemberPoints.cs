@@ -77,7 +77,7 @@ namespace BelneRa.BusinessModels
                                     // Points are proportional and not floored, so fractional
                                     // points are kept. A GRADEVALUE of 0 throws
                                     // DivideByZeroException, which rolls back the transaction.
-                                    var calc = ((item.NETAMOUNT / categorySchemeList[0].GRADEVALUE) * (decimal)categorySchemeList[0].GRADEPOINT);
+                                    var calc = ((item.NETAMOUNT / categorySchemeList[0].GRADEVALUE) * categorySchemeList[0].GRADEPOINT);
                                     point = point + (double)calc;
 
                                     memberGradePoint.VCHRNO = Main.VCHRNO;
@@ -108,7 +108,7 @@ namespace BelneRa.BusinessModels
                         {
                             foreach (var item in schemeListWithoutMCAT)
                             {
-                                var calc = ((AmountWithoutMCATProduct / item.GRADEVALUE) * (decimal)item.GRADEPOINT);
+                                var calc = ((AmountWithoutMCATProduct / item.GRADEVALUE) * item.GRADEPOINT);
                                 point = point + (double)calc;
                             }
                         }

@@ -91,7 +91,7 @@ namespace BelneRa.BusinessModels
                                             // NETAMOUNT of 500 with GRADEVALUE 100 and GRADEPOINT
                                             // 2, the line earns 500 / 100 * 2 = 10 points.
                                             // Fractions are kept as they are, not rounded.
-                                            decimal MemberPointToBeAdded = ((item.NETAMOUNT / ITEMCategoryFind[0].GRADEVALUE) * (decimal)ITEMCategoryFind[0].GRADEPOINT);
+                                            decimal MemberPointToBeAdded = ((item.NETAMOUNT / ITEMCategoryFind[0].GRADEVALUE) * ITEMCategoryFind[0].GRADEPOINT);
                                             TotalPointsGained = TotalPointsGained + (double)MemberPointToBeAdded;
 
                                             tempMemGradePoint.VCHRNO = Main.VCHRNO;
@@ -122,7 +122,7 @@ namespace BelneRa.BusinessModels
                                 {
                                     foreach (MemberGrade memberGrade in tempPercentSchemeDetail)
                                     {
-                                        decimal MemberPointToBeAdded = ((AmountWithoutMCATProduct / memberGrade.GRADEVALUE) * (decimal)memberGrade.GRADEPOINT);
+                                        decimal MemberPointToBeAdded = ((AmountWithoutMCATProduct / memberGrade.GRADEVALUE) * memberGrade.GRADEPOINT);
                                         TotalPointsGained = TotalPointsGained + (double)MemberPointToBeAdded;
                                     }
                                 }

@@ -257,7 +257,7 @@ namespace BelneRa.BusinessModels
                             var result = SqlCon.ExecuteScalar<string>(varsql, new { BCODE = item.BC, item.MCODE });
                             if (!string.IsNullOrEmpty(result))
                             {
-                                item.VARIANTLIST = (dynamic)JsonConvert.DeserializeObject(result);
+                                item.VARIANTLIST = JsonConvert.DeserializeObject(result);
                             }
                             else
                             {

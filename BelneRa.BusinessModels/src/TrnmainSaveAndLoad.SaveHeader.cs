@@ -283,7 +283,7 @@ namespace BelneRa.BusinessModels
                     // Single quotes in the code are doubled so the logged condition stays a valid
                     // SQL literal.
                     ActivityLog.LogTransaction(GlobalClass.CurUser.UNAME, "MENUITEM", ActivityLog.LogActionType.Update, " MCODE = '" + mCode?.Replace("'", "''") + "'", SaveTran);
-                    ActivityLog.SetUserActivityLog(this.TrnUser, SaveTran, (long)Session.SessionId, "Product Master", "Rate Change - Purchase", "", mCode, "");
+                    ActivityLog.SetUserActivityLog(this.TrnUser, SaveTran, Session.SessionId, "Product Master", "Rate Change - Purchase", "", mCode, "");
                 }
                 // The last purchase date only moves forward: a voucher dated on or before the
                 // stored date keeps the stored date.

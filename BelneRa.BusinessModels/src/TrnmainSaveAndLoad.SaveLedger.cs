@@ -68,7 +68,7 @@ namespace BelneRa.BusinessModels
                             _ttr.VCHRNO = Main.VCHRNO;
                             _ttr.DIVISION = Main.DIVISION;
                             _ttr.PhiscalID = Main.PhiscalID;
-                            _ttr.A_ACID = ((TMenuitem)_pd).SAC;
+                            _ttr.A_ACID = _pd.SAC;
                             _ttr.CRAMNT = _p.AMOUNT;
                             _ttr.COMPANYID = Main.COMPANYID;
                         }
@@ -77,7 +77,7 @@ namespace BelneRa.BusinessModels
                             _ttr.VCHRNO = Main.VCHRNO;
                             _ttr.DIVISION = Main.DIVISION;
                             _ttr.PhiscalID = Main.PhiscalID;
-                            _ttr.A_ACID = ((TMenuitem)_pd).SRAC;
+                            _ttr.A_ACID = _pd.SRAC;
                             _ttr.DRAMNT = _p.AMOUNT;
                             _ttr.COMPANYID = Main.COMPANYID;
                         }

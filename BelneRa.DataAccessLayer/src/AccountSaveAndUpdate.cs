@@ -61,7 +61,7 @@ namespace BelneRa.DataAccessLayer
                         // List"/"PA" node. The query above does not load it.
                         account.Parent.Parent = new Account { ACNAME = "Party List", ACID = "PA" };
                         // The depth is one below the parent. A parent at LEVELS 2 gives 3.
-                        account.LEVELS = (int)((Account)account.Parent).LEVELS + 1;
+                        account.LEVELS = ((Account)account.Parent).LEVELS + 1;
 
                         var save = SaveNewAccount(account, trans, Conn);
                         if (save)
@@ -108,7 +108,7 @@ namespace BelneRa.DataAccessLayer
                         account.Parent = Conn.Query<Account>("SELECT ACID, ACNAME, LEVELS, PATH FROM RMD_ACLIST WHERE ACID = @ACID", new { ACID = account.PARENT_CODE }, trans, true).First();
 
                         account.Parent.Parent = new Account { ACNAME = "Party List", ACID = "PA" };
-                        account.LEVELS = (int)((Account)account.Parent).LEVELS + 1;
+                        account.LEVELS = ((Account)account.Parent).LEVELS + 1;
 
                         var save = SaveNewAccount(account, trans, Conn);
                         if (save)

@@ -420,7 +420,7 @@ namespace BelneRa.DataAccessLayer
 
                 string strins = getInsertStrings(param, tableName);
                 DynamicParameters dynparam = new DynamicParameters();
-                var dicParam = (IDictionary<string, object>)JsonConvert.DeserializeObject<IDictionary<string, object>>(JsonConvert.SerializeObject(param));
+                var dicParam = JsonConvert.DeserializeObject<IDictionary<string, object>>(JsonConvert.SerializeObject(param));
 
 
                 dynparam.AddDynamicParams(dicParam);
@@ -455,7 +455,7 @@ namespace BelneRa.DataAccessLayer
                 int result = 0;
                 string strupd = getUpdateStrings(param, PkField, tableName);
                 DynamicParameters dynparam = new DynamicParameters();
-                var dicParam = (IDictionary<string, object>)JsonConvert.DeserializeObject<IDictionary<string, object>>(JsonConvert.SerializeObject(param));
+                var dicParam = JsonConvert.DeserializeObject<IDictionary<string, object>>(JsonConvert.SerializeObject(param));
                 dynparam.AddDynamicParams(dicParam);
                 ActivityLog.SetUserActivityLog(requestUser, tran, requestSession, FormName, "Edit", "", dicParam[PkField].ToString());
                 result = tran.Connection.Execute(strupd, dynparam, tran);
@@ -481,7 +481,7 @@ namespace BelneRa.DataAccessLayer
 
         public string getInsertStrings(object param, string tableName)
         {
-            var dictionary = (IDictionary<string, object>)JsonConvert.DeserializeObject<IDictionary<string, object>>(JsonConvert.SerializeObject(param));
+            var dictionary = JsonConvert.DeserializeObject<IDictionary<string, object>>(JsonConvert.SerializeObject(param));
 
             List<string> allKeys = new List<string>();
 
@@ -535,7 +535,7 @@ namespace BelneRa.DataAccessLayer
         {
 
 
-            var dictionary = (IDictionary<string, object>)JsonConvert.DeserializeObject<IDictionary<string, object>>(JsonConvert.SerializeObject(param));
+            var dictionary = JsonConvert.DeserializeObject<IDictionary<string, object>>(JsonConvert.SerializeObject(param));
 
             List<string> allKeys = new List<string>();
 
@@ -637,7 +637,7 @@ namespace BelneRa.DataAccessLayer
                 }
                 var jsonPayload = JsonConvert.SerializeObject(qString);
 
-                var dictionary = (IDictionary<string, object>)JsonConvert.DeserializeObject<IDictionary<string, object>>(jsonPayload);
+                var dictionary = JsonConvert.DeserializeObject<IDictionary<string, object>>(jsonPayload);
 
 
                 string WhereClause = "";
@@ -684,7 +684,7 @@ namespace BelneRa.DataAccessLayer
                 }
                 var jsonPayload = JsonConvert.SerializeObject(qString);
 
-                var dictionary = (IDictionary<string, object>)JsonConvert.DeserializeObject<IDictionary<string, object>>(jsonPayload);
+                var dictionary = JsonConvert.DeserializeObject<IDictionary<string, object>>(jsonPayload);
 
 
                 string WhereClause = "";

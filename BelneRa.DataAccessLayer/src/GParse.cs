@@ -36,7 +36,7 @@ namespace BelneRa.DataAccessLayer
         /// </summary>
         public static object GetStringOrDBNull(string value)
         {
-            return string.IsNullOrEmpty(value) ? (object)DBNull.Value : value;
+            return string.IsNullOrEmpty(value) ? DBNull.Value : value;
         }
     }
 }

@@ -196,7 +196,7 @@ namespace BelneRa.DataAccessLayer
                         cn.Open();
                         using (SqlTransaction tc = cn.BeginTransaction())
                         {
-                            ActivityLog.SetUserActivityLog(saveObj.requestUser, tc, (long)saveObj.requestSession, "Sales Terminal", "Delete", "", saveObj.data.INITIAL, "");
+                            ActivityLog.SetUserActivityLog(saveObj.requestUser, tc, saveObj.requestSession, "Sales Terminal", "Delete", "", saveObj.data.INITIAL, "");
 
                             // Account delete
                             if (conUser.systemsettings.GblCreateTerminalAccount==1)

@@ -757,7 +757,7 @@ namespace BelneRa.DataAccessLayer
                 _ProductList = (await conn.QueryAsync<TMenuitem>("SELECT * FROM MenuItem WHERE TYPE = 'A'")).ToList();
                 // The projection runs after _ProductList is assigned. For a short time ProductList
                 // holds the new rows while ItemList still holds the old projection.
-                _ItemList = await Task.Run( () => _ProductList.Select(x => new Item { MENUCODE = x.MENUCODE, MCODE = x.MCODE, DESCA = x.DESCA, BARCODE = x.BARCODE, UNIT = x.BASEUNIT, PRATE = x.PRATE_A, RATE = x.RATE_A, PTYPE = (int)x.PTYPE }).ToList());
+                _ItemList = await Task.Run( () => _ProductList.Select(x => new Item { MENUCODE = x.MENUCODE, MCODE = x.MCODE, DESCA = x.DESCA, BARCODE = x.BARCODE, UNIT = x.BASEUNIT, PRATE = x.PRATE_A, RATE = x.RATE_A, PTYPE = x.PTYPE }).ToList());
             }
         }
 
@@ -779,7 +779,7 @@ namespace BelneRa.DataAccessLayer
             _ProductList = conn.Query<TMenuitem>("SELECT * FROM MenuItem WHERE TYPE = 'A'").ToList();
             // Each Item takes the A-column price fields and the base unit, and PTYPE is cast to
             // int.
-            _ItemList = _ProductList.Select(x => new Item { MENUCODE = x.MENUCODE, MCODE = x.MCODE, DESCA = x.DESCA, BARCODE = x.BARCODE, UNIT = x.BASEUNIT, PRATE = x.PRATE_A, RATE = x.RATE_A, PTYPE = (int)x.PTYPE }).ToList();
+            _ItemList = _ProductList.Select(x => new Item { MENUCODE = x.MENUCODE, MCODE = x.MCODE, DESCA = x.DESCA, BARCODE = x.BARCODE, UNIT = x.BASEUNIT, PRATE = x.PRATE_A, RATE = x.RATE_A, PTYPE = x.PTYPE }).ToList();
         }
 
         public static void RefreshBarcodeList()
