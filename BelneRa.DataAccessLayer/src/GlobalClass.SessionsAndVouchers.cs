@@ -384,7 +384,7 @@ namespace BelneRa.DataAccessLayer
                     return "";
             }
         }
-        public static (string Vname, string VAlias, string LUT,VoucherTypeEnum vtype) GetDefaultVoucherName(VoucherTypeEnum vouchertype, string VCHRNO = "")
+        public static (string LUT, string Vname, string VAlias,VoucherTypeEnum vtype) GetDefaultVoucherName(VoucherTypeEnum vouchertype, string VCHRNO = "")
         {
             string Vname = "";
             string VAlias = "";
