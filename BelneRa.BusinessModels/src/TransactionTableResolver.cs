@@ -72,8 +72,7 @@ namespace BelneRa.BusinessModels
         public const string REQUISITION_ORDERMAIN = "REQUISITION_ORDERMAIN";
         public const string REQUISITION_ORDERPROD = "REQUISITION_ORDERPROD";
         /// <summary>
-        /// Holds the same value as GrnProd. Several methods below return the literal "GRNPROD"
-        /// instead of either constant, so renaming the table means changing all three places.
+        /// Holds the same value as GrnProd.
         /// </summary>
         public const string GRNPROD = "GRNPROD";
 
@@ -221,7 +220,7 @@ namespace BelneRa.BusinessModels
                     return "RMD_ORDERPROD";
                 case VoucherTypeEnum.GRN:
                 case VoucherTypeEnum.GRNRMD:
-                    return "GRNPROD";
+                    return GrnProd;
                 case VoucherTypeEnum.Reservation:
                 case VoucherTypeEnum.ReservationCancel:
                     return InvProd;
@@ -279,7 +278,7 @@ namespace BelneRa.BusinessModels
                 // GRN returns the item table GRNPROD as its summary table; GRNRMD is not listed
                 // and falls to the default.
                 case VoucherTypeEnum.GRN:
-                    return "GRNPROD";
+                    return GrnProd;
                 default:
                     return TrnProdSummaryProd;
             }
