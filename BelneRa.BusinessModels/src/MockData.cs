@@ -6,15 +6,17 @@ using Newtonsoft.Json;
 namespace BelneRa.BusinessModels
 {
     /// <summary>
-    /// Static data-access helpers for prices, margins and schemes. Most methods connect with the
-    /// shared ConString; GetScheme, getMRPofItem and getSupplierScheme use the connection string
+    /// Static data-access helpers for prices, margins and schemes. Most methods connect with
+    /// ConString, kept per calling flow; GetScheme, getMRPofItem and getSupplierScheme use the connection string
     /// they are given instead.
     /// </summary>
     public static class MockData
     {
         #region Connection String
 
-        public static string ConString {  get; set; }
+        // Each caller's flow keeps its own value, so concurrent users do not overwrite each other's.
+        private static readonly AsyncLocal<string> conString = new AsyncLocal<string>();
+        public static string ConString { get => conString.Value; set => conString.Value = value; }
         #endregion
 
 
@@ -290,8 +292,8 @@ namespace BelneRa.BusinessModels
 
         public static string GetPartyType(string party, BelneRa.Models.ConnectingUser conUser)
         {
-            // This assigns the shared static ConString, so later calls that use ConString, such as
-            // GetPriceFormula and GetMargins, connect with this user's connection string.
+            // This assigns ConString for the calling flow, so its later calls that use ConString,
+            // such as GetPriceFormula and GetMargins, connect with this user's connection string.
             ConString = conUser.userConnectionString;
             using (SqlConnection sqlConnection = new SqlConnection(ConString))
             {                
