@@ -119,10 +119,9 @@ namespace BelneRa.BusinessModels
                     }
                     else if (!string.IsNullOrEmpty(REFBILL) && REFBILL != "DNFROMNOTIFICATION")
                     {
-                        // Only DN references add the join to PURPROD. A DD reference selects TR
-                        // columns without this join, so that query is built without the alias it
-                        // names.
-                        if (REFBILL.Substring(0, 2) == "DN")
+                        // DN and DD references add the join to PURPROD whose TR columns they
+                        // select.
+                        if (REFBILL.Substring(0, 2) == "DN" || REFBILL.Substring(0, 2) == "DD")
                         {
                             wh_filter = @"inner join PURPROD TR on
 					            TR.MCODE = A.MCODE and TR.VCHRNO = A.VCHRNO 
@@ -263,10 +262,8 @@ namespace BelneRa.BusinessModels
                 if (Mn.VoucherType == VoucherTypeEnum._GRAPPROVAL)
                 {
                     var sql = "SELECT JSONADDITIONALCOST,PIVCHRNO  FROM ADDITIONALCOST_JSON WHERE VCHRNO=@VCHRNO ";
-                    // The key here is Main.VCHRNO, not the Vno argument, so the additional cost
-                    // loaded is the one for the current main voucher, whichever voucher was
-                    // requested.
-                    var json = con.Query(sql, new { VCHRNO = Main.VCHRNO }, null, true).FirstOrDefault();
+                    // The lookup is for the voucher being loaded (Mn), not the one on Main.
+                    var json = con.Query(sql, new { VCHRNO = Mn.VCHRNO }, null, true).FirstOrDefault();
                     if (json != null)
                         Mn.AdditionalCostJson = json.JSONADDITIONALCOST;
                 }
