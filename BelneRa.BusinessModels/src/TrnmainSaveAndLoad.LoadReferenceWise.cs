@@ -127,16 +127,20 @@ namespace BelneRa.BusinessModels
                             if (prategrpid > 0)
                             {
                                 var prates = conn.Query<Models.Models.RateGroupDto>("OSP_GetItemAltUnits", new { MCODE = p.MCODE, DIVISION = conUser.userProfile.userDivision, RATEGROUPID = prategrpid, ALTCONFACTOR = 0 }, commandType: CommandType.StoredProcedure);
-                                // FirstOrDefault throws if the procedure returns no row for this
-                                // MCODE, and the whole load then returns null. For a VAT line the
-                                // rate is grossed up: 100 at VatConRate 1.13 gives 113.
-                                if (p.ISVAT == 1)
-                                    p.MRP = prates.FirstOrDefault(x => x.MCODE == p.MCODE).RATE * conUser.systemsettings.VatConRate;
-                                else
-                                    p.MRP = prates.FirstOrDefault(x => x.MCODE == p.MCODE).RATE;
-                                // Rounds to the nearest whole number with banker's rounding, so
-                                // 112.5 becomes 112 and 113.5 becomes 114.
-                                p.MRP = Math.Round(p.MRP);
+                                // No row for this MCODE keeps the saved MRP, as a rate group of
+                                // zero does. For a VAT line the rate is grossed up: 100 at
+                                // VatConRate 1.13 gives 113.
+                                var prate = prates.FirstOrDefault(x => x.MCODE == p.MCODE);
+                                if (prate != null)
+                                {
+                                    if (p.ISVAT == 1)
+                                        p.MRP = prate.RATE * conUser.systemsettings.VatConRate;
+                                    else
+                                        p.MRP = prate.RATE;
+                                    // Rounds to the nearest whole number with banker's rounding, so
+                                    // 112.5 becomes 112 and 113.5 becomes 114.
+                                    p.MRP = Math.Round(p.MRP);
+                                }
                             }
                         }
 

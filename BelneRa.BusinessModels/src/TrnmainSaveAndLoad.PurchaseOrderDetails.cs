@@ -208,21 +208,26 @@ namespace BelneRa.BusinessModels
                             if (rateGroupId > 0)
                             {
                                 var productList = sqlConn.Query<RateGroupDto>("OSP_GetItemAltUnits", param: new { MCODE = item.MCODE, DIVISION = conUser.userProfile.userDivision, RateGroupId = rateGroupId, IsDisabledMRP = 0 }, commandType: CommandType.StoredProcedure);
-                                if (item.ISVAT == 1)
+                                var groupRate = productList.FirstOrDefault(x => x.MCODE == item.MCODE);
+                                // No row for this MCODE keeps the saved MRP, as a rate group of
+                                // zero does.
+                                if (groupRate != null)
                                 {
-                                    // The group rate comes from the stored procedure. For VAT
-                                    // items it is scaled by VatConRate and then rounded to a whole
-                                    // number. For example, a rate of 100 with VatConRate 1.13
-                                    // gives 113. If the procedure returns no row for this MCODE,
-                                    // FirstOrDefault yields null and this line throws.
-                                    item.MRP = ((productList.FirstOrDefault(x => x.MCODE == item.MCODE).RATE) * conUser.systemsettings.VatConRate);
-                                }
-                                else
-                                {
-                                    item.MRP = (productList.FirstOrDefault(x => x.MCODE == item.MCODE).RATE);
+                                    if (item.ISVAT == 1)
+                                    {
+                                        // The group rate comes from the stored procedure. For VAT
+                                        // items it is scaled by VatConRate and then rounded to a whole
+                                        // number. For example, a rate of 100 with VatConRate 1.13
+                                        // gives 113.
+                                        item.MRP = ((groupRate.RATE) * conUser.systemsettings.VatConRate);
+                                    }
+                                    else
+                                    {
+                                        item.MRP = (groupRate.RATE);
 
+                                    }
+                                    item.MRP = Math.Round(item.MRP);
                                 }
-                                item.MRP = Math.Round(item.MRP);
                             }
 
                         }
