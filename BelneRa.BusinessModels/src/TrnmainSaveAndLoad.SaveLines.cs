@@ -519,7 +519,7 @@ namespace BelneRa.BusinessModels
                         {
                             table = "TrnConProd";
                         }
-                        else if (Main.VoucherType == VoucherTypeEnum.PurchaseChallan || Main.VoucherType == VoucherTypeEnum.SalesReturnWODC)
+                        else if (Main.VoucherType == VoucherTypeEnum.PurchaseChallan || Main.VoucherType == VoucherTypeEnum.DebitNote)
                         {
                             table = "AbbConProd";
                         }
