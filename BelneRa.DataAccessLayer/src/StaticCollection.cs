@@ -442,10 +442,6 @@ namespace BelneRa.DataAccessLayer
             }
         }
 
-        /// <summary>
-        /// A getter that runs the loader fires the async load and returns at once. It does not wait
-        /// for the rows.
-        /// </summary>
         private static IList<TMenuitem> _ProductList;
         public static IList<TMenuitem> ProductList
         {
@@ -453,7 +449,7 @@ namespace BelneRa.DataAccessLayer
             {
                 if (_ProductList == null)
                 {
-                    RefreshProdListAsync();
+                    RefreshProductList();
                 }
                 return _ProductList;
             }
@@ -746,9 +742,8 @@ namespace BelneRa.DataAccessLayer
         }
 
         /// <summary>
-        /// Because this method is async void, callers such as the ProductList getter cannot await
-        /// it. The getter returns before _ProductList is assigned, so a first read can return null.
-        /// Exceptions from the query are not returned to the caller.
+        /// Because this method is async void, its callers cannot await it, and exceptions from the
+        /// query are not returned to the caller.
         /// </summary>
         private async static void RefreshProdListAsync()
         {
