@@ -94,6 +94,16 @@ SELECT SUM(P.REALQTY_IN) REALQTY_IN_R, P.MCODE MCODE_R, P.BATCH BATCH_R, P.EXPDA
                                 throw new Exception("Not enough stock for item " + item.ITEMDESC);
                             }
                             var newMultiBatchProducts = new List<TrnProd>();
+                            // The rows the loop below uses: up to the first whose running total
+                            // reaches the quantity.
+                            int usedRows = 0;
+                            decimal coveredQty = decimal.Zero;
+                            foreach (var row in welleroRefBillProducts)
+                            {
+                                usedRows++;
+                                coveredQty += (decimal)row.OUTQTY;
+                                if (coveredQty >= itemQty) break;
+                            }
                             // create multiple batch trnProd
                             decimal assigedQty = decimal.Zero;
                             foreach (var (b, i) in welleroRefBillProducts.Select((b, i) => (b, i)))
@@ -103,10 +113,9 @@ SELECT SUM(P.REALQTY_IN) REALQTY_IN_R, P.MCODE MCODE_R, P.BATCH BATCH_R, P.EXPDA
                                 newProd.BATCH = b.BATCH;
                                 newProd.BATCHID = b.BATCHID;
                                 // A flat discount (rate 0, amount above 0) is split evenly over
-                                // every batch row found, not only the rows actually used, so if
-                                // the loop stops early part of the flat discount is not carried
-                                // over. Example: discount 30 over 3 rows gives 10 per row.
-                                newProd.INDDISCOUNT = item.INDDISCOUNTRATE == 0 && item.INDDISCOUNT > 0 ? item.INDDISCOUNT / welleroRefBillProducts.Count() : item.INDDISCOUNT;
+                                // the batch rows used. Example: discount 30 over 3 rows gives 10
+                                // per row.
+                                newProd.INDDISCOUNT = item.INDDISCOUNTRATE == 0 && item.INDDISCOUNT > 0 ? item.INDDISCOUNT / usedRows : item.INDDISCOUNT;
                                 newProd.INDDISCOUNTRATE = item.INDDISCOUNTRATE;
                                 newProd.RATE = item.RATE;
                                 newProd.PRATE = b.COSTPRICE ?? 0;
