@@ -247,9 +247,8 @@ namespace BelneRa.DataAccessLayer
                             return new FunctionResponse { status = "error", result = "Customer with this PAN No. already exists. Use Search Customer Instead" };
                         }
                     }
-                    // Runs even when MEMBERNO is empty, so any profile with an empty MEMBERNO also
-                    // counts as a link.
-                    var membercount = con.ExecuteScalar<int>("SELECT COUNT(*) FROM CustomerProfile WHERE  MEMBERNO = @MEMBERNO", customer);
+                    // An empty MEMBERNO links no member, so it is not looked up.
+                    var membercount = string.IsNullOrEmpty(customer.MEMBERNO) ? 0 : con.ExecuteScalar<int>("SELECT COUNT(*) FROM CustomerProfile WHERE  MEMBERNO = @MEMBERNO", customer);
                     if (membercount > 0)
                     {
                         return new FunctionResponse { status = "error", result = "Member specified is already linked to another customer. Choose another member or leave blank" };

@@ -169,5 +169,15 @@ namespace BelneRa.Tests
             var orderBy = new BaseDataAccess().generateOrderByClause(new Dictionary<string, object> { ["M.DES]CA"] = "DESC" });
             Assert.Equal("[M].[DES]]CA]  DESC", orderBy);
         }
+
+        // A customer with no mobile, PAN or member number clashes with nobody; it is checked
+        // without a database.
+        [Fact]
+        public void Customer_without_a_member_number_is_not_linked_to_a_member()
+        {
+            var result = new CustomerDataAccess().CheckMeberLinkedToCustomer(new TCustomerProfile { CUSTID = "C1" });
+
+            Assert.Equal("ok", result.status);
+        }
     }
 }
