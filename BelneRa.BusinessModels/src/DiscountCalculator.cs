@@ -106,9 +106,9 @@ namespace BelneRa.BusinessModels
             decimal resultDisc = default(decimal);
             if (BDiscount.DiscountAmount > 0 && BDiscount.DiscountRate == 0)
             {
-                // A fixed bill amount is spread as one rate over lines not marked "DISCOUNTED",
+                // A fixed bill amount is spread as one rate over the lines that take a discount,
                 // e.g. 100 off a 2000 total gives 0.05. A zero total divides by zero.
-                var totSum = TpodList.Where(x => x.Product.DISMODE != "DISCOUNTED").Sum(y => y.AMOUNT);
+                var totSum = TpodList.Where(x => x.Product.DISMODE != "NONDISCOUNTED" && x.Product.DISMODE != "NONDISCOUNT").Sum(y => y.AMOUNT);
                 resultDisc = BDiscount.DiscountAmount / totSum;
             }
             else
@@ -385,12 +385,12 @@ namespace BelneRa.BusinessModels
                     var tpodSrc = new List<TrnProd>(Tmain.ProdList.ToList());
                     foreach (var prod in Tpods)
                     {
-                        foreach (var p in tpodSrc.Where(x => x.MCODE == prod.MCODE).OrderBy(x => x.Quantity)
+                        foreach (var p in tpodSrc.Where(x => x.MCODE == prod.MCODE && x.Quantity > 0).OrderBy(x => x.Quantity)
                             .ToList())
                         {
                             // A bill line large enough to cover the scheme line gives it its
                             // barcode and has that quantity taken off, so the next scheme line of
-                            // the same MCODE uses what is left.
+                            // the same MCODE uses what is left; a line used up is skipped.
                             if (p.Quantity >= prod.Quantity)
                             {
                                 prod.BC = p.BC;

@@ -134,8 +134,8 @@ namespace BelneRa.BusinessModels
         public (string, string) GetPriceFormulaType(string partyType)
         {
             // Any code that matches this result against PriceFormulaType in the formula table
-            // compares the exact string, so the spelling here decides whether a match is found.
-            return ("retaiiler", "open");
+            // compares the exact string, so it is spelled as the table's rows are.
+            return ("retailer", "open");
         }
 
         /// <summary>

@@ -208,8 +208,9 @@ namespace BelneRa.BusinessModels
                     // Spreads TOTALFLATDISCOUNT across items in proportion to each item's amount
                     // after its other discounts. Example: flat 10, approot 200, an item netting 50
                     // gets 50 × 10 / 200 = 2.5. When approot is zero, the item gets no flat
-                    // discount.
-                    decimal approot = TM.ProdList.Sum(x => x.AMOUNT - x.INDDISCOUNT - x.PROMOTION - x.LOYALTY - x.PrimaryDiscount - x.SecondaryDiscount - x.LiquiditionDiscount);
+                    // discount. Lines after this one are not recomputed yet, so each line's
+                    // amount and rate discount are taken as they are about to be.
+                    decimal approot = TM.ProdList.Sum(x => x.Quantity * x.RATE - (x.INDDISCOUNTRATE > 0 ? x.Quantity * x.RATE * Convert.ToDecimal(x.INDDISCOUNTRATE) / 100 : x.INDDISCOUNT) - x.PROMOTION - x.LOYALTY - x.PrimaryDiscount - x.SecondaryDiscount - x.LiquiditionDiscount);
                     tModel.FLATDISCOUNT = approot == 0 ? 0 : (tModel.AMOUNT - tModel.INDDISCOUNT - tModel.PROMOTION - tModel.LOYALTY - tModel.PrimaryDiscount - tModel.SecondaryDiscount - tModel.LiquiditionDiscount) * (TM.TOTALFLATDISCOUNT / approot);
                     tModel.DISCOUNT = tModel.INDDISCOUNT + tModel.PROMOTION + tModel.LOYALTY + tModel.PrimaryDiscount + tModel.SecondaryDiscount + tModel.LiquiditionDiscount + tModel.FLATDISCOUNT;
                     if (tModel.ISSERVICECHARGE == 1)

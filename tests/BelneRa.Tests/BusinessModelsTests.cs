@@ -98,6 +98,14 @@ namespace BelneRa.Tests
             Assert.Equal((475m, 1425m, 61.75m), (bill.TAXABLE, bill.NONTAXABLE, bill.VATAMNT));
             Assert.Equal(100m, bill.DCAMNT);
             Assert.Equal(1961.75m, bill.NETAMNT);
+
+            // A non-discount line takes none of the amount, so the other lines share all of it.
+            var fixedPrice = Line("F", 1, 1000);
+            fixedPrice.Product.DISMODE = "NONDISCOUNTED";
+            bill = Bill(VoucherTypeEnum.Sales, Line("A", 1, 1000), fixedPrice);
+            bill.BillDiscount = new Discount { DiscountAmount = 100 };
+            new DiscountCalculator().CalculateBillDiscount(bill);
+            Assert.Equal((100m, 0m), (bill.ProdList[0].INDDISCOUNT, fixedPrice.INDDISCOUNT));
         }
 
         [Fact]
@@ -197,6 +205,15 @@ namespace BelneRa.Tests
             Assert.Equal(new[] { 18m, 27m }, bill.ProdList.Select(x => x.PROMOTION));
             Assert.Equal(new[] { 20m, 30m }, bill.ProdList.Select(x => x.INDDISCOUNT));
             Assert.Equal(new[] { 20m, 30m }, bill.ProdList.Select(x => x.IndividualDiscount.DiscountAmount));
+
+            // A bill line used up by one scheme line gives no empty line to the next one.
+            var bulk = Scheme("Bulk", 10, "A");
+            bulk.schemeDetail[0].DisQty = 3;
+            var lines = new[] { Line("A", 1, 100), Line("A", 2, 100), Line("A", 2, 100) };
+            (lines[0].BC, lines[1].BC, lines[2].BC) = ("b1", "b2", "b3");
+            bill = Bill(VoucherTypeEnum.Sales, lines);
+            new DiscountCalculator(new SchemeRows(bulk)).CalculateSchemeDiscountForAll(bill, User(settings));
+            Assert.Equal(new[] { 1m, 2m, 2m }, bill.ProdList.Select(x => x.Quantity));
         }
 
         // ---- bill totals ----
@@ -219,6 +236,14 @@ namespace BelneRa.Tests
             Assert.Equal(287.30m, bill.NETWITHOUTROUNDOFF);
             Assert.Equal(287m, bill.NETAMNT);
             Assert.Equal(-0.30m, bill.ROUNDOFF);
+
+            // A flat discount is shared by the lines' new amounts, even of lines after the first.
+            var changed = Line("B", 1, 100);
+            changed.Quantity = 2;
+            bill = Bill(VoucherTypeEnum.Sales, Line("A", 1, 100), changed);
+            bill.TOTALFLATDISCOUNT = 30;
+            new SalesCalculation(null, new DiscountCalculator()).ReCalculateBillNew(bill, User());
+            Assert.Equal(new[] { 10m, 20m }, bill.ProdList.Select(x => x.FLATDISCOUNT));
         }
 
         // ---- price slabs ----
@@ -263,6 +288,10 @@ namespace BelneRa.Tests
             var nonOpen = data.RefreshFormulaList().Where(x => x.FromParty == "superdistributor" && x.RateType == "nonopen").ToList();
             rows = new PriceCalculator().CalculateRate(118, 0.18, "nonopen", data.GetMarginsOld("M265", ""), nonOpen);
             Assert.Equal(100 / 1.2 / 1.05, rows.Single(x => x.ColNo == 7).Value, 6);
+
+            // The formula type a party gets names rows of the table.
+            var (formulaType, rateType) = data.GetPriceFormulaType("retailer");
+            Assert.Contains(data.RefreshFormulaList(), x => x.PriceFormulaType == formulaType && x.RateType == rateType);
         }
 
         // ---- table resolver ----
