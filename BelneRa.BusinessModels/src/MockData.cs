@@ -7,8 +7,8 @@ namespace BelneRa.BusinessModels
 {
     /// <summary>
     /// Static data-access helpers for prices, margins and schemes. Most methods connect with
-    /// ConString, kept per calling flow; GetScheme, getMRPofItem and getSupplierScheme use the connection string
-    /// they are given instead.
+    /// ConString, kept per calling flow; GetScheme, getMRPofItem and getSupplierScheme use the
+    /// connection string they are given instead.
     /// </summary>
     public static class MockData
     {
