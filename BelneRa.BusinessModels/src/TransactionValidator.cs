@@ -949,10 +949,8 @@ namespace BelneRa.BusinessModels
                 {
                     if (prod.FREEQTY > 0)
                     {
-                        // A group with free quantity returns true for the whole voucher. Groups
-                        // after it are not compared, and mismatches already written to Message are
-                        // not reported.
-                        return true;
+                        // A group with free quantity is not compared; the other groups still are.
+                        continue;
                     }
 
                     ObservableCollection<TrnProd> prodListBasedOnBC = new ObservableCollection<TrnProd>();
@@ -1146,12 +1144,11 @@ namespace BelneRa.BusinessModels
                 foreach (var item in Main.ProdList)
                 {
 
-                    // Groups are keyed by batch and code, but this lookup matches on MCODE alone
-                    // and takes the first group found for it.
-                    var batchWiseStock = grpByBatch.ToList().Find(x => x.MCODE == item.MCODE).Sum;
+                    // The line is compared with the group of its own batch and code.
+                    var batchWiseStock = grpByBatch.ToList().Find(x => x.MCODE == item.MCODE && x.BATCH == item.BATCH).Sum;
                     if (batchWiseStock > item.STOCK)
                     {
-                        Message = $"Item {item.ITEMDESC} quantity {grpByBatch.ToList().Find(x=>x.MCODE==item.MCODE).Sum} exceed the stock {item.STOCK}";
+                        Message = $"Item {item.ITEMDESC} quantity {batchWiseStock} exceed the stock {item.STOCK}";
                         return false;
                     }
                 }

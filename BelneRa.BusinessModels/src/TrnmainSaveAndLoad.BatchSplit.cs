@@ -113,6 +113,8 @@ namespace BelneRa.BusinessModels
                                     finalProdList.Add(clonedProd);
                                 }
                             }
+                            if (finalProdList.Where(x => x.MCODE == item.MCODE).Sum(x => x.Quantity) < item.Quantity)
+                                throw new Exception("Item" + item.ITEMDESC + "Quantity exceed the available stock");
                         }
                     }
                 }
@@ -273,6 +275,8 @@ namespace BelneRa.BusinessModels
                             finalProdList.Add(clonedProd);
                         }
                     }
+                    if (finalProdList.Where(x => x.MCODE == item.MCODE).Sum(x => x.Quantity) < item.Quantity)
+                        throw new Exception("Item" + item.ITEMDESC + "Quantity exceed the available stock");
                 }
             }
         }
@@ -447,6 +451,10 @@ namespace BelneRa.BusinessModels
                                     DIVISION = cnUser.userProfile.userDivision,
                                     PhiscalID = cnUser.userProfile.PhiscalYearInfo.PhiscalID
                                 }, tran, buffered: true).ToList();
+                            // Stock that the voucher's other lines take from a batch is not there
+                            // for this line, and a batch they use up is dropped.
+                            prodStockResult.ForEach(b => b.STOCK -= productList.Concat(finalProdList).Where(x => x != item && x.MCODE == b.MCODE && x.BATCH == b.BATCH).Sum(x => x.Quantity));
+                            prodStockResult.RemoveAll(b => b.STOCK <= 0);
 
                             BatchWiseStockForSplit sumOfStock = prodStockResult.Where(x => x.MCODE == item.MCODE)
                                 .FirstOrDefault();
@@ -492,6 +500,8 @@ namespace BelneRa.BusinessModels
                                     stkUpdateVal = stkUpdateVal + eachBatchItem.STOCK;
                                     if (stkUpdateVal >= qtydiff) break;
                                 }
+                                if (stkUpdateVal < qtydiff)
+                                    throw new Exception("Item" + item.ITEMDESC + "Quantity exceed the available stock");
 
                                 for (int ind = 0; ind < currIndex; ind++)
                                 {

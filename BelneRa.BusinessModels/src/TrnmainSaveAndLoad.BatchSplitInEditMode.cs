@@ -186,6 +186,7 @@ namespace BelneRa.BusinessModels
                 }
                 var forStockProductList = new List<TrnProd>(rawProductList);
                 List<TrnProd> splitProductList = new List<TrnProd>();
+                List<TrnProd> splitSources = new List<TrnProd>();
                 foreach (var item in forStockProductList)
                 {
                     // Lines that already carry a batch are checked against the stock of that batch
@@ -224,6 +225,10 @@ namespace BelneRa.BusinessModels
                                                         and s.INQTY > 0 and s.stock >0 order by s.STAMP asc";
                         //stock Query and xpdate is  not fetch form stocksumary
                         var splitBatchLookUp = SaveCon.Query<BatchWiseStockForSplit>(stockCheckingQuery, new { item.MCODE, item.BC, item.RATE, item.SELLRATEBEFORETAX, warehouse, DIVISION = cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran).ToList();
+                        // Stock that the voucher's other lines take from a batch is not there for
+                        // this line, and a batch they use up is dropped.
+                        splitBatchLookUp.ForEach(b => b.STOCK -= forStockProductList.Concat(splitProductList).Where(x => x != item && x.MCODE == b.MCODE && x.BATCH == b.BATCH).Sum(x => x.Quantity));
+                        splitBatchLookUp.RemoveAll(b => b.STOCK <= 0);
                         // The first row is the oldest batch, because the query orders by STAMP
                         // ascending.
                         var completeProductInBatch = splitBatchLookUp.Where(x => x.MCODE == item.MCODE).FirstOrDefault();
@@ -257,12 +262,12 @@ namespace BelneRa.BusinessModels
                         {
                             // The split below walks the batches in query order, oldest stamp
                             // first, so older stock is used up before newer stock.
+                            splitSources.Add(item);
                             decimal requiredQty = item.Quantity;
                             decimal sum = 0;
                             // complete ends up as the number of leading batches whose summed stock
-                            // first reaches requiredQty. If every batch together falls short, it
-                            // equals the batch count and only the available stock gets assigned,
-                            // with no exception.
+                            // first reaches requiredQty. If every batch together falls short, the
+                            // line exceeds the stock.
                             int complete = 0;
                             decimal quantityEntered = 0;
                             foreach (var subItem in splitBatchLookUp)
@@ -273,6 +278,10 @@ namespace BelneRa.BusinessModels
                                 {
                                     break;
                                 }
+                            }
+                            if (sum < requiredQty)
+                            {
+                                throw new Exception("Item " + item.ITEMDESC + " Quantity exceed the available stock");
                             }
                             int completeProductInBatchCount = complete;
                             for (int i = 0; i < completeProductInBatchCount; i++)
@@ -393,14 +402,14 @@ namespace BelneRa.BusinessModels
                             {
                                 if (item.HASVARIANT == 1)
                                 {
-                                    // Every original line with the same MCODE and RATE (and BC for
-                                    // variants) is removed, including ones that were not split.
-                                    // Their split lines are appended afterwards.
-                                    forStockProductList.RemoveAll(x => x.MCODE == item.MCODE && x.RATE == item.RATE && x.BC == item.BC);
+                                    // The original lines with the same MCODE and RATE (and BC for
+                                    // variants) that were split are removed. Their split lines are
+                                    // appended afterwards.
+                                    forStockProductList.RemoveAll(x => x.MCODE == item.MCODE && x.RATE == item.RATE && x.BC == item.BC && splitSources.Contains(x));
                                 }
                                 else
                                 {
-                                    forStockProductList.RemoveAll(x => x.MCODE == item.MCODE && x.RATE == item.RATE);
+                                    forStockProductList.RemoveAll(x => x.MCODE == item.MCODE && x.RATE == item.RATE && splitSources.Contains(x));
                                 }
                             }
                         }
@@ -421,7 +430,7 @@ namespace BelneRa.BusinessModels
 
         /// <summary>
         /// This builds a literal IN list with quotes doubled. For example, the codes A and O'K give
-        /// "MCODE IN('A','O''K')". An empty list gives "MCODE IN)", which is not valid SQL.
+        /// "MCODE IN('A','O''K')". Its callers do not pass an empty list.
         /// </summary>
         public string prepareWhereCondition(ObservableCollection<TrnProd> prodList, string whereKey)
         {
@@ -441,30 +450,29 @@ namespace BelneRa.BusinessModels
         public void checkBatchSeletedItemStock(ObservableCollection<TrnProd> prodList, string stocksumaryViewName,string warehouse, ConnectingUser cnUser, IDbConnection SaveCon, IDbTransaction tran)
         {
             ObservableCollection<TrnProd> batchWiseProdList = new ObservableCollection<TrnProd>(prodList.Where(x => !string.IsNullOrEmpty(x.BATCH) && x.NATURETYPE != 7 && x.PTYPE != 10));
+            // With no batched line there is nothing to check, and the IN lists would be empty.
+            if (batchWiseProdList.Count == 0) return;
             // MCODE and BATCH are matched independently, so the rows returned can pair any listed
             // code with any listed batch. The C# loop below matches the exact pair.
             string stockQuantityChecking = $@"select STOCK,MCODE,BATCH  from {stocksumaryViewName} where  {prepareWhereCondition(batchWiseProdList, "MCODE")} and {prepareWhereCondition(batchWiseProdList, "BATCH")} and WAREHOUSE=@WAREHOUSE  and DIVISION=@DIVISION and PhiscalID=@PhiscalID ";
             var availableStock = SaveCon.Query<BatchSelect>(stockQuantityChecking, new { warehouse , DIVISION = cnUser.userProfile.userDivision, cnUser.userProfile.PhiscalYearInfo.PhiscalID }, tran).ToList();
-            // If no stock rows come back at all, no quantity is checked.
-            if (availableStock.Count() > 0)
+            foreach (var item in batchWiseProdList)
             {
-                foreach (var item in batchWiseProdList)
+                // A code and batch pair with no stock row has no stock.
+                if (item.Quantity > (availableStock.Where(x => x.MCODE == item.MCODE && x.BATCH == item.BATCH).FirstOrDefault()?.STOCK ?? 0))
                 {
-                    // FirstOrDefault returns null when no row has this code and batch pair, so the
-                    // property access then throws.
-                    if (item.Quantity > availableStock.Where(x => x.MCODE == item.MCODE && x.BATCH == item.BATCH).FirstOrDefault().STOCK)
-                    {
-                        throw new Exception("Item" + item.ITEMDESC + "Quantity exceed the available stock");
-                    }
+                    throw new Exception("Item" + item.ITEMDESC + "Quantity exceed the available stock");
                 }
             }
         }
 
         public List<BatchWiseStockForSplit> getProdListAllItemStockAtOnce(ObservableCollection<TrnProd> prodList, string stocksumaryViewName, string warehouse, ConnectingUser cnUser, IDbConnection SaveCon, IDbTransaction tran)
         {
-            // Only lines with a batch are included, so codes that appear only on batchless lines
-            // are absent from the result.
-            ObservableCollection<TrnProd> batchWiseProdList = new ObservableCollection<TrnProd>(prodList.Where(x => !string.IsNullOrEmpty(x.BATCH) && x.NATURETYPE != 7  && x.PTYPE != 10));
+            // Only lines without a batch are included: they are the ones that take a batch from
+            // this stock.
+            ObservableCollection<TrnProd> batchWiseProdList = new ObservableCollection<TrnProd>(prodList.Where(x => string.IsNullOrEmpty(x.BATCH) && x.NATURETYPE != 7  && x.PTYPE != 10));
+            // With no such line there is no stock to read, and the IN list would be empty.
+            if (batchWiseProdList.Count == 0) return new List<BatchWiseStockForSplit>();
             string stockCheckingQuery = $@"select B.EXPDATE,B.MFGDATE,B.COSTPRICE,B.LANDINGCOST,B.ID,S.BC, s.STOCK,s.BATCH,s.MCODE,B.SELLRATEBEFORETAX from {stocksumaryViewName} s
                                                         inner join BATCHPRICE_MASTER B on s.MCODE = B.MCODE and s.BATCH = b.BATCHCODE
                                                         where {prepareWhereCondition(batchWiseProdList, "s.MCODE")} and

@@ -507,6 +507,31 @@ namespace BelneRa.Tests
         }
 
         [Fact]
+        public void Detail_check_passes_over_a_free_quantity_group_and_still_compares_the_others()
+        {
+            var bill = Bill(VoucherTypeEnum.Sales, Line("A", 1, 10), Line("B", 2, 10));
+            var free = Line("A", 1, 10);
+            free.FREEQTY = 1;
+            bill.ProdListWithDetailInfo = new ObservableCollection<TrnProd> { free, Line("B", 3, 10) };
+            string message = "";
+
+            Assert.False(new TransactionValidator().ValidateProdExpandValues(bill, ref message));
+            Assert.Contains("(B) Sum Qty : 3", message);
+        }
+
+        [Fact]
+        public void Selected_batch_stock_is_checked_per_batch_of_an_item()
+        {
+            var bill = Bill(VoucherTypeEnum.Sales, Line("A", 3, 10), Line("A", 5, 10));
+            (bill.ProdList[0].BATCH, bill.ProdList[0].ROUTQTY, bill.ProdList[0].STOCK) = ("B1", 3, 4);
+            (bill.ProdList[1].BATCH, bill.ProdList[1].ROUTQTY, bill.ProdList[1].STOCK) = ("B2", 5, 4);
+            string message = "";
+
+            Assert.False(new TransactionValidator().validateSelectedBatchWiseStock(bill, ref message, User()));
+            Assert.Equal("Item Item A quantity 5 exceed the stock 4", message);
+        }
+
+        [Fact]
         public void Warehouse_mirror_lines_are_kept_for_sales_chalan_and_dispatch_return()
         {
             var chalan = Bill(VoucherTypeEnum.SalesChalan, Line("A", 4, 10));
@@ -682,6 +707,18 @@ namespace BelneRa.Tests
             var saver = new TrnmainSaveAndLoad();
             Assert.Equal("MCODE IN('M1','O''K')", saver.prepareWhereCondition(lines, "MCODE"));
             Assert.Equal("BATCH IN('B1','B2')", saver.prepareWhereCondition(lines, "BATCH"));
+        }
+
+        [Fact]
+        public void Batch_stock_check_and_read_send_nothing_when_no_line_needs_them()
+        {
+            var saver = new TrnmainSaveAndLoad(new TrnMainBaseModel { VoucherType = VoucherTypeEnum.Sales });
+            var batchless = new ObservableCollection<TrnProd> { new TrnProd { MCODE = "M1" } };
+            var batched = new ObservableCollection<TrnProd> { new TrnProd { MCODE = "M1", BATCH = "B1" } };
+
+            // No connection is given, so a statement sent would throw.
+            saver.checkBatchSeletedItemStock(batchless, "STOCKSUMMARY", "Main Warehouse", User(), null, null);
+            Assert.Empty(saver.getProdListAllItemStockAtOnce(batched, "STOCKSUMMARY", "Main Warehouse", User(), null, null));
         }
 
         [Fact]
