@@ -214,9 +214,9 @@ namespace BelneRa.BusinessModels
             }
         }
         /// <summary>
-        /// Copies every staged settlement header and item from the _TMP tables into INVMAIN and
-        /// INVPROD, with no filter. All staged rows are moved on each call, and the staging tables
-        /// are not cleared here, so calling twice copies them twice.
+        /// Copies the staged header and items of the settlement in Main (by VCHRNO) from the _TMP
+        /// tables into INVMAIN and INVPROD. Rows already copied are not copied again, so a second
+        /// call adds nothing.
         /// </summary>
         public async Task<FunctionResponse> saveStockSettlement(ConnectingUser conUser)
         {
@@ -244,8 +244,10 @@ namespace BelneRa.BusinessModels
                                        ,[CRATE],[SNO],[CUSTOM] ,[WEIGHT],[DRATE],[CARTON],[INVOICENO],[ISSUENO],[BC],[GENERIC],[BATCH],[MFGDATE],[MANUFACTURER],[SERVICETAX],[BCODEID],[VoucherType],[SALESMANID],[PhiscalID]
                                        ,[STAMP],[ITEMDESC],[DNID],[PROMOTION],[LOYALTY],[INDDISCOUNT],[FLATDISCOUNT],[NETAMOUNT],[ADDTIONALROW],[COSTCENTER],[ISVAT],[PRODCONDITION],[PRODMODE],[ITEMTYPE],[RECEIVEDTYPE]
                                        ,[REMARKS],[ISSERVICECHARGE],[SCHEMESAPPLIED],[PrimaryDiscount],[SecondaryDiscount],[LiquiditionDiscount]  from STOCK_SETTLEMENT_PROD_TMP";
-                            var cmd = new SqlCommand(txt, con, tran);
-                            var cmd1 = new SqlCommand(txt1, con, tran);
+                            var cmd = new SqlCommand(txt + " where VCHRNO=@VCHRNO and not exists (select 1 from INVMAIN where VCHRNO=@VCHRNO)", con, tran);
+                            var cmd1 = new SqlCommand(txt1 + " where VCHRNO=@VCHRNO and not exists (select 1 from INVPROD where VCHRNO=@VCHRNO)", con, tran);
+                            cmd.Parameters.AddWithValue("@VCHRNO", Main.VCHRNO);
+                            cmd1.Parameters.AddWithValue("@VCHRNO", Main.VCHRNO);
                             // The header is copied before the items. Both commands run in one
                             // transaction, so neither copy remains if the other fails.
                             await cmd.ExecuteNonQueryAsync();
