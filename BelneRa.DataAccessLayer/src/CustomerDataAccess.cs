@@ -92,19 +92,24 @@ namespace BelneRa.DataAccessLayer
             {
                 using (var con = new SqlConnection(conuser.userConnectionString))
                 {
+                    con.Open();
+                    using var tran = con.BeginTransaction();
+                    // The lock is held until the commit, so callers read and move CurNo one at a
+                    // time and no two get the same number.
+                    con.Execute("EXEC sp_getapplock @Resource = 'CUSTOMERPROFILE', @LockMode = 'Exclusive'", null, tran);
                     // ExecuteScalar returns 0 when no CUSTOMERPROFILE row exists, which is taken
                     // as "sequence not yet created".
-                    var vno = con.ExecuteScalar<Int32>("select Curno from RMD_SEQUENCES where vname='CUSTOMERPROFILE' ");
+                    var vno = con.ExecuteScalar<Int32>("select Curno from RMD_SEQUENCES where vname='CUSTOMERPROFILE' ", null, tran);
                     if (vno == 0)
                     {
                         // The new row starts CurNo at 1; the update below then moves it to 2, so
                         // the first id handed out is 1 and the next call gets 2.
-                        con.Execute("INSERT INTO RMD_SEQUENCES (VNAME,[AUTO],[Start],CurNo,DIVISION,PhiscalID,DIV) VALUES('CUSTOMERPROFILE', 1, 1, 1,@Division,@PhiscalID,@Division)", new { Division, PhiscalID });
+                        con.Execute("INSERT INTO RMD_SEQUENCES (VNAME,[AUTO],[Start],CurNo,DIVISION,PhiscalID,DIV) VALUES('CUSTOMERPROFILE', 1, 1, 1,@Division,@PhiscalID,@Division)", new { Division, PhiscalID }, tran);
                         vno = 1;
                     }
-                    // Read and increment are separate statements without a transaction, so the
-                    // returned vno is the value before this increment.
-                    con.Execute("Update RMD_SEQUENCES  set CurNo = Curno + 1  where VNAME = 'CUSTOMERPROFILE'");
+                    // The returned vno is the value before this increment.
+                    con.Execute("Update RMD_SEQUENCES  set CurNo = Curno + 1  where VNAME = 'CUSTOMERPROFILE'", null, tran);
+                    tran.Commit();
 
 
                     return new FunctionResponse
@@ -341,15 +346,14 @@ namespace BelneRa.DataAccessLayer
 
         /// <summary>
         /// Fills cust from the first matching member and, in local membership mode, its remaining
-        /// points. The connection is opened here and not disposed in this method, and conUser must
-        /// be non-null.
+        /// points. conUser must be non-null.
         /// </summary>
         public void SetCustomer(Customer cust, string MemNo = "%", string Mobile = "%", string MemName = "%", ConnectingUser conUser = null)
         {
-            var conn = new SqlConnection(GlobalClass.DataConnectionString);
+            using var conn = new SqlConnection(GlobalClass.DataConnectionString);
             conn.Open();
             // Plain concatenation here yields a null name when mname or lname is null.
-            SqlCommand cmd = new SqlCommand("select MEMID,Mobile, (fname + ' ' + mname + ' ' + lname) as memname,isnull(schemeid,'') schemeid," +
+            using SqlCommand cmd = new SqlCommand("select MEMID,Mobile, (fname + ' ' + mname + ' ' + lname) as memname,isnull(schemeid,'') schemeid," +
                 "reg_date,validity,case when  validity < getdate() then 1 else 0 end as IsExpired, " +
                 "ISNULL(SCOUNT,0) SCOUNT " +
                 "from MEMBERSHIP where MEMID like @MemNo + '%' and mobile like @Mobile and Fname like @MemName + '%'", conn);
@@ -364,8 +368,7 @@ namespace BelneRa.DataAccessLayer
                     cust.MemberName = rdr["MEMNAME"].ToString();
                     cust.MemberScheme = rdr["SchemeID"].ToString();
                     cust.IsMemberExpired = Convert.ToBoolean(rdr["IsExpired"]);
-                    // The direct cast throws when validity is null.
-                    cust.ExpiryDate = (DateTime)rdr["Validity"];
+                    cust.ExpiryDate = rdr["Validity"] == DBNull.Value ? default(DateTime) : (DateTime)rdr["Validity"];
                 }
             }
             // Points are read from MEMGRADETRAN only when membership mode is 1 and central
@@ -399,14 +402,14 @@ namespace BelneRa.DataAccessLayer
             {
                 using (SqlConnection con = new SqlConnection(conuser.userConnectionString))
                 {
-                    // Uses the same numbering as GetNewCustId but prefixes only the division,
-                    // without "PA".
+                    // Uses the same numbering and form as GetNewCustId: the number is read from
+                    // the sixth character on, after the division and "PA".
                     var CustId = con.ExecuteScalar<int>("SELECT ISNULL(MAX(cast(substring(MEMID, 6,20) as int))+1,1) FROM MEMBERSHIP").ToString();
 
                     return new FunctionResponse
                     {
                         status = "ok",
-                        RefNo = Division + CustId
+                        RefNo = Division + "PA" + CustId
                     };
                 }
             }
