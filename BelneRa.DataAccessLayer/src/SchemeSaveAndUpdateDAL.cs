@@ -398,11 +398,12 @@ namespace BelneRa.DataAccessLayer
 
 
                             // Unlike SaveScheme, this insert does not write VAT to
-                            // Discount_ComboList.
+                            // Discount_ComboList, so each row's VAT is set after it.
                             string strSQl1 = @"insert into Discount_ComboList(CID,DisID,DESCA,DisRate,DisAmount,Quantity,Discount,comboId,MCODE,Rate_A)
                                                 VALUES ((select ISNULL(MAX(CID),0)+1 from Discount_ComboList)," + DisID + ",@DESCA,@DisRate,@DisAmount,@Quantity,@Discount,@comboId,@MCODE,@Rate_A)";
 
                             conn.Execute(strSQl1, saveList.First().ComboList, trans);
+                            conn.Execute("update Discount_ComboList set VAT=@VAT where DisID=@DisID and comboId=@comboid and MCODE=@MCODE", saveList.First().ComboList.Select(x => new { x.VAT, DisID, x.comboid, x.MCODE }), trans);
                         }
                         else
                         {
@@ -1176,7 +1177,8 @@ where IsIndividual=1 and A.SchemeType='SchemeDiscount' order by DateEnd desc";
 
                                     }
                                 }
-                                conn.Execute(streSQl, new { row.MCODE, row.MCAT }, trans);
+                                // A row with no scheme value set has nothing to write.
+                                if (streSQl != "") conn.Execute(streSQl, new { row.MCODE, row.MCAT }, trans);
                             }
                             //check the update to child items
                             if (child)
@@ -1206,7 +1208,7 @@ where IsIndividual=1 and A.SchemeType='SchemeDiscount' order by DateEnd desc";
 
                                 }
 
-                                conn.Execute(streSQl, new { row.MCODE }, trans);
+                                if (streSQl != "") conn.Execute(streSQl, new { row.MCODE }, trans);
                             }
                         }
 
@@ -1236,7 +1238,8 @@ where IsIndividual=1 and A.SchemeType='SchemeDiscount' order by DateEnd desc";
                 {
                     string strQuery = "SELECT  min(DR.DisID)DisID, min(DR.SchemeName)SchemeName , min(DR.ScheduleID)ScheduleID,min(DR.Mgroup)  Mgroup,min(Dr.SchemeType)SchemeType,min(DR.VAT) VAT,min(DR.Parent) Parent,min(DR.Mcode)Mcode,min(DR.LessThan)LessThan,min(DR.GreaterThan)GreaterThan,min(DR.ComboId)ComboId,min(DS.DiscountName)ScheduleName,min(DS.DateEnd) EndDate , min(Ds.DateStart)DateStart, min(DS.DateEnd)DateEnd, min(DR.Priority)Priority  FROM DISCOUNT_RATE DR JOIN DISCOUNT_SCHEME DS on Dr.ScheduleID = Ds.DisID   where DR.SchemeType = 'Combo' group by DR.DisID,DR.SchemeName,DR.ScheduleID,DateEnd,Dr.SchemeType order by DisID asc";
 
-                    return con.Query<TDiscount_Rate>(strQuery);
+                    // Schemes whose schedule has ended are left out.
+                    return con.Query<TDiscount_Rate>(strQuery).Where(x => x.DateEnd >= DateTime.Today);
                 }
             }
             catch (Exception)
