@@ -249,6 +249,8 @@ namespace BelneRa.DataAccessLayer
                     return VoucherTypeEnum.Reverse;
                 case "SR":
                     return VoucherTypeEnum.SalesReturn;
+                case "PR":
+                    return VoucherTypeEnum.PurchaseReturn;
                 case "RD":
                     return VoucherTypeEnum.JobWorkIssue;
                 case "GR":
@@ -264,6 +266,7 @@ namespace BelneRa.DataAccessLayer
                 case "RR":
                     return VoucherTypeEnum.ICReturn2;
                 case "DX":
+                case "ZD":
                     return VoucherTypeEnum.DebitNoteMatching;
                 case "PP":
                     return VoucherTypeEnum.PerformaSales;

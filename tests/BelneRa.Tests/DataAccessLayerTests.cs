@@ -20,6 +20,10 @@ namespace BelneRa.Tests
             Assert.Equal(VoucherTypeEnum.Sales, type);
             Assert.Equal("SI", GlobalClass.GetVoucherDefaultPrefix(type));
             Assert.Equal(type, GlobalClass.GetVoucherType("si"));
+
+            // A reverse debit note and a purchase return come back from their own prefixes.
+            foreach (var other in new[] { VoucherTypeEnum.DebitNoteMatching, VoucherTypeEnum.PurchaseReturn })
+                Assert.Equal(other, GlobalClass.GetVoucherType(GlobalClass.GetVoucherDefaultPrefix(other)));
         }
 
         [Fact]
